@@ -1,0 +1,9 @@
+using DG.Tweening;
+using UnityEngine;
+
+/// <summary>
+/// Has no members.
+/// </summary>
+public class CoinCollection : MonoBehaviour
+{    
+}

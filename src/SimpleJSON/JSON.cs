@@ -1,0 +1,10 @@
+namespace SimpleJSON {
+    public static class JSON {
+        /// <summary>
+        /// Forwards to JSONNode.Parse so callers can write JSON.Parse.
+        /// </summary>
+        public static JSONNode Parse(string aJSON) {
+            return JSONNode.Parse(aJSON);
+        }
+    }
+}

@@ -1,0 +1,48 @@
+using UnityEngine;
+using TMPro;
+
+public class UI_CurrentLevel : MonoBehaviour {
+	public bool lockText;
+
+	private TextMeshProUGUI text;
+	private Levels levels;
+	private bool set;
+	private string prev;
+
+	void Start () {
+		text = GetComponent<TextMeshProUGUI>();
+		levels = FindObjectOfType<Levels>();
+	}
+
+
+	void Update () {
+		if (text == null || levels == null || levels.CurrentLevel == null) {
+			return;
+		}
+
+		// With lockText the label is written once and then frozen.
+		if (set && lockText) {
+			return;
+		}
+
+		// Shows the highest level reached, not CurrentLevel, which only gates the update.
+		string message = levels.ReturnHighestLevel().name;
+
+		if (prev != message) {
+			text.text = levels.ReturnHighestLevel().name;
+
+			this.prev = message;
+
+			set = true;
+		}
+	}
+
+	public void PlayCurrentLevel() {
+		if (levels == null || levels.CurrentLevel == null) {
+			return;
+		}
+
+		// Starts the highest level, matching the label.
+		levels.OnStartLevel(levels.ReturnHighestLevel(), false);
+	}
+}

@@ -1,0 +1,107 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class UI_Drill : MonoBehaviour {
+	public Image drillImage;
+
+	public float intervalTime = 0.2f;
+
+	public Color redDrill;
+	public Color greenDrill;
+	public Color yellowDrill;
+	public Color blueDrill;
+
+	private Color targetColor;
+	private Color currentColor = Color.white;
+
+	private Color nextBlock;
+
+	private Block currentBlock;
+	private Animator animator;
+
+	private static readonly string YELLOW = "yellow";
+	private static readonly string BLUE = "blue";
+	private static readonly string GREEN = "green";
+	private static readonly string RED = "red";
+
+	void Start () {
+		animator = GetComponent<Animator>();
+		BlockDetector.OnNextBlock += PrepareNextBlock;
+		UI_BlockRemoverPressed.OnButtonPressed += Hit;
+	}
+
+	void OnDestroy() {
+		BlockDetector.OnNextBlock -= PrepareNextBlock;
+		UI_BlockRemoverPressed.OnButtonPressed -= Hit;
+	}
+
+	/// <summary>
+	/// Any other id keeps the previous colour.
+	/// </summary>
+	private void PrepareNextBlock(Block block) {
+		currentBlock = block;
+
+		if (block.id == BLUE) {
+			nextBlock = blueDrill;
+		} else if (block.id == GREEN) {
+			nextBlock = greenDrill;
+		} else if (block.id == YELLOW) {
+			nextBlock = yellowDrill;
+		} else if (block.id == RED) {
+			nextBlock = redDrill;
+		}
+
+		// if no colour, change the colour immediately
+		if (currentColor == Color.white) {
+			targetColor = nextBlock;
+		}
+	}
+
+	public void UpdateColor() {
+		targetColor = nextBlock;
+	}
+
+	private bool changeColor;
+	private float timer;
+
+	void Update() {
+		// Snaps to the target for one frame; the fade below then runs from currentColor, which
+		// stays white.
+		if (drillImage.color != targetColor && !changeColor) {
+			drillImage.color = targetColor;
+			changeColor = true;
+			timer = 0f;
+		}
+
+		if (changeColor) {
+			// cross fade colour
+			drillImage.color = Color.Lerp(currentColor, targetColor, timer / intervalTime);
+
+			// when the interval is over, finish the transition
+
+			if ((timer / intervalTime) >= 1f) {
+				changeColor = false;
+			}
+
+			// Advances on the in-game time layer, so the fade stops while that layer is paused.
+			timer += TimeLayers.InGame.deltaTime;
+		}
+	}
+
+	// When button clicked 
+	public void Hit(Block block) {
+		// Only presses matching the current block play the hit animation; this throws before any
+		// block has been prepared.
+		if (block.id == currentBlock.id) {
+			if (animator != null) {
+				// if already hit
+				if (animator.GetAnimatorTransitionInfo(0).IsName("Hit")) {
+					// update colour to next
+					UpdateColor();
+				}
+
+				animator.SetTrigger("Hit");
+			}
+		}
+	}
+}

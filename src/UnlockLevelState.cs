@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// When the animation state exits, unlocks the UI_Level on the same object.
+/// </summary>
+public class UnlockLevelState : StateMachineBehaviour
+{
+	public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+	{
+		UI_Level component = animator.GetComponent<UI_Level>();
+		if (component == null)
+		{
+			return;
+		}
+		component.Unlock();
+	}
+}
