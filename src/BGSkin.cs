@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class BGSkin : Skin
+{
+    public Sprite bg;
+
+    protected override void Equip(Skins skins)
+    {
+        skins.CurrentBGSkin = this;
+    }
+}

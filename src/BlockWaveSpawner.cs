@@ -1,0 +1,216 @@
+using UnityEngine;
+
+/// <summary>
+/// Plays waves in order: the BlockWave children of this object, or else those of the in-game level.
+/// Preparing a wave spawns its blocks (as the wave's children) onto the track, waiting above the
+/// track's start; dropping it lets them fall, keeping at most MAX_DROPPED_BLOCKS of them down at
+/// once. The wave is cleared when the track is empty; clearing the last one completes
+/// Objective_ClearAllBlockWaves.
+/// </summary>
+public class BlockWaveSpawner : MonoBehaviour
+{
+    public static int MAX_DROPPED_BLOCKS = 8;
+
+    /// <summary>
+    /// Set before disabling the spawner to resume at the same wave when it is enabled again;
+    /// otherwise enabling starts over at the first wave.
+    /// </summary>
+    public bool rememberLastIndex = false;
+
+    private BlockWave[] waves;
+    private BlockWave current;
+    private int index = 0;
+    private bool waveCleared = false;
+    private bool trackIsEmpty = true;
+    private bool dropped = false;
+
+    public BlockWave Current { get { return current; } }
+
+    /// <summary>
+    /// Zero-based index of the current wave.
+    /// </summary>
+    public int Index { get { return index; } }
+
+    /// <summary>
+    /// True until a wave is prepared and again once all its blocks are off the track.
+    /// </summary>
+    public bool TrackIsEmpty { get { return trackIsEmpty; } }
+
+    private void OnEnable()
+    {
+        if (!rememberLastIndex)
+        {
+            index = 0;
+            waveCleared = false;
+        }
+    }
+
+    /// <summary>
+    /// The current wave's blocks go with the spawner, so a wave prepared later starts afresh.
+    /// </summary>
+    private void OnDisable()
+    {
+        trackIsEmpty = true;
+        dropped = false;
+
+        if (current == null)
+        {
+            return;
+        }
+
+        foreach (Block block in current.GetComponentsInChildren<Block>())
+        {
+            Destroy(block.gameObject);
+        }
+    }
+
+    private void Update()
+    {
+        // Tops the dropped blocks up as broken ones leave.
+        if (dropped)
+        {
+            DropBlocks();
+        }
+    }
+
+    /// <summary>
+    /// Spawns the current wave (the next one once the last was cleared) onto the track and fills
+    /// its timer.
+    /// </summary>
+    public void PrepareNewWave()
+    {
+        waves = GetComponentsInChildren<BlockWave>();
+        if (waves.Length == 0)
+        {
+            waves = FindObjectOfType<Levels>().InGameLevel.GetComponentsInChildren<BlockWave>();
+        }
+        if (waveCleared)
+        {
+            index++;
+            waveCleared = false;
+        }
+
+        current = waves[index];
+        Track track = FindObjectOfType<Track>();
+
+        for (int i = 0; i < current.blocks.Count; i++)
+        {
+            Block block = Instantiate(current.blocks[i], current.transform);
+            block.gameObject.SetActive(true);
+            block.OnSpawn(track, i + 1);
+        }
+        current.RefreshBlockPositions();
+
+        trackIsEmpty = false;
+        dropped = false;
+
+        BlockWaveTimer timer = current.GetComponent<BlockWaveTimer>();
+        if (timer != null)
+        {
+            timer.enabled = true;
+            timer.GetTime();
+
+            UI_Timer uiTimer = FindObjectOfType<UI_Timer>();
+            if (uiTimer != null)
+            {
+                uiTimer.OnNewTimer(timer, false);
+            }
+        }
+
+        UI_BlockCounter blockCounter = FindObjectOfType<UI_BlockCounter>();
+        if (blockCounter != null)
+        {
+            blockCounter.OnNewBlocks(current);
+        }
+
+        UI_BlockButtons blockButtons = FindObjectOfType<UI_BlockButtons>();
+        if (blockButtons != null)
+        {
+            blockButtons.OnNewBlockWave(current);
+        }
+
+        BlockDetector detector = FindObjectOfType<BlockDetector>();
+        if (detector != null)
+        {
+            detector.OnNewWave();
+        }
+    }
+
+    public void DropNewWave()
+    {
+        dropped = true;
+        DropBlocks();
+    }
+
+    /// <summary>
+    /// The wave's blocks have reached the detector: its timer runs and the buttons are live.
+    /// </summary>
+    public void StartNewWave()
+    {
+        BlockWaveTimer timer = current.GetComponent<BlockWaveTimer>();
+        if (timer != null)
+        {
+            timer.TimerStarted = true;
+        }
+
+        UI_BlockButtons blockButtons = FindObjectOfType<UI_BlockButtons>();
+        if (blockButtons != null)
+        {
+            blockButtons.OnWaveStart();
+        }
+    }
+
+    /// <summary>
+    /// Called by the Track when its last block leaves: the prepared wave is cleared.
+    /// </summary>
+    public void OnTrackEmpty()
+    {
+        if (trackIsEmpty)
+        {
+            return;
+        }
+
+        trackIsEmpty = true;
+        dropped = false;
+        waveCleared = true;
+
+        BlockWaveTimer timer = current.GetComponent<BlockWaveTimer>();
+        if (timer != null)
+        {
+            timer.StopTimer();
+        }
+
+        if (index == waves.Length - 1)
+        {
+            Objective_ClearAllBlockWaves objective = FindObjectOfType<Objective_ClearAllBlockWaves>();
+            if (objective != null)
+            {
+                objective.OnAllCleared();
+            }
+        }
+    }
+
+    /// <summary>
+    /// Lines the waiting blocks up, then drops the lowest of them until MAX_DROPPED_BLOCKS blocks
+    /// that are not breaking are down.
+    /// </summary>
+    private void DropBlocks()
+    {
+        current.RefreshBlockPositions();
+
+        int down = 0;
+        foreach (Block block in current.GetComponentsInChildren<Block>())
+        {
+            if (block.IsDisappearing)
+            {
+                continue;
+            }
+
+            if (down < MAX_DROPPED_BLOCKS && !block.Dropped)
+            {
+                block.Dropped = true;
+            }
+            down++;
+        }
+    }
+}

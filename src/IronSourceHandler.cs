@@ -1,0 +1,190 @@
+using UnityEngine;
+
+/// <summary>
+/// Joins the IronSource SDK to the game: banners for BannerAd components, interstitials and
+/// rewarded videos. Ad outcomes go to Game (OnVideoWatched, OnInterstitialWatched) and to the Ad
+/// components that log them to analytics. Placement keys are resolved through the split test
+/// handler, falling back to the Ad component's default placement name.
+/// </summary>
+public class IronSourceHandler : MonoBehaviour
+{
+    public string appKey;
+    public Ad rewardedVideoAd;
+    public Interstitial interstitialAd;
+
+    private bool videoRewarded = false;
+
+    public bool RewardedVideoAvailable { get { return IronSource.Agent.isRewardedVideoAvailable(); } }
+    public bool InterstitialReady { get { return IronSource.Agent.isInterstitialReady(); } }
+
+    private void Awake()
+    {
+        IronSource.Agent.init(appKey);
+
+        IronSourceEvents.onRewardedVideoAdOpenedEvent += RewardedVideoAdOpenedEvent;
+        IronSourceEvents.onRewardedVideoAdRewardedEvent += RewardedVideoAdRewardedEvent;
+        IronSourceEvents.onRewardedVideoAdClickedEvent += RewardedVideoAdClickedEvent;
+        IronSourceEvents.onRewardedVideoAdClosedEvent += RewardedVideoAdClosedEvent;
+        IronSourceEvents.onInterstitialAdShowSucceededEvent += InterstitialAdShowSucceededEvent;
+        IronSourceEvents.onInterstitialAdClickedEvent += InterstitialAdClickedEvent;
+        IronSourceEvents.onInterstitialAdClosedEvent += InterstitialAdClosedEvent;
+    }
+
+    private void OnDestroy()
+    {
+        IronSourceEvents.onRewardedVideoAdOpenedEvent -= RewardedVideoAdOpenedEvent;
+        IronSourceEvents.onRewardedVideoAdRewardedEvent -= RewardedVideoAdRewardedEvent;
+        IronSourceEvents.onRewardedVideoAdClickedEvent -= RewardedVideoAdClickedEvent;
+        IronSourceEvents.onRewardedVideoAdClosedEvent -= RewardedVideoAdClosedEvent;
+        IronSourceEvents.onInterstitialAdShowSucceededEvent -= InterstitialAdShowSucceededEvent;
+        IronSourceEvents.onInterstitialAdClickedEvent -= InterstitialAdClickedEvent;
+        IronSourceEvents.onInterstitialAdClosedEvent -= InterstitialAdClosedEvent;
+    }
+
+    /// <summary>
+    /// The remote config value for the key once the split test is resolved; an empty value or key
+    /// gives the default placement name.
+    /// </summary>
+    private string ResolvePlacement(string placementKey, string defaultPlacementName)
+    {
+        SplitTestHandler splitTestHandler = FindObjectOfType<SplitTestHandler>();
+        if (splitTestHandler != null && splitTestHandler.IsResolved && placementKey.Length > 0)
+        {
+            string placement = splitTestHandler.GetStringValue(placementKey);
+            if (placement.Length > 0)
+            {
+                return placement;
+            }
+        }
+
+        return defaultPlacementName;
+    }
+
+    public void LoadBannerAd(BannerAd banner)
+    {
+        banner.resolvedPlacement = ResolvePlacement(banner.placementKey, banner.defaultPlacementName);
+        IronSource.Agent.loadBanner(IronSourceBannerSize.BANNER, banner.position, banner.resolvedPlacement);
+    }
+
+    public void SetBannerAdVisibility(BannerAd banner, bool visible)
+    {
+        // The SDK keeps a single banner, so the last call wins whichever component made it.
+        if (visible)
+        {
+            IronSource.Agent.displayBanner();
+        }
+        else
+        {
+            IronSource.Agent.hideBanner();
+        }
+    }
+
+    public void LoadInterstitial()
+    {
+        IronSource.Agent.loadInterstitial();
+    }
+
+    public void ShowInterstitial(string placementKey)
+    {
+        string placement = placementKey;
+        if (interstitialAd != null)
+        {
+            interstitialAd.resolvedPlacement = ResolvePlacement(placementKey, interstitialAd.defaultPlacementName);
+            placement = interstitialAd.resolvedPlacement;
+        }
+
+        IronSource.Agent.showInterstitial(placement);
+    }
+
+    public void Watch(string placementKey)
+    {
+        string placement = placementKey;
+        if (rewardedVideoAd != null)
+        {
+            rewardedVideoAd.resolvedPlacement = ResolvePlacement(placementKey, rewardedVideoAd.defaultPlacementName);
+            placement = rewardedVideoAd.resolvedPlacement;
+        }
+
+        videoRewarded = false;
+        IronSource.Agent.showRewardedVideo(placement);
+    }
+
+    private void RewardedVideoAdOpenedEvent()
+    {
+        if (rewardedVideoAd != null)
+        {
+            rewardedVideoAd.OnWatch();
+        }
+    }
+
+    private void RewardedVideoAdRewardedEvent(IronSourcePlacement placement)
+    {
+        Debug.Log("Rewarded video watched: " + placement.getPlacementName());
+        videoRewarded = true;
+    }
+
+    private void RewardedVideoAdClickedEvent(IronSourcePlacement placement)
+    {
+        if (rewardedVideoAd != null)
+        {
+            rewardedVideoAd.OnClicked();
+        }
+    }
+
+    /// <summary>
+    /// The reward arrives before the close, so closing without it counts as a failed watch.
+    /// </summary>
+    private void RewardedVideoAdClosedEvent()
+    {
+        bool success = videoRewarded;
+        videoRewarded = false;
+
+        if (rewardedVideoAd != null)
+        {
+            if (success)
+            {
+                rewardedVideoAd.OnWatchSuccess();
+            }
+            else
+            {
+                rewardedVideoAd.OnWatchFail();
+            }
+        }
+
+        Game game = FindObjectOfType<Game>();
+        if (game != null)
+        {
+            game.OnVideoWatched(success);
+        }
+    }
+
+    private void InterstitialAdShowSucceededEvent()
+    {
+        if (interstitialAd != null)
+        {
+            interstitialAd.OnWatch();
+        }
+    }
+
+    private void InterstitialAdClickedEvent()
+    {
+        if (interstitialAd != null)
+        {
+            interstitialAd.OnClicked();
+        }
+    }
+
+    private void InterstitialAdClosedEvent()
+    {
+        if (interstitialAd != null)
+        {
+            interstitialAd.OnWatchSuccess();
+        }
+
+        Game game = FindObjectOfType<Game>();
+        if (game != null)
+        {
+            game.OnInterstitialWatched(true);
+        }
+    }
+}

@@ -1,0 +1,129 @@
+// Stands in for the IronSource ads SDK (global namespace, as the SDK is used). No ad ever loads here: no
+// interstitial is ready and no rewarded video is available, and asking to show one does nothing. Only a test's
+// own call makes an ad available and ends it:
+//   IronSource.Agent.SetRewardedVideoAvailable(bool)  - isRewardedVideoAvailable answers this
+//   IronSource.Agent.SetInterstitialLoaded(bool)      - isInterstitialReady answers this
+//   IronSource.Agent.FinishRewardedVideo(bool rewarded) - ends the showing video: raises onRewardedVideoAdRewardedEvent
+//                                                       (if rewarded), then onRewardedVideoAdClosedEvent; no longer available
+//   IronSource.Agent.FinishInterstitial()             - ends the showing interstitial: raises onInterstitialAdClosedEvent; no longer ready
+//   IronSource.Agent.ClickAd()                        - raises the clicked event of the ad showing
+// Showing an available ad raises its opened / show-succeeded event at once. The agent records what it was
+// asked: AppKey, BannerLoads, BannerPlacement, BannerPosition, BannerShown, InterstitialLoads,
+// RewardedVideoPlacement / InterstitialPlacement (last shown), RewardedVideoShowing / InterstitialShowing.
+using System;
+
+public enum IronSourceBannerPosition { TOP, BOTTOM }
+
+public class IronSourceBannerSize
+{
+    public static readonly IronSourceBannerSize BANNER = new IronSourceBannerSize();
+}
+
+public class IronSourcePlacement
+{
+    readonly string placementName;
+
+    public IronSourcePlacement(string placementName) { this.placementName = placementName; }
+
+    public string getPlacementName() { return placementName; }
+}
+
+public static class IronSourceEvents
+{
+    public static Action onRewardedVideoAdOpenedEvent;
+    public static Action onRewardedVideoAdClosedEvent;
+    public static Action<IronSourcePlacement> onRewardedVideoAdRewardedEvent;
+    public static Action<IronSourcePlacement> onRewardedVideoAdClickedEvent;
+    public static Action onInterstitialAdShowSucceededEvent;
+    public static Action onInterstitialAdClosedEvent;
+    public static Action onInterstitialAdClickedEvent;
+}
+
+public class IronSource
+{
+    public static IronSource Agent { get; } = new IronSource();
+
+    public string AppKey;
+    public int BannerLoads;
+    public string BannerPlacement;
+    public IronSourceBannerPosition BannerPosition;
+    public bool BannerShown;
+    public int InterstitialLoads;
+    public string RewardedVideoPlacement;
+    public string InterstitialPlacement;
+    public bool RewardedVideoShowing;
+    public bool InterstitialShowing;
+
+    bool videoAvailable;
+    bool interstitialReady;
+
+    public void init(string appKey) { AppKey = appKey; }
+
+    public void loadBanner(IronSourceBannerSize size, IronSourceBannerPosition position, string placementName)
+    {
+        BannerLoads++;
+        BannerPosition = position;
+        BannerPlacement = placementName;
+    }
+
+    public void displayBanner() { BannerShown = true; }
+
+    public void hideBanner() { BannerShown = false; }
+
+    public void loadInterstitial() { InterstitialLoads++; }
+
+    public bool isInterstitialReady() { return interstitialReady; }
+
+    public void showInterstitial(string placementName)
+    {
+        if (!interstitialReady)
+            return;
+        InterstitialPlacement = placementName;
+        InterstitialShowing = true;
+        if (IronSourceEvents.onInterstitialAdShowSucceededEvent != null) IronSourceEvents.onInterstitialAdShowSucceededEvent();
+    }
+
+    public bool isRewardedVideoAvailable() { return videoAvailable; }
+
+    public void showRewardedVideo(string placementName)
+    {
+        if (!videoAvailable)
+            return;
+        RewardedVideoPlacement = placementName;
+        RewardedVideoShowing = true;
+        if (IronSourceEvents.onRewardedVideoAdOpenedEvent != null) IronSourceEvents.onRewardedVideoAdOpenedEvent();
+    }
+
+    // Test-only calls (see the top of the file).
+    public void SetRewardedVideoAvailable(bool available) { videoAvailable = available; }
+
+    public void SetInterstitialLoaded(bool loaded) { interstitialReady = loaded; }
+
+    public void FinishRewardedVideo(bool rewarded)
+    {
+        if (!RewardedVideoShowing)
+            return;
+        RewardedVideoShowing = false;
+        videoAvailable = false;
+        if (rewarded && IronSourceEvents.onRewardedVideoAdRewardedEvent != null)
+            IronSourceEvents.onRewardedVideoAdRewardedEvent(new IronSourcePlacement(RewardedVideoPlacement));
+        if (IronSourceEvents.onRewardedVideoAdClosedEvent != null) IronSourceEvents.onRewardedVideoAdClosedEvent();
+    }
+
+    public void FinishInterstitial()
+    {
+        if (!InterstitialShowing)
+            return;
+        InterstitialShowing = false;
+        interstitialReady = false;
+        if (IronSourceEvents.onInterstitialAdClosedEvent != null) IronSourceEvents.onInterstitialAdClosedEvent();
+    }
+
+    public void ClickAd()
+    {
+        if (RewardedVideoShowing && IronSourceEvents.onRewardedVideoAdClickedEvent != null)
+            IronSourceEvents.onRewardedVideoAdClickedEvent(new IronSourcePlacement(RewardedVideoPlacement));
+        else if (InterstitialShowing && IronSourceEvents.onInterstitialAdClickedEvent != null)
+            IronSourceEvents.onInterstitialAdClickedEvent();
+    }
+}

@@ -1,0 +1,23 @@
+// Stand-in for UnityEngine.Events (UnityEvent) and UnityEngine.EventSystems (UIBehaviour, pointer handlers): plain listener lists.
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+
+    public class UnityEvent
+    {
+        List<UnityAction> listeners = new List<UnityAction>();
+        public void AddListener(UnityAction call) => listeners.Add(call);
+        /// <summary>Calls the listeners present when it starts, in the order added.</summary>
+        public void Invoke() { foreach (var call in listeners.ToArray()) call(); }
+    }
+}
+
+namespace UnityEngine.EventSystems
+{
+    public class UIBehaviour : MonoBehaviour { }
+    public interface IEventSystemHandler { }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+    public class PointerEventData { }
+}

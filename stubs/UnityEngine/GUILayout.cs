@@ -1,0 +1,25 @@
+// Stand-in for UnityEngine.GUILayout (immediate-mode GUI): draws nothing; Button and TextField answer what the host clicked or typed.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public sealed class GUILayoutOption { }
+
+    public static class GUILayout
+    {
+        static readonly List<string> clicks = new List<string>();
+        static readonly Dictionary<string, string> typed = new Dictionary<string, string>();
+        static string lastLabel;
+
+        /// <summary>Host side: the next Button(label) returns true, once.</summary>
+        public static void Click(string label) => clicks.Add(label);
+        /// <summary>Host side: the next TextField drawn after Label(label) returns text, once.</summary>
+        public static void Type(string label, string text) => typed[label] = text;
+
+        public static bool Button(string text, params GUILayoutOption[] options) => clicks.Remove(text);
+        public static void Label(string text, params GUILayoutOption[] options) => lastLabel = text;
+        public static string TextField(string text, params GUILayoutOption[] options) =>
+            lastLabel != null && typed.Remove(lastLabel, out var t) ? t : text;
+        public static void Space(float pixels) { }
+    }
+}
