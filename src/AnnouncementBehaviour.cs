@@ -21,6 +21,7 @@ public class AnnouncementBehaviour : StateMachineBehaviour
 		{
 			return;
 		}
+		this.activeAnnouncement = UnityEngine.Object.Instantiate(announcer.announcement);
 		Animator component = this.activeAnnouncement.GetComponent<Animator>();
 		this.activeAnnouncement.transform.SetParent(animator.transform);
 		component.SetTrigger("OnAnnounce");

@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// Marks a scene that shows announcements; AnnouncementBehaviour does nothing without one.
+/// Holds the announcement that AnnouncementBehaviour shows; it does nothing without one.
 /// </summary>
 public class Announcer : MonoBehaviour
 {
+    public UI_Announcement announcement;
 }

@@ -37,9 +37,8 @@ public class DefaultConfig
         parameters.Add("sceneLoadingHandler", "{\"data\":[{\"version\":1,\"data\":{\"scenes\":[{\"sceneConfig\":\"levelScene\",\"address\":\"Assets/Scenes/LevelsSingleWave.unity\"},{\"sceneConfig\":\"uiScene\",\"address\":\"Assets/Scenes/InGameUI_v3.unity\"}]}}]}");
 
         // Impact Effect AB test
-        parameters.Add("impactEffectHandler", "{\"data\":{\"impactEffect\":\"projectile\"}}");
-        // These two handlers hold a single "data" object, not a versioned list.
-        parameters.Add("smashEffectHandler", "{\"data\":{\"smashEffect\":\"explosion\"}}");
+        parameters.Add("impactEffectHandler", "{\"data\":[{\"version\":1,\"data\":{\"impactEffect\":\"projectile\"}}]}");
+        parameters.Add("smashEffectHandler", "{\"data\":[{\"version\":1,\"data\":{\"smashEffect\":\"explosion\"}}]}");
 
         // Analytics ab test
         parameters.Add("analyticsHandler", "{\"data\":[{\"version\": 1,\"data\": {\"analytics\":[{\"event\":\"TEST_EVENT_1\"},{\"event\": \"TEST_EVENT_2\"}]}}]}");

@@ -120,16 +120,16 @@ public class RemoteConfigManager : MonoBehaviour
                 // active values.
                 FirebaseRemoteConfig.ActivateFetched();
                 HasFetchedValues = true;
-                Debug.LogFormat("Fetch Completed.", info.FetchTime.ToString("dd/MM/yyyy hh:mm:ss tt zzz"));
+                Debug.LogFormat("Fetch Completed. {0}", info.FetchTime.ToString("dd/MM/yyyy hh:mm:ss tt zzz"));
                 break;
             case LastFetchStatus.Failure:
                 switch (info.LastFetchFailureReason)
                 {
                     case FetchFailureReason.Error:
-                        error = "Invalid fetch error";
+                        error = "Unknown fetch error";
                         break;
                     case FetchFailureReason.Invalid:
-                        error = "Unknown fetch error";
+                        error = "Invalid fetch error";
                         break;
                     case FetchFailureReason.Throttled:
                         error = "Fetch throttled until " + info.ThrottledEndTime;

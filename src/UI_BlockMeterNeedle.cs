@@ -73,7 +73,7 @@ public class UI_BlockMeterNeedle : MonoBehaviour
 		if (angle == maxRotation && playerIsIdle == false)
 		{
             float a = angle + Random.Range(-3, 0);
-            needle.eulerAngles = new Vector3(needle.rotation.x, needle.rotation.x, -a);
+            needle.eulerAngles = new Vector3(needle.rotation.x, needle.rotation.y, -a);
 		}
 	}
 

@@ -2,6 +2,9 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Threading;
+using System.Threading.Tasks;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -14,7 +17,23 @@ namespace UnityEngine
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
-        public static void Tick(float deltaTime)
+        static readonly MainThread main = new MainThread();
+
+        // Runs host code on the main thread's scheduler: task continuations queued there (ContinueWith without a
+        // scheduler, await) run at the start and end of each Run / Tick, as Unity runs them on the main thread.
+        public static void Run(Action action)
+        {
+            main.thread = Thread.CurrentThread;
+            main.Drain();
+            var task = new Task(action);
+            task.RunSynchronously(main);
+            main.Drain();
+            if (task.IsFaulted) ExceptionDispatchInfo.Capture(task.Exception.InnerException).Throw();
+        }
+
+        public static void Tick(float deltaTime) => Run(() => Frame(deltaTime));
+
+        static void Frame(float deltaTime)
         {
             Time.unscaledDeltaTime = deltaTime;
             Time.deltaTime = deltaTime * Time.timeScale;
@@ -53,6 +72,7 @@ namespace UnityEngine
 
         public static void Reset()
         {
+            main.Clear();
             destroys.Clear(); invokes.Clear(); coroutines.Clear();
             for (int pass = 0; pass < 3 && objects.Count > 0; pass++)
                 foreach (var go in objects.ToArray()) if (go.transform.parent == null) go.Kill();
@@ -105,6 +125,28 @@ namespace UnityEngine
             {
                 Console.Error.WriteLine("Exception in " + type.Name + "." + name + ": " + e.InnerException);
                 return null;
+            }
+        }
+    }
+
+    sealed class MainThread : TaskScheduler
+    {
+        readonly List<Task> queue = new List<Task>();
+        internal Thread thread;
+
+        protected override void QueueTask(Task task) { lock (queue) queue.Add(task); }
+        protected override bool TryExecuteTaskInline(Task task, bool wasQueued) => Thread.CurrentThread == thread && TryExecuteTask(task);
+        protected override IEnumerable<Task> GetScheduledTasks() { lock (queue) return queue.ToArray(); }
+        internal void Clear() { lock (queue) queue.Clear(); }
+
+        internal void Drain()
+        {
+            while (true)
+            {
+                Task[] ready;
+                lock (queue) { ready = queue.ToArray(); queue.Clear(); }
+                if (ready.Length == 0) return;
+                foreach (var t in ready) TryExecuteTask(t);
             }
         }
     }
