@@ -13,6 +13,7 @@ public class IronSourceHandler : MonoBehaviour
     public Interstitial interstitialAd;
 
     private bool videoRewarded = false;
+    private BannerAd banner;
 
     public bool RewardedVideoAvailable { get { return IronSource.Agent.isRewardedVideoAvailable(); } }
     public bool InterstitialReady { get { return IronSource.Agent.isInterstitialReady(); } }
@@ -28,6 +29,10 @@ public class IronSourceHandler : MonoBehaviour
         IronSourceEvents.onInterstitialAdShowSucceededEvent += InterstitialAdShowSucceededEvent;
         IronSourceEvents.onInterstitialAdClickedEvent += InterstitialAdClickedEvent;
         IronSourceEvents.onInterstitialAdClosedEvent += InterstitialAdClosedEvent;
+        IronSourceEvents.onInterstitialAdShowFailedEvent += InterstitialAdShowFailedEvent;
+        IronSourceEvents.onBannerAdLoadedEvent += BannerAdLoadedEvent;
+        IronSourceEvents.onBannerAdLoadFailedEvent += BannerAdLoadFailedEvent;
+        IronSourceEvents.onBannerAdClickedEvent += BannerAdClickedEvent;
     }
 
     private void OnDestroy()
@@ -39,6 +44,10 @@ public class IronSourceHandler : MonoBehaviour
         IronSourceEvents.onInterstitialAdShowSucceededEvent -= InterstitialAdShowSucceededEvent;
         IronSourceEvents.onInterstitialAdClickedEvent -= InterstitialAdClickedEvent;
         IronSourceEvents.onInterstitialAdClosedEvent -= InterstitialAdClosedEvent;
+        IronSourceEvents.onInterstitialAdShowFailedEvent -= InterstitialAdShowFailedEvent;
+        IronSourceEvents.onBannerAdLoadedEvent -= BannerAdLoadedEvent;
+        IronSourceEvents.onBannerAdLoadFailedEvent -= BannerAdLoadFailedEvent;
+        IronSourceEvents.onBannerAdClickedEvent -= BannerAdClickedEvent;
     }
 
     /// <summary>
@@ -62,6 +71,7 @@ public class IronSourceHandler : MonoBehaviour
 
     public void LoadBannerAd(BannerAd banner)
     {
+        this.banner = banner;
         banner.resolvedPlacement = ResolvePlacement(banner.placementKey, banner.defaultPlacementName);
         IronSource.Agent.loadBanner(IronSourceBannerSize.BANNER, banner.position, banner.resolvedPlacement);
     }
@@ -185,6 +195,50 @@ public class IronSourceHandler : MonoBehaviour
         if (game != null)
         {
             game.OnInterstitialWatched(true);
+        }
+    }
+
+    /// <summary>
+    /// A failed show still ends the interstitial, so whoever waits on it goes on.
+    /// </summary>
+    private void InterstitialAdShowFailedEvent(IronSourceError error)
+    {
+        Debug.Log("Interstitial failed to show: " + error.getDescription());
+        if (interstitialAd != null)
+        {
+            interstitialAd.OnWatchFail();
+        }
+
+        Game game = FindObjectOfType<Game>();
+        if (game != null)
+        {
+            game.OnInterstitialWatched(false);
+        }
+    }
+
+    // The banner shows once loaded, so the load is its impression.
+    private void BannerAdLoadedEvent()
+    {
+        if (banner != null)
+        {
+            banner.OnWatch();
+        }
+    }
+
+    private void BannerAdLoadFailedEvent(IronSourceError error)
+    {
+        Debug.Log("Banner failed to load: " + error.getDescription());
+        if (banner != null)
+        {
+            banner.OnWatchFail();
+        }
+    }
+
+    private void BannerAdClickedEvent()
+    {
+        if (banner != null)
+        {
+            banner.OnClicked();
         }
     }
 }

@@ -25,6 +25,8 @@ public abstract class GameTest : IDisposable
         Environment.SetEnvironmentVariable("FIREBASE_REMOTE_CONFIG_FILE", null);
         Application.persistentDataPath = dataDir;
         Engine.Reset();
+        IronSource.Reset();
+        Firebase.RemoteConfig.FirebaseRemoteConfig.Reset();
         Console.SetError(errors);
     }
 

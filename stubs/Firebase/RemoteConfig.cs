@@ -3,7 +3,8 @@
 // key -> value; a value that is not a string is kept as its JSON text): Info.LastFetchStatus = Success, a completed
 // task. With no such file the fetch fails: LastFetchStatus = Failure, LastFetchFailureReason = Error, a faulted
 // task. The cache age is not applied: each fetch reads the file. ActivateFetched makes the fetched values
-// override the defaults in GetValue. Continuations: see Firebase.Database (thread pool).
+// override the defaults in GetValue. Continuations: see Firebase.Database (thread pool). Reset() (host, between
+// tests) forgets defaults, fetched and activated values.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -47,6 +48,15 @@ namespace Firebase.RemoteConfig
 
         public static ConfigSettings Settings { get; set; } = new ConfigSettings();
         public static ConfigInfo Info { get; private set; } = new ConfigInfo();
+
+        public static void Reset()
+        {
+            defaults = new Dictionary<string, string>();
+            fetched = null;
+            active = new Dictionary<string, string>();
+            Settings = new ConfigSettings();
+            Info = new ConfigInfo();
+        }
 
         public static void SetDefaults(IDictionary<string, object> defaults)
         {

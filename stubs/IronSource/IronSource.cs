@@ -3,11 +3,14 @@
 // own call makes an ad available and ends it:
 //   IronSource.Agent.SetRewardedVideoAvailable(bool)  - isRewardedVideoAvailable answers this
 //   IronSource.Agent.SetInterstitialLoaded(bool)      - isInterstitialReady answers this
+//   IronSource.Agent.SetBannerAvailable(bool)         - loadBanner answers onBannerAdLoadedEvent (else onBannerAdLoadFailedEvent)
 //   IronSource.Agent.FinishRewardedVideo(bool rewarded) - ends the showing video: raises onRewardedVideoAdRewardedEvent
 //                                                       (if rewarded), then onRewardedVideoAdClosedEvent; no longer available
 //   IronSource.Agent.FinishInterstitial()             - ends the showing interstitial: raises onInterstitialAdClosedEvent; no longer ready
 //   IronSource.Agent.ClickAd()                        - raises the clicked event of the ad showing
-// Showing an available ad raises its opened / show-succeeded event at once. The agent records what it was
+//   IronSource.Reset()                                - a fresh agent (nothing available, nothing recorded), between tests
+// Showing an available ad raises its opened / show-succeeded event at once; showing an interstitial that is not
+// ready raises onInterstitialAdShowFailedEvent. The agent records what it was
 // asked: AppKey, BannerLoads, BannerPlacement, BannerPosition, BannerShown, InterstitialLoads,
 // RewardedVideoPlacement / InterstitialPlacement (last shown), RewardedVideoShowing / InterstitialShowing.
 using System;
@@ -28,6 +31,15 @@ public class IronSourcePlacement
     public string getPlacementName() { return placementName; }
 }
 
+public class IronSourceError
+{
+    readonly string description;
+
+    public IronSourceError(string description) { this.description = description; }
+
+    public string getDescription() { return description; }
+}
+
 public static class IronSourceEvents
 {
     public static Action onRewardedVideoAdOpenedEvent;
@@ -37,11 +49,17 @@ public static class IronSourceEvents
     public static Action onInterstitialAdShowSucceededEvent;
     public static Action onInterstitialAdClosedEvent;
     public static Action onInterstitialAdClickedEvent;
+    public static Action<IronSourceError> onInterstitialAdShowFailedEvent;
+    public static Action onBannerAdLoadedEvent;
+    public static Action<IronSourceError> onBannerAdLoadFailedEvent;
+    public static Action onBannerAdClickedEvent;
 }
 
 public class IronSource
 {
-    public static IronSource Agent { get; } = new IronSource();
+    public static IronSource Agent { get; private set; } = new IronSource();
+
+    public static void Reset() { Agent = new IronSource(); }
 
     public string AppKey;
     public int BannerLoads;
@@ -56,6 +74,7 @@ public class IronSource
 
     bool videoAvailable;
     bool interstitialReady;
+    bool bannerAvailable;
 
     public void init(string appKey) { AppKey = appKey; }
 
@@ -64,6 +83,9 @@ public class IronSource
         BannerLoads++;
         BannerPosition = position;
         BannerPlacement = placementName;
+        if (bannerAvailable && IronSourceEvents.onBannerAdLoadedEvent != null) IronSourceEvents.onBannerAdLoadedEvent();
+        else if (!bannerAvailable && IronSourceEvents.onBannerAdLoadFailedEvent != null)
+            IronSourceEvents.onBannerAdLoadFailedEvent(new IronSourceError("No banner to load here"));
     }
 
     public void displayBanner() { BannerShown = true; }
@@ -77,7 +99,11 @@ public class IronSource
     public void showInterstitial(string placementName)
     {
         if (!interstitialReady)
+        {
+            if (IronSourceEvents.onInterstitialAdShowFailedEvent != null)
+                IronSourceEvents.onInterstitialAdShowFailedEvent(new IronSourceError("No interstitial ready"));
             return;
+        }
         InterstitialPlacement = placementName;
         InterstitialShowing = true;
         if (IronSourceEvents.onInterstitialAdShowSucceededEvent != null) IronSourceEvents.onInterstitialAdShowSucceededEvent();
@@ -98,6 +124,8 @@ public class IronSource
     public void SetRewardedVideoAvailable(bool available) { videoAvailable = available; }
 
     public void SetInterstitialLoaded(bool loaded) { interstitialReady = loaded; }
+
+    public void SetBannerAvailable(bool available) { bannerAvailable = available; }
 
     public void FinishRewardedVideo(bool rewarded)
     {
@@ -125,5 +153,7 @@ public class IronSource
             IronSourceEvents.onRewardedVideoAdClickedEvent(new IronSourcePlacement(RewardedVideoPlacement));
         else if (InterstitialShowing && IronSourceEvents.onInterstitialAdClickedEvent != null)
             IronSourceEvents.onInterstitialAdClickedEvent();
+        else if (!RewardedVideoShowing && !InterstitialShowing && BannerShown && IronSourceEvents.onBannerAdClickedEvent != null)
+            IronSourceEvents.onBannerAdClickedEvent();
     }
 }

@@ -62,12 +62,18 @@ namespace UnityEngine
 
             Physics2D.Step();
 
+            DueDestroys();
+            SceneManager.EndFrame();
+            // Destroys asked for while the old scene unloaded take effect with it.
+            DueDestroys();
+            Input.EndFrame();
+        }
+
+        static void DueDestroys()
+        {
             var dueDestroys = destroys.FindAll(d => d.due <= Time.time);
             destroys.RemoveAll(d => d.due <= Time.time);
             foreach (var d in dueDestroys) DestroyNow(d.obj);
-
-            SceneManager.EndFrame();
-            Input.EndFrame();
         }
 
         public static void Reset()

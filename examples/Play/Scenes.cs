@@ -1,0 +1,551 @@
+using System;
+using System.Collections.Generic;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.Purchasing;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// The game's scenes as the host builds them (Unity's part: scene files and prefabs), from the project's own
+/// classes. StartUp holds what lives across scenes (levels, economy, services), MainMenu the menu, Level the
+/// level in play (Levels.InGameLevel). Prefabs are templates under an inactive holder; art is blank
+/// placeholders. A scene's objects are all in place before any Awake, as when Unity loads a scene.
+/// </summary>
+public static class Scenes
+{
+    public const float Frame = 1f / 30f;
+    public static readonly string[] Colours = { "red", "blue", "green", "yellow" };
+
+    /// <summary>
+    /// A level of the sample game: its pack, its waves (r, b, g, y per block, bottom first, '|' between waves),
+    /// the seconds on the clock of a timed level (scored by blocks broken) and its rules.
+    /// </summary>
+    public class LevelSpec
+    {
+        public string name, waves;
+        public int pack;
+        public float time;
+        public bool wrongColour = true, meter;
+    }
+
+    public static readonly LevelSpec[] Specs =
+    {
+        new LevelSpec { name = "Level 1", pack = 1, waves = "rbg|yrbr" },
+        new LevelSpec { name = "Level 2", pack = 1, waves = "gyb|rgyb", wrongColour = false, meter = true },
+        new LevelSpec { name = "Level 3", pack = 1, waves = "rbgyrbgy", time = 20f },
+        new LevelSpec { name = "Level 4", pack = 2, waves = "byr|grby" },
+        new LevelSpec { name = "Level 5", pack = 2, waves = "ygbryg", time = 15f },
+    };
+    /// <summary>Total stars each pack needs.</summary>
+    public static readonly int[] PackStars = { 0, 3 };
+
+    /// <summary>The coin currency asset, made with StartUp.</summary>
+    public static Currency Coin;
+    public static readonly Dictionary<string, Block> BlockPrefabs = new Dictionary<string, Block>();
+    const string Menu = "Assets/Scenes/MainMenu.unity";
+
+    public static void Register()
+    {
+        SceneManager.RegisterBuilder("StartUp", StartUp);
+        SceneManager.RegisterBuilder("MainMenu", MainMenu);
+        SceneManager.RegisterBuilder("Level", Level);
+    }
+
+    /// <summary>Registers the scenes, loads StartUp, lets it start (progress read back, remote config synced), then the main menu.</summary>
+    public static void Boot()
+    {
+        Register();
+        Engine.Run(() => SceneManager.LoadSceneNow("StartUp"));
+        Engine.Tick(Frame);
+        Engine.Run(() => SceneManager.LoadSceneNow("MainMenu"));
+        Engine.Tick(Frame);
+    }
+
+    public static void Wait(float seconds)
+    {
+        for (float t = Frame / 2f; t < seconds; t += Frame) Engine.Tick(Frame);
+    }
+
+    /// <summary>Runs frames until done() or the time is up; returns done().</summary>
+    public static bool WaitFor(Func<bool> done, float seconds)
+    {
+        for (float t = 0f; t < seconds && !done(); t += Frame) Engine.Tick(Frame);
+        return done();
+    }
+
+    /// <summary>
+    /// Taps level n in the main menu's list: UI_Level.OnPlay, then PlayLevelState as the play animation ends, which
+    /// starts the level (the level scene loads after the fade). False when n is not listed or is locked.
+    /// </summary>
+    public static bool Play(int n)
+    {
+        var entry = Array.Find(Object.FindObjectsOfType<UI_Level>(), e => e.level != null && e.level.number == n);
+        var animator = entry != null ? entry.GetComponent<Animator>() : null;
+        if (animator == null || !animator.GetBool("isUnlocked")) return false;
+        Run(() =>
+        {
+            entry.OnPlay();
+            ScriptableObject.CreateInstance<PlayLevelState>().OnStateExit(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
+        });
+        return true;
+    }
+
+    /// <summary>Touches the colour's button in the level (IPointerDownHandler); null when there is none.</summary>
+    public static UI_BlockRemoverPressed Press(string colour)
+    {
+        var bar = Object.FindObjectOfType<UI_BlockButtons>();
+        var button = bar == null ? null : Array.Find(bar.GetComponentsInChildren<UI_BlockRemoverPressed>(), b => b.blockPrefab.id == colour);
+        if (button != null) Run(() => button.OnPointerDown(new PointerEventData()));
+        return button;
+    }
+
+    /// <summary>Runs host code as Unity runs an input or animation event: an exception is logged and play goes on.</summary>
+    public static void Run(Action action)
+    {
+        try { Engine.Run(action); }
+        catch (Exception e) { Console.Error.WriteLine("Exception: " + e); }
+    }
+
+    // ---- building blocks
+
+    static readonly List<GameObject> roots = new List<GameObject>();
+
+    static Transform Root(string name)
+    {
+        var go = new GameObject(name);
+        go.SetActive(false);
+        roots.Add(go);
+        return go.transform;
+    }
+
+    /// <summary>Activates the scene's roots in order (Awake, OnEnable); StartUp's are kept across scenes.</summary>
+    static void Wake(bool keep)
+    {
+        foreach (var go in roots)
+        {
+            if (keep) Object.DontDestroyOnLoad(go);
+            go.SetActive(true);
+        }
+        roots.Clear();
+    }
+
+    static Transform Holder()
+    {
+        var go = new GameObject("Prefabs");
+        go.SetActive(false);
+        return go.transform;
+    }
+
+    static GameObject Go(Transform parent, string name, bool active = true)
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent, false);
+        go.SetActive(active);
+        return go;
+    }
+
+    /// <summary>A new child holding a T (and an Animator when animated).</summary>
+    static T Add<T>(Transform parent, string name, bool animated = false) where T : Component
+    {
+        var go = Go(parent, name);
+        if (animated) go.AddComponent<Animator>();
+        return go.AddComponent<T>();
+    }
+
+    static T With<T>(this Component c) where T : Component => c.gameObject.AddComponent<T>();
+    static T Off<T>(T b) where T : Behaviour { b.enabled = false; return b; }
+    static TextMeshProUGUI Label(Transform parent, string name = "Text") => Add<TextMeshProUGUI>(parent, name);
+    static Image Img(Transform parent, string name = "Image") => Add<Image>(parent, name);
+    static GameObject[] Gos(Transform parent, params string[] names) => Array.ConvertAll(names, n => Go(parent, n));
+    static T Art<T>(string name) where T : Object, new() => new T { name = name };
+
+    // ---- StartUp: kept across scenes
+
+    static void StartUp()
+    {
+        var prefabs = Holder();
+        Object.DontDestroyOnLoad(prefabs.gameObject);
+        Coin = ScriptableObject.CreateInstance<Currency>();
+        Coin.name = "coin";
+        Coin.icon = Art<Sprite>("coin");
+
+        BlockPrefabs.Clear();
+        var trails = new[] { Color.red, Color.blue, Color.green, Color.yellow };
+        for (int i = 0; i < Colours.Length; i++)
+        {
+            var b = Add<Block>(prefabs, "Block " + Colours[i], true);
+            b.transform.localScale = new Vector3(7f, 2f, 1f);
+            b.id = Colours[i]; b.type = "Normal"; b.trailColor = trails[i];
+            b.boxCol = b.With<BoxCollider2D>();
+            b.visual = Go(b.transform, "Visual", false).transform;
+            b.mesh = b.visual.With<MeshRenderer>();
+            b.defaultSmash = Add<BlockSmash>(b.transform, "Smash");
+            BlockPrefabs[b.id] = b;
+        }
+
+        var levels = Root("Levels");
+        levels.With<Levels>();
+        levels.With<TotalStars>();
+        for (int i = 0; i < PackStars.Length; i++) Add<LevelPack>(levels, "Pack " + (i + 1)).starsRequired = PackStars[i];
+        foreach (var spec in Specs)
+        {
+            var level = Add<Level>(levels.GetChild(spec.pack - 1), spec.name);
+            level.gameObject.SetActive(false);
+            level.With<Stars>();
+            level.With<Hearts>();
+            level.With<FirstTime>().currencyReference = Coin;
+            if (spec.time > 0f) level.blocksBrokenScoring = level.With<BlocksBrokenScoring>();
+            var waves = spec.waves.Split('|');
+            for (int w = 0; w < waves.Length; w++)
+            {
+                var wave = Add<BlockWave>(level.transform, "Wave " + (w + 1));
+                foreach (char c in waves[w]) wave.blocks.Add(BlockPrefabs[Array.Find(Colours, x => x[0] == c)]);
+                if (spec.time > 0f) wave.With<BlockWaveTimer>().time = spec.time;
+            }
+        }
+
+        var eco = Root("Economy");
+        eco.With<TotalCurrency>().currencyReference = Coin;
+        var sounds = eco.With<SoundList>();
+        sounds.tapSound = Art<AudioClip>("tap");
+        sounds.tapWrongSound = Art<AudioClip>("tap wrong");
+        var skins = eco.With<Skins>();
+        var shop = Add<Purchaseables>(eco, "Shop").transform;
+        Purchaseable Sell(string name, int cost, string product = null, string price = null)
+        {
+            var p = Add<Purchaseable>(shop, name);
+            var info = p.With<Info>();
+            info.displayName = name; info.icon = Art<Sprite>(name);
+            if (cost > 0) { var o = p.With<Currency_PurchaseOption>(); o.currency = Coin; o.cost = cost; }
+            if (product != null) { p.With<IAP_PurchaseOption>().productId = product; Store.AddProduct(product, price); }
+            return p;
+        }
+        T Thing<T>(Purchaseable p, string name, bool owned = false) where T : Item
+        {
+            var item = Add<T>(p.transform, name);
+            var info = item.With<Info>();
+            info.displayName = name; info.icon = Art<Sprite>(name);
+            item.ownedByDefault = owned;
+            p.items = new List<Item>(p.items) { item }.ToArray();
+            if (item is BlockSkin bs) bs.red = bs.blue = bs.green = bs.yellow = Art<Material>(name);
+            if (item is SoundSkin ss) ss.redSmashSound = ss.blueSmashSound = ss.greenSmashSound = ss.yellowSmashSound = ss.wrongColourSound = Art<AudioClip>(name);
+            if (item is TapButtonSkin ts) ts.tapEffectPrefab = Add<UI_TapEffect>(prefabs, name, true);
+            if (item is BGSkin bg) bg.bg = Art<Sprite>(name);
+            return item;
+        }
+        skins.blockSkin = Thing<BlockSkin>(Sell("Classic Blocks", 0), "Classic", true);
+        var basics = Sell("Basics", 0);
+        skins.bgSkin = Thing<BGSkin>(basics, "Plain", true);
+        skins.soundSkin = Thing<SoundSkin>(basics, "Standard Sounds", true);
+        skins.tapButtonSkin = Thing<TapButtonSkin>(basics, "Basic Taps", true);
+        var neon = Sell("Neon Blocks", 100);
+        var neonSkin = Thing<BlockSkin>(neon, "Generic Neon");
+        var candy = Sell("Candy Blocks", 300);
+        var candySkin = Thing<BlockSkin>(candy, "Candy");
+        var sparkle = Sell("Sparkle Taps", 200);
+        var sparkleSkin = Thing<TapButtonSkin>(sparkle, "Sparkle");
+        var xylo = Sell("Xylo Sounds", 150);
+        var xyloSkin = Thing<SoundSkin>(xylo, "Cash Xylo");
+        Sell("Starter Bundle", 0, "starter_bundle", "$1.99").items = new Item[] { candySkin, sparkleSkin };
+        Thing<NoAds>(Sell("No Ads", 0, "no_ads", "$2.99"), "No Ads");
+
+        var offers = Add<OffersList>(eco, "Offers").transform;
+        void Offer(string level, Purchaseable item, bool free, string type)
+        {
+            var o = Add<Offers>(offers, "Offer " + level);
+            o.level = level; o.item = item; o.freeOffer = free; o.offerType = type;
+        }
+        Offer("Level 1", neon, false, "Free_BlockSkin");
+        Offer("Level 2", sparkle, true, "Free_ButtonEffects");
+        Offer("Level 3", xylo, false, "Free_SoundEffects");
+        Offer("Level 4", candy, false, "Free_BlockSkin");
+        Offer("Level 5", candy, false, "Free_BlockSkin");
+
+        // Daily rewards, loaded from Resources by the remote config's paths.
+        void Reward(string name, int coins, Item item)
+        {
+            var r = Add<RewardItem>(prefabs, name);
+            r.displayName = name; r.detailedName = name.ToUpper(); r.icon = Art<Sprite>(name);
+            r.isCoin = item == null; r.currency = Coin; r.amount = coins; r.item = item;
+            Resources.Register("Rewards/" + name, r.gameObject);
+        }
+        foreach (int n in new[] { 100, 200, 300, 400, 500 }) Reward(n + " Coins", n, null);
+        Reward("Generic Neon", 0, neonSkin);
+        Reward("Cash Xylo", 0, xyloSkin);
+
+        var services = Root("Services");
+        services.With<FirebaseManager>();
+        var config = services.With<RemoteConfigManager>();
+        void Config(RemoteConfigObject c, string parameter) { c.parameter = parameter; config.remoteConfigs.Add(c); }
+        Config(ScriptableObject.CreateInstance<DailyRewardsRemoteConfigObject>(), "dailyRewardsHandler");
+        Config(ScriptableObject.CreateInstance<LoadSceneConfigObject>(), "sceneLoadingHandler");
+        Config(ScriptableObject.CreateInstance<ImpactEffectConfigObject>(), "impactEffectHandler");
+        Config(ScriptableObject.CreateInstance<SmashEffectConfigObject>(), "smashEffectHandler");
+        Config(ScriptableObject.CreateInstance<ReplayUploadConfigObject>(), "replayUploadHandler");
+        services.With<SplitTestHandler>();
+        services.With<AnalyticsWrapper>();
+        services.With<ReplayUploadManager>();
+        services.With<DatabaseManager>();
+        var ads = services.With<IronSourceHandler>();
+        ads.appKey = "blocksmash";
+        ads.rewardedVideoAd = Add<Ad>(services, "Rewarded Video");
+        ads.rewardedVideoAd.defaultPlacementName = "DefaultRewardedVideo";
+        ads.interstitialAd = Add<Interstitial>(services, "Interstitial");
+        ads.interstitialAd.defaultPlacementName = "DefaultInterstitial";
+        Wake(true);
+    }
+
+    static Transform Canvas(string name)
+    {
+        var ui = Root(name);
+        ui.With<Canvas>();
+        ui.With<AudioSource>();
+        Add<UI_Transition>(ui, "Transition", true);
+        var coins = Add<UI_TotalCurrency>(ui, "Coins");
+        coins.currencyReference = Coin; coins.text = Label(coins.transform); coins.icon = Img(coins.transform, "Icon");
+        Root("Background").With<SpriteRenderer>().With<BG>();
+        return ui;
+    }
+
+    // ---- MainMenu
+
+    static void MainMenu()
+    {
+        var prefabs = Holder();
+        var ui = Canvas("Menu");
+        foreach (var pack in Object.FindObjectOfType<Levels>().GetComponentsInChildren<LevelPack>(true))
+        {
+            var p = Add<UI_LevelPack>(ui, pack.name, true);
+            p.levelPack = pack; p.sceneName = Menu;
+        }
+
+        var entry = Add<UI_Level>(prefabs, "Level Entry", true);
+        var t = entry.transform;
+        entry.levelNameText = Add<Text>(t, "Name");
+        entry.levelNumberText = Label(t, "Number");
+        entry.playButton = Add<Button>(t, "Play");
+        entry.uiStars = Add<UI_Stars>(t, "Stars");
+        entry.uiStars.stars = Gos(entry.uiStars.transform, "Star 1", "Star 2", "Star 3");
+        entry.firstTimeBadge = Img(t, "First Time Badge");
+        entry.offerIcon = Img(Go(t, "Offer", false).transform, "Icon");
+        entry.buttonEffectIcon = Go(t, "Button Effect", false);
+        Add<UI_Levels>(ui, "Level List").prefab = entry;
+
+        var current = Add<UI_CurrentLevel>(ui, "Current Level");
+        current.With<TextMeshProUGUI>();
+        var play = Add<Button>(ui, "Play Current");
+        play.onClick.AddListener(current.PlayCurrentLevel);
+        play.With<UI_OnNoMoreLevels>();
+        Label(ui, "All Done").With<UI_OnNoMoreLevels>().invert = true;
+        Add<UI_FirstPlayBonus>(ui, "First Play Bonus", true);
+
+        var all = Object.FindObjectOfType<Purchaseables>().AllPurchaseables;
+        var skins = Add<UI_Skins>(ui, "Skins");
+        skins.purchaseables = Array.FindAll(all, p => p.items.Length > 0 && p.items[0] is BlockSkin && !p.GetComponent<IAP_PurchaseOption>());
+        skins.content = Go(skins.transform, "Content").transform;
+        var skin = skins.entryPrefab = Add<UI_Skin>(prefabs, "Skin Entry");
+        skin.With<Button>();
+        skin.icon = Img(skin.transform, "Icon"); skin.text = Label(skin.transform);
+
+        var bundle = Add<UI_BundlePurchaseable>(ui, "Bundle", true);
+        bundle.purchaseable = Array.Find(all, p => p.name == "Starter Bundle");
+        bundle.bundleName = "starterBundle"; bundle.iapUpsellSceneName = Menu; bundle.priceText = Label(bundle.transform, "Price");
+
+        var offer = Add<UI_OffersMainMenu>(ui, "Offer");
+        offer.levelText = Label(offer.transform, "Level"); offer.icon = Img(offer.transform, "Icon");
+        offer.tapButtonEffect = Go(offer.transform, "Button Effect", false); offer.godRays = Gos(offer.transform, "God Rays");
+
+        var daily = Add<UI_DailyRewards>(ui, "Daily Rewards", true);
+        daily.rewardsContainer = Go(daily.transform, "Days");
+        var day = Add<UI_DailyRewardItem>(prefabs, "Day", true);
+        day.animator = day.GetComponent<Animator>();
+        day.With<Button>();
+        day.With<AudioSource>();
+        day.coinClip = Art<AudioClip>("coins"); day.text = Label(day.transform); day.icon = Img(day.transform, "Icon");
+        Add<ParticleSystem>(day.transform, "Coins");
+        daily.rewardsPrefab = day.gameObject;
+        Wake(false);
+    }
+
+    // ---- Level: the level in play
+
+    static GoodStatDetails Good(GoodStatistic s, int condition, string text, int rank, int bonus) =>
+        new GoodStatDetails { Statistic = s, Condition = condition, FlavourText = text, Rank = rank, Bonus = bonus };
+
+    static void Level()
+    {
+        var level = Object.FindObjectOfType<Levels>().InGameLevel;
+        var spec = Array.Find(Specs, s => s.name == level.name);
+        var prefabs = Holder();
+
+        var play = Root("Play");
+        play.With<Streaks>();
+        play.With<MissControl>().With<Animator>();
+        if (!level.blocksBrokenScoring) play.With<Score>();
+        var rules = Add<Rules>(play, "Rules").transform;
+        T Rule<T>(string id, string text) where T : Rule { var r = Add<T>(rules, typeof(T).Name); r.failConditionId = id; r.failMessageText = text; return r; }
+        if (spec.wrongColour) Rule<Rule_WrongColour>("WRONG_COLOUR", "Out of lives");
+        if (spec.meter) Rule<Rule_BlockMeter>("BLOCK_METER", "The meter ran dry").startValue = 10f;
+        if (spec.time > 0f) Rule<Rule_WaveTimerUp>("TIME_UP", "Time is up");
+        Add<Objectives>(play, "Objectives").With<Objective_ClearAllBlockWaves>();
+
+        // The track: blocks stack up from the waypoint; the detector's zone takes the lowest four.
+        Root("Spawner").With<BlockWaveSpawner>();
+        var track = Root("Track").With<Track>();
+        track.start = Go(track.transform, "Start").transform;
+        track.start.localPosition = new Vector3(0f, 4f, 0f);
+        track.waypoint = Add<Waypoint>(track.transform, "Waypoint");
+        var detector = Add<BlockDetector>(track.waypoint.transform, "Detector", true);
+        detector.animator = detector.GetComponent<Animator>();
+        detector.transform.localPosition = new Vector3(0f, 3f, 0f);
+        var zone = detector.With<BoxCollider2D>();
+        zone.isTrigger = true; zone.size = new Vector2(1f, 8f);
+        Root("Floor").tag = "Floor";
+        var cam = Root("Camera").With<Camera>();
+
+        var ui = Canvas("Canvas");
+        var canvas = ui.GetComponent<Canvas>();
+        var buttons = Add<BlockButtons>(ui, "Block Buttons").transform;
+        for (int i = 0; i < Colours.Length; i++)
+        {
+            var b = Add<UI_BlockRemoverPressed>(buttons, Colours[i], true);
+            b.blockPrefab = BlockPrefabs[Colours[i]]; b.index = i; b.tapEffectCanvas = canvas;
+            b.With<Button>();
+        }
+        Add<UI_BlockButtons>(ui, "Button Bar");
+        var timer = Add<UI_Timer>(ui, "Timer", true);
+        timer.text = Label(timer.transform);
+        var scorer = Add<UI_BlockScorer>(ui, "Block Scorer", true);
+        scorer.text = Label(scorer.transform);
+        var streak = Add<UI_Streak>(ui, "Streak");
+        streak.fill = Img(streak.transform, "Fill");
+        Add<UI_BlockCounter>(ui, "Block Counter").With<TextMeshProUGUI>();
+        var score = Add<UI_Score>(ui, "Score");
+        score.text = Label(score.transform);
+        var popUp = Add<UI_ScorePopUp>(ui, "Score Pop Up");
+        popUp.number = Label(popUp.transform); popUp.score = score;
+        Off(Add<UI_PreGame>(ui, "Pre Game", true));
+        var home = Add<UI_Home>(ui, "Home");
+        home.screenName = "Level"; home.sceneName = Menu; home.currencyReference = Coin;
+
+        // The fail panel: revive countdown and button.
+        var fail = Add<UI_OnGameOver>(ui, "Fail", true).transform;
+        fail.With<UI_GameOver>();
+        fail.With<FailScreen>();
+        var countdown = Add<UI_ReviveCountdown>(fail, "Countdown", true);
+        countdown.With<Text>();
+        var revive = Add<UI_OnWaveRestart>(fail, "Revive", true);
+        revive.currencyReference = Coin; revive.adPlacementName = "rewardedAdPlacement"; revive.loseAnimator = revive.GetComponent<Animator>();
+        revive.image = Img(revive.transform, "Video Icon"); revive.coinSprite = Go(revive.transform, "Coin Icon");
+        Off(fail.With<UI_OnTimeUp>()).waveRestart = revive;
+        var unavailable = Off(Add<UI_VideoUnavailable>(ui, "Video Unavailable"));
+        unavailable.message = Go(unavailable.transform, "Message", false);
+        var fullStars = Add<UI_FullStarsOffer>(ui, "Full Stars Offer");
+        fullStars.panel = Go(fullStars.transform, "Panel", false);
+
+        var offer = Add<UI_RewardOffer>(ui, "Reward Offer");
+        offer.adPlacementKey = "rewardedOfferPlacement";
+        offer.rewardedButton = Add<Button>(offer.transform, "Video Button");
+        offer.rewardedIcon = Img(offer.rewardedButton.transform, "Icon");
+        offer.rewardedButton.gameObject.SetActive(false);
+        offer.freeOffer = Add<Button>(offer.transform, "Free Button");
+        offer.freeIcon = Img(offer.freeOffer.transform, "Icon");
+        offer.freeOffer.gameObject.SetActive(false);
+        offer.tapFXDemo_Fireworks = Go(offer.transform, "Fireworks", false);
+        offer.prompt = Off(Add<UI_RewardPrompt>(ui, "Reward Prompt", true));
+        offer.prompt.promptText = Label(offer.prompt.transform);
+
+        // The level-cleared panel; its animation brings in the results (see LevelFlow).
+        var cleared = Off(Add<UI_OnLevelCleared>(ui, "Level Cleared", true));
+        var results = Go(cleared.transform, "Results", false).transform;
+        var passed = Add<UI_LevelPassed>(results, "Level Passed", true);
+        passed.With<AudioSource>();
+        passed.scoreText = Label(passed.transform, "Score"); passed.timerText = Label(passed.transform, "Time");
+        passed.timeToTickUp = 2f; passed.scoreFinishClip = Art<AudioClip>("score done");
+        passed.star1 = Off(Add<UI_StarScore>(passed.transform, "Star 1", true));
+        passed.star2 = Off(Add<UI_StarScore>(passed.transform, "Star 2", true));
+        passed.star3 = Off(Add<UI_StarScore>(passed.transform, "Star 3", true));
+        var firstTime = Add<UI_FirstTimePassed>(results, "First Time Bonus", true);
+        firstTime.coinAmount = Label(firstTime.transform);
+
+        var flavour = Add<UI_Flavour>(results, "Bonuses");
+        flavour.currencyReference = Coin; flavour.totalText = Label(flavour.transform, "Total");
+        flavour.container = Go(flavour.transform, "Good").transform;
+        flavour.badFlavourContainer = Go(flavour.transform, "Bad").transform;
+        flavour.badFlavour = Add<UI_BadFlavour>(flavour.transform, "Bad Flavour", true);
+        var bonus = Add<UI_Bonus>(prefabs, "Bonus", true);
+        bonus.With<Image>();
+        bonus.bonusText = Label(bonus.transform, "Bonus"); bonus.icon = Img(bonus.transform, "Icon");
+        bonus.flavourText = Label(bonus.transform, "Flavour"); bonus.statText = Label(bonus.transform, "Stat");
+        var bad = Add<UI_BadBonus>(prefabs, "Bad Bonus", true);
+        bad.flavourText = Label(bad.transform, "Flavour"); bad.statText = Label(bad.transform, "Stat");
+        flavour.bonusPrefab = bonus.gameObject; flavour.badBonusPrefab = bad.gameObject;
+        flavour.starsRanking = new[] { Good(GoodStatistic.StarsAchieved, 3, "Star player", 6, 30), Good(GoodStatistic.StarsAchieved, 2, "Shining", 4, 20), Good(GoodStatistic.StarsAchieved, 1, "A star", 2, 10) };
+        flavour.superRanking = Good(GoodStatistic.SuperAchieved, 0, "Super", 7, 0);
+        flavour.highScoreRanking = Good(GoodStatistic.Score, 0, "High score", 5, 25);
+        flavour.timeRanking = Good(GoodStatistic.TimeToClear, 0, "Quicker", 3, 15);
+        flavour.perfectRanking = new[] { Good(GoodStatistic.PerfectBlocks, 5, "Perfectionist", 5, 20), Good(GoodStatistic.PerfectBlocks, 1, "Sharp", 2, 5) };
+        flavour.greatRanking = new[] { Good(GoodStatistic.GreatBlocks, 3, "Great work", 2, 10) };
+        flavour.highComboRanking = new[] { Good(GoodStatistic.HighestCombo, 5, "Combo", 3, 15) };
+        flavour.bpmRanking = new[] { Good(GoodStatistic.BPM, 60, "Speedy", 1, 10) };
+        flavour.noStarsRanking = new BadStatDetails(BadStatistic.NoStars, 0, "No stars", 10, 0);
+        flavour.missesRanking = new[] { new BadStatDetails(BadStatistic.Misses, 3, "Butterfingers", 3, 0), new BadStatDetails(BadStatistic.Misses, 1, "Oops", 1, 0) };
+        flavour.okRanking = new[] { new BadStatDetails(BadStatistic.OkBlocks, 3, "A bit slow", 2, 0) };
+        flavour.slowRanking = new[] { new BadStatDetails(BadStatistic.SlowBlocks, 1, "Wake up", 2, 0) };
+
+        var next = Add<UI_NextLevel>(results, "Next Level");
+        next.With<Button>();
+        next.With<Image>();
+        Label(next.transform);
+        Add<UI_BlockSmash>(results, "Next Level Smash", true).OnSmashComplete.AddListener(next.RequestNextLevel);
+
+        // In-game effects.
+        var fx = Go(ui, "Effects").transform;
+        var hammer = Add<UI_HammerAnim>(fx, "Hammers");
+        var h = hammer.transform;
+        hammer.redAnimator = Add<Animator>(h, "Red"); hammer.blueAnimator = Add<Animator>(h, "Blue");
+        hammer.greenAnimator = Add<Animator>(h, "Green"); hammer.yellowAnimator = Add<Animator>(h, "Yellow");
+        var drill = Add<UI_Drill>(fx, "Drill", true);
+        drill.drillImage = Img(drill.transform);
+        drill.redDrill = Color.red; drill.blueDrill = Color.blue; drill.greenDrill = Color.green; drill.yellowDrill = Color.yellow;
+        Add<UI_TNT>(fx, "TNT", true);
+        var projectile = Add<UI_ProjectileEffect>(fx, "Projectile", true);
+        projectile.projectile = Img(projectile.transform);
+        var impact = Add<UI_ImpactEffect>(fx, "Impact");
+        impact.stretchPlatform = Go(impact.transform, "Stretch Platform").transform;
+        impact.splitPlatform = Go(impact.transform, "Split Platform", false).transform;
+        impact.impactEffects.Add(Go(impact.transform, "Sparks"));
+        var meter = Add<UI_BlockMeter>(fx, "Block Meter", true);
+        meter.heightTransform = meter.With<RectTransform>();
+        meter.heightTransform.sizeDelta = new Vector2(40f, 200f);
+        meter.blockMeter = Img(meter.transform, "Fill");
+        meter.fillUI = meter.blockMeter.With<RectTransform>();
+        meter.fillSpeed = 5f;
+        meter.lights = Gos(meter.transform, "Red Light", "Amber Light", "Green Light");
+        meter.hotStreakParticles = Add<ParticleSystem>(meter.transform, "Hot Streak");
+        var needle = Add<UI_BlockMeterNeedle>(fx, "Block Meter Needle", true);
+        needle.needle = Add<RectTransform>(needle.transform, "Needle");
+        needle.lights = Gos(needle.transform, "Red Light", "Amber Light", "Green Light");
+        needle.hotStreakParticles = Add<ParticleSystem>(needle.transform, "Hot Streak");
+        var numbers = Add<UI_BlockNumbers>(fx, "Block Numbers");
+        numbers.cam = cam; numbers.canvas = canvas; numbers.prefab = Add<UI_BlockNumber>(prefabs, "Block Number");
+        numbers.prefab.With<Text>();
+        var attractor = Add<UI_ParticleAttractor>(fx, "Coin Attractor");
+        attractor.speed = 1f; attractor._particleSystem = new[] { Add<ParticleSystem>(attractor.transform, "Coins") };
+        Add<FollowScale>(fx, "Follow Scale").targetTransform = scorer.transform;
+        Add<UI_LayoutDisabler>(fx, "Layout").With<LayoutGroup>();
+        Add<UI_CanvasRefresh>(fx, "Canvas Refresh").With<RectTransform>();
+        var popup = Add<UI_Popup>(fx, "Popup", true);
+        popup.backingTransform = Go(popup.transform, "Backing").transform;
+
+        // The level's animator and the states it plays.
+        var game = Root("Game");
+        game.With<Game>();
+        game.With<Animator>();
+        game.With<LevelFlow>();
+        Wake(false);
+    }
+}
