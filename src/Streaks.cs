@@ -70,11 +70,12 @@ public class Streaks : MonoBehaviour
             }
         }
 
-        // The run's stats are stored once every objective of the level is complete.
+        // The run's stats are stored once every objective of the level is complete, a frame later: the
+        // last break completes them before it is counted.
         Objectives objectives = FindObjectOfType<Objectives>();
         if (objectives != null)
         {
-            objectives.AddListener(SaveStats);
+            objectives.AddListener(() => Invoke("SaveStats", 0f));
         }
     }
 

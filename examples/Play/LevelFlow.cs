@@ -141,7 +141,8 @@ public class LevelFlow : MonoBehaviour
 
     /// <summary>
     /// The panels' animations, as far as their clip events matter to the level: the time-up panel refreshes its
-    /// revive button as it opens, the level-cleared panel brings in the results, the level-passed score counts up.
+    /// revive button as it opens, the level-cleared panel brings in the results, the level-passed score counts up, the fail panel's
+    /// animation switches the buttons off, drops the blocks in slow motion and ends.
     /// </summary>
     void Clips()
     {
@@ -152,6 +153,15 @@ public class LevelFlow : MonoBehaviour
                 if (Take(c, clip)) c.transform.GetChild(0).gameObject.SetActive(true);
         foreach (var p in FindObjectsOfType<UI_LevelPassed>())
             if (Take(p, "Display")) p.StartTimer();
+        foreach (var f in FindObjectsOfType<FailScreen>())
+            if (Take(f, "Fail"))
+            {
+                f.DisableButtons();
+                f.StartSlowMotion();
+                f.FailAnimation();
+                f.FinishSlowMotion();
+                f.FailComplete();
+            }
     }
 
     static bool Take(Component c, string trigger)

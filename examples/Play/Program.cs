@@ -51,7 +51,7 @@ static class Program
             case "revive": Act<UI_OnTimeUp>(t => { if (t.enabled) t.waveRestart.OnWaveRestart(); else Say("  no revive now"); }); break;
             case "video": Act<Game>(g => g.OnWatchVideo("rewardedAdPlacement")); break;
             case "retry": Act<Game>(g => g.OnLevelRetry()); break;
-            case "back": Act<Game>(g => g.OnGameBack()); break;
+            case "back": Act<UI_GameBack>(b => b.OnBack()); break;
             case "next": Act<UI_BlockSmash>(s => s.OnSmash()); break;
             case "menu": Act<UI_Home>(h => h.Trigger()); break;
             case "coins": Say("  coins " + Coins()); return;

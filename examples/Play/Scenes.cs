@@ -52,6 +52,7 @@ public static class Scenes
         SceneManager.RegisterBuilder("StartUp", StartUp);
         SceneManager.RegisterBuilder("MainMenu", MainMenu);
         SceneManager.RegisterBuilder("Level", Level);
+        SceneManager.RegisterBuilder("Replay", Replay);
     }
 
     /// <summary>Registers the scenes, loads StartUp, lets it start (progress read back, remote config synced), then the main menu.</summary>
@@ -197,6 +198,7 @@ public static class Scenes
             level.With<Stars>();
             level.With<Hearts>();
             level.With<FirstTime>().currencyReference = Coin;
+            if (spec != Specs[0]) level.With<BeginInterstitial>();
             if (spec.time > 0f) level.blocksBrokenScoring = level.With<BlocksBrokenScoring>();
             var waves = spec.waves.Split('|');
             for (int w = 0; w < waves.Length; w++)
@@ -251,6 +253,8 @@ public static class Scenes
         var xyloSkin = Thing<SoundSkin>(xylo, "Cash Xylo");
         Sell("Starter Bundle", 0, "starter_bundle", "$1.99").items = new Item[] { candySkin, sparkleSkin };
         Thing<NoAds>(Sell("No Ads", 0, "no_ads", "$2.99"), "No Ads");
+        var night = Sell("Night Sky", 250);
+        Thing<BGSkin>(night, "Night Sky");
 
         var offers = Add<OffersList>(eco, "Offers").transform;
         void Offer(string level, Purchaseable item, bool free, string type)
@@ -262,7 +266,7 @@ public static class Scenes
         Offer("Level 2", sparkle, true, "Free_ButtonEffects");
         Offer("Level 3", xylo, false, "Free_SoundEffects");
         Offer("Level 4", candy, false, "Free_BlockSkin");
-        Offer("Level 5", candy, false, "Free_BlockSkin");
+        Offer("Level 5", night, false, "Free_Background");
 
         // Daily rewards, loaded from Resources by the remote config's paths.
         void Reward(string name, int coins, Item item)
@@ -286,6 +290,7 @@ public static class Scenes
         Config(ScriptableObject.CreateInstance<SmashEffectConfigObject>(), "smashEffectHandler");
         Config(ScriptableObject.CreateInstance<ReplayUploadConfigObject>(), "replayUploadHandler");
         services.With<SplitTestHandler>();
+        services.With<DebugManager>().deviceResolutions = new[] { new ResolutionValues("iPhone X", 1125, 2436), new ResolutionValues("iPad", 1536, 2048) };
         services.With<AnalyticsWrapper>();
         services.With<ReplayUploadManager>();
         services.With<DatabaseManager>();
@@ -306,6 +311,7 @@ public static class Scenes
         Add<UI_Transition>(ui, "Transition", true);
         var coins = Add<UI_TotalCurrency>(ui, "Coins");
         coins.currencyReference = Coin; coins.text = Label(coins.transform); coins.icon = Img(coins.transform, "Icon");
+        coins.With<Animator>().With<CountClip>();
         Root("Background").With<SpriteRenderer>().With<BG>();
         return ui;
     }
@@ -367,6 +373,26 @@ public static class Scenes
         day.coinClip = Art<AudioClip>("coins"); day.text = Label(day.transform); day.icon = Img(day.transform, "Icon");
         Add<ParticleSystem>(day.transform, "Coins");
         daily.rewardsPrefab = day.gameObject;
+
+        // Settings, a home button and the debug menu.
+        var sound = Add<UI_SoundOption>(ui, "Sound");
+        sound.toggle = sound.With<Toggle>(); sound.checkImage = Img(sound.transform, "Check");
+        sound.on = Art<Sprite>("sound on"); sound.off = Art<Sprite>("sound off");
+        Add<UI_DeleteAllData>(ui, "Delete All Data").sceneName = Menu;
+        var home = Add<UI_Home>(Go(ui, "Footer").transform, "Home");
+        home.screenName = "MainMenu"; home.sceneName = Menu; home.currencyReference = Coin;
+        var debug = Add<UI_DebugMenu>(ui, "Debug");
+        debug.debugPanel = Go(debug.transform, "Panel", false);
+        debug.panels = Gos(debug.debugPanel.transform, "Resolutions", "Options");
+        debug.debugName = Add<Text>(debug.transform, "Name"); debug.debugChoice = Add<Text>(debug.transform, "Choice");
+        foreach (var device in new[] { "iPhone X", "iPad" })
+        {
+            var option = Add<UI_DebugMenuOnSelect>(debug.panels[0].transform, device);
+            option.key = DebugManager.debugResolution; option.address = device;
+        }
+        Add<UI_DebugMenuOnSelect>(debug.panels[1].transform, "No Ads").noAdsItem = Object.FindObjectOfType<NoAds>();
+        var banner = Add<BannerAd>(ui, "Banner");
+        banner.placementKey = "bottomBannerAdPlacement"; banner.position = IronSourceBannerPosition.BOTTOM;
         Wake(false);
     }
 
@@ -496,6 +522,15 @@ public static class Scenes
         flavour.okRanking = new[] { new BadStatDetails(BadStatistic.OkBlocks, 3, "A bit slow", 2, 0) };
         flavour.slowRanking = new[] { new BadStatDetails(BadStatistic.SlowBlocks, 1, "Wake up", 2, 0) };
 
+        var stats = Add<UI_Statistics>(results, "Statistics");
+        var st = stats.transform;
+        stats.scoreText = Label(st, "Score"); stats.perfectText = Label(st, "Perfect"); stats.greatText = Label(st, "Great");
+        stats.okText = Label(st, "Ok"); stats.slowText = Label(st, "Slow"); stats.missedText = Label(st, "Missed");
+        stats.highestComboText = Label(st, "Combo"); stats.timetoClearText = Label(st, "Time");
+        stats.coinsEarnedText = Label(st, "Coins"); stats.bpmText = Label(st, "BPM");
+        var best = Array.ConvertAll(new[] { "Score", "Combo", "Time", "Coins", "BPM" }, n => Go(st, n + " Best", false));
+        stats.scoreBest = best[0]; stats.highestComboBest = best[1]; stats.timeToClearBest = best[2]; stats.coinsEarnedBest = best[3]; stats.bpmBest = best[4];
+
         var next = Add<UI_NextLevel>(results, "Next Level");
         next.With<Button>();
         next.With<Image>();
@@ -517,7 +552,12 @@ public static class Scenes
         var impact = Add<UI_ImpactEffect>(fx, "Impact");
         impact.stretchPlatform = Go(impact.transform, "Stretch Platform").transform;
         impact.splitPlatform = Go(impact.transform, "Split Platform", false).transform;
-        impact.impactEffects.Add(Go(impact.transform, "Sparks"));
+        impact.overrideConfig = DebugManager.impactPrefab;
+        impact.impactEffects.AddRange(Gos(impact.transform, "Projectile", "Sparks"));
+        impact.useSplitPlatform.Add(impact.impactEffects[1]);
+        var smashes = Go(fx, "Smash Effects").AddComponent<SmashEffectManager>();
+        smashes.smashEffects.Add(Add<BlockSmash>(prefabs, "Explosion"));
+        smashes.smashEffects.Add(Add<BlockSmash>(prefabs, "Shatter"));
         var meter = Add<UI_BlockMeter>(fx, "Block Meter", true);
         meter.heightTransform = meter.With<RectTransform>();
         meter.heightTransform.sizeDelta = new Vector2(40f, 200f);
@@ -540,6 +580,19 @@ public static class Scenes
         Add<UI_CanvasRefresh>(fx, "Canvas Refresh").With<RectTransform>();
         var popup = Add<UI_Popup>(fx, "Popup", true);
         popup.backingTransform = Go(popup.transform, "Backing").transform;
+        Add<Announcer>(fx, "Announcer", true).announcement = Add<UI_Announcement>(prefabs, "Announcement", true);
+
+        // The rate window (levels marked rateGame), quit, back and debug buttons.
+        var rate = Add<UI_RateGame>(ui, "Rate Game", true);
+        rate.starContainer = Go(rate.transform, "Stars");
+        for (int i = 1; i <= 5; i++)
+        {
+            var star = Add<UI_StarRating>(rate.starContainer.transform, "Star " + i);
+            star.fill = Go(star.transform, "Fill", false);
+        }
+        Add<UI_GameQuit>(ui, "Quit");
+        Add<UI_GameBack>(ui, "Back");
+        Add<UI_DebugComplete>(ui, "Debug Complete");
 
         // The level's animator and the states it plays.
         var game = Root("Game");
@@ -547,5 +600,85 @@ public static class Scenes
         game.With<Animator>();
         game.With<LevelFlow>();
         Wake(false);
+    }
+
+    // ---- Replay: the replay browser (an editor tool); the replay player and its controls are kept for the level
+
+    static void Replay()
+    {
+        var prefabs = Holder();
+        var ui = Canvas("Replays");
+        Add<DebugManager>(ui, "Debug");
+        var browser = Add<UI_DebugReplay>(ui, "Browser");
+        var t = browser.transform;
+        browser.filterTab = Go(t, "Filter Tab");
+        browser.resultsTab = Go(t, "Results Tab", false);
+        browser.filterContent = Go(browser.filterTab.transform, "Filters");
+        browser.searchContent = Go(browser.resultsTab.transform, "Results");
+        browser.limit = Add<TMP_InputField>(t, "Limit");
+        browser.consoleText = Label(t, "Console");
+        var filter = Add<UI_ReplayFilter>(prefabs, "Filter");
+        filter.filterList = new List<string> { "replay_id(string)", "user_id(string)", "gameMode(string)", "level(int)", "date(string)", "level_achieved(bool)", "level_failed(bool)" };
+        filter.dropdown = Add<Dropdown>(filter.transform, "Type");
+        filter.input = Add<TMP_InputField>(filter.transform, "Value");
+        filter.toggle = Add<Toggle>(filter.transform, "Or");
+        browser.filter = filter.gameObject;
+        var header = Add<UI_DebugReplayHeader>(prefabs, "Header");
+        header.headerText = Label(header.transform);
+        browser.replayHeader = header.gameObject;
+        var option = Add<UI_DebugReplayOption>(prefabs, "Option");
+        option.selectButton = option.With<Button>();
+        option.levelNumber = Label(option.transform, "Level"); option.replayState = Label(option.transform, "State"); option.timestamp = Label(option.transform, "Date");
+        browser.replayUI = option.gameObject;
+        var level = Add<UI_ReplayLevel>(ui, "Replay Level");
+        var start = Add<Button>(level.transform, "Start");
+        start.interactable = false;
+        start.onClick.AddListener(level.LoadReplayLevel);
+        level.startButton = start.gameObject;
+
+        if (Object.FindObjectOfType<ReplayLoader>() == null)
+        {
+            var player = Root("Replay Player");
+            Object.DontDestroyOnLoad(player.gameObject);
+            var loader = player.With<ReplayLoader>();
+            loader.currencyReference = Coin; loader.replayCoins = 500;
+            player.With<ReplayPlayer>();
+            var controls = Go(player, "Replay Controls", false).AddComponent<UI_Replay>();
+            controls.With<Canvas>();
+            loader.replayUI = t = controls.transform;
+            controls.mainMenuScene = Menu;
+            (controls.startButton = Add<Button>(t, "Start")).onClick.AddListener(controls.StartReplay);
+            (controls.pauseButton = Add<Button>(t, "Pause")).onClick.AddListener(controls.PauseReplay);
+            (controls.restartButton = Add<Button>(t, "Restart")).onClick.AddListener(controls.RestartReplay);
+            Add<Button>(t, "Quit").onClick.AddListener(controls.ReplayQuitButton);
+            controls.speedSlider = Add<Slider>(t, "Speed");
+            controls.speedSlider.value = 1f;
+            controls.messagePanel = Label(t, "Message").transform;
+            controls.replayEndPanel = Go(t, "End").transform;
+        }
+        Wake(false);
+    }
+}
+
+/// <summary>
+/// The coin counter's count animation (Unity's part): when UI_TotalCurrency raises OnGained or OnLoss, its
+/// counterUpdateRatio runs from 0 to 1 over countTime seconds, then the state exits (OnCounterChangedState).
+/// </summary>
+public class CountClip : MonoBehaviour
+{
+    public float countTime = 0.5f;
+    float t = -1f;
+
+    void Update()
+    {
+        var animator = GetComponent<Animator>();
+        foreach (var trigger in new[] { "OnGained", "OnLoss" })
+            if (animator.IsTriggerSet(trigger)) { animator.ResetTrigger(trigger); t = 0f; }
+        if (t < 0f) return;
+        t += Time.deltaTime;
+        GetComponent<UI_TotalCurrency>().counterUpdateRatio = Mathf.Min(t / countTime, 1f);
+        if (t < countTime) return;
+        t = -1f;
+        ScriptableObject.CreateInstance<OnCounterChangedState>().OnStateExit(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
     }
 }

@@ -49,6 +49,8 @@ namespace UnityEngine
                     m.started = true;
                     if (Send(m, "Start") is System.Collections.IEnumerator e) m.StartCoroutine(e);
                 }
+            // Physics (trigger messages) between Start and Update, as in Unity's player loop.
+            Physics2D.Step();
             foreach (var m in scripts)
                 if (m.on && m.started) Send(m, "Update");
 
@@ -59,8 +61,6 @@ namespace UnityEngine
             invokes.RemoveAll(i => i.due <= Time.time);
             dueInvokes.Sort((a, b) => a.due.CompareTo(b.due));
             foreach (var i in dueInvokes) if (i.owner) Send(i.owner, i.method);
-
-            Physics2D.Step();
 
             DueDestroys();
             SceneManager.EndFrame();

@@ -92,6 +92,7 @@ namespace UnityEngine
             }
         };
         public static string ToJson(object obj) => JsonSerializer.Serialize(obj, obj.GetType(), options);
-        public static T FromJson<T>(string json) => JsonSerializer.Deserialize<T>(json, options);
+        /// <summary>Null or empty text gives null, as in Unity.</summary>
+        public static T FromJson<T>(string json) => string.IsNullOrEmpty(json) ? default : JsonSerializer.Deserialize<T>(json, options);
     }
 }

@@ -1,0 +1,327 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// The level flow (issue 4) through the start's scenes and controller: play, fail, revive or retry, win;
+/// then the rules these rest on.
+/// </summary>
+public class LevelFlowTests : GameTest
+{
+    LevelFlow flow;
+
+    static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
+    static Block Target => Find<BlockDetector>().detectedBlocks.FirstOrDefault(b => b != null);
+    static Level InGame => Find<Levels>().InGameLevel;
+    static int Coins => Find<TotalCurrency>().Total;
+    static int Prefs(string key) => PlayerPrefs.GetInt(InGame.name + "_" + key);
+
+    /// <summary>Progress with levels up to n open, remote config published (countdownLoadState as given), then level n to its first wave.</summary>
+    void Play(int n, string countdownLoadState = null, int coins = 0)
+    {
+        for (int i = 2; i <= n; i++) PlayerPrefs.SetInt("Level " + i + "_unlocked", 1);
+        PlayerPrefs.SetInt("total_coin", coins);
+        string config = Path.Combine(dataDir, "config.json");
+        File.WriteAllText(config, countdownLoadState == null ? "{}" : "{\"countdownLoadState\":\"" + countdownLoadState + "\"}");
+        Environment.SetEnvironmentVariable("FIREBASE_REMOTE_CONFIG_FILE", config);
+        LevelFlow.Out = null;
+        Scenes.Boot();
+        Assert.True(Scenes.Play(n));
+        AtWave();
+    }
+
+    /// <summary>Waits for a (new, after a reload) level in its wave state with a block to hit.</summary>
+    void AtWave()
+    {
+        var old = flow;
+        Assert.True(Scenes.WaitFor(() => (flow = Find<LevelFlow>()) != null && flow != old && flow.State == "Wave" && Target != null, 5));
+    }
+
+    void Smash()
+    {
+        var block = Target;
+        Scenes.Press(block.id);
+        Assert.True(block.IsDisappearing);
+        Scenes.WaitFor(() => Target != null || flow.State != "Wave", 4);
+    }
+
+    void Miss()
+    {
+        Scenes.Press(Scenes.Colours.First(c => c != Target.id));
+        Engine.Tick(Frame);
+    }
+
+    void Fail()
+    {
+        while (flow.State == "Wave") Miss();
+        Assert.Equal("Failure", flow.State);
+    }
+
+    /// <summary>Smashes every block of every wave until the level is won.</summary>
+    void Clear()
+    {
+        while (Scenes.WaitFor(() => Target != null || flow.State == "Success", 8) && flow.State != "Success") Smash();
+        Assert.Equal("Success", flow.State);
+    }
+
+    void Retry()
+    {
+        Scenes.Run(Find<Game>().OnLevelRetry);
+        AtWave();
+    }
+
+    // ---- the jobs
+
+    [Fact]
+    public void Play_TheRightColourSmashesTheLowestBlock_WavesFollow_LevelCompletes()
+    {
+        Play(2);
+        var spawner = Find<BlockWaveSpawner>();
+        var streaks = Find<Streaks>();
+        var meter = Find<Rule_BlockMeter>();
+        Assert.Equal("green", Target.id);
+        Miss();
+        Assert.Equal(1, streaks.MissedBlocks);
+        Assert.Equal(5f, meter.currentValue);
+        Assert.False(Target.IsDisappearing);
+        Scenes.Wait(0.6f);
+        Smash();
+        Assert.Equal(("Perfect!", 1, 7f), (Find<UI_BlockScorer>().text.text, streaks.CurrentStreak, meter.currentValue));
+        Smash();
+        Smash();
+        Assert.Equal((3, 1, 2), (streaks.CurrentStreak, streaks.PerfectBlocks, streaks.GreatBlocks));
+        Assert.Equal("WaveComplete", flow.State);
+        Assert.False(Find<Objectives>().AllComplete);
+        Assert.True(Scenes.WaitFor(() => spawner.Index == 1 && Target != null, 6));
+        Assert.Equal("Wave", flow.State);
+        Assert.Equal("red", Target.id);
+        Clear();
+        Assert.True(Find<Objectives>().AllComplete);
+        Assert.Equal(7, streaks.PerfectBlocks + streaks.GreatBlocks + streaks.OkBlocks + streaks.SlowBlocks);
+        Assert.Equal("", errors.ToString());
+    }
+
+    [Fact]
+    public void Fail_StopsTheWaveTimer_SwitchesTheButtonsOff_CountsDown()
+    {
+        Play(3);
+        var timer = Find<BlockWaveSpawner>().Current.GetComponent<BlockWaveTimer>();
+        Fail();
+        Assert.Equal("WRONG_COLOUR", Find<Rules>().LastBrokenRule.failConditionId);
+        float left = timer.Timer;
+        Assert.True(left > 15f);
+        Assert.All(Find<UI_BlockButtons>().GetComponentsInChildren<Button>(), b => Assert.False(b.interactable));
+        var countdown = Find<UI_ReviveCountdown>().GetComponent<Text>();
+        Assert.Equal("5", countdown.text);
+        Scenes.Wait(2.5f);
+        Assert.Equal(("Failure", "2", left), (flow.State, countdown.text, timer.Timer));
+        Assert.Equal("", errors.ToString());
+    }
+
+    [Fact]
+    public void TimeUp_Fails_CountdownOutWithoutRemoteState_RecordsTheAttempt_BackToTheMenu()
+    {
+        Play(3, "");
+        Assert.True(Scenes.WaitFor(() => flow.State == "Failure", 21));
+        Assert.Equal("TIME_UP", Find<Rules>().LastBrokenRule.failConditionId);
+        Scenes.Wait(4.9f);
+        Assert.Equal((0, 0), (Prefs("attempts"), Prefs("failTimeout")));
+        Assert.True(Scenes.WaitFor(() => flow.State == "BackToMain", 0.2f));
+        Assert.Equal((1, 1), (Prefs("attempts"), Prefs("failTimeout")));
+        Assert.True(Scenes.WaitFor(() => SceneManager.CurrentScene == "MainMenu", 4));
+        Assert.NotNull(Find<UI_Levels>());
+        Assert.Equal("", errors.ToString());
+    }
+
+    [Fact]
+    public void Revive_WithCoins_ChargesThePrice_RestartsTheWave_WithAHeart()
+    {
+        Play(1, coins: 80);
+        Smash();
+        Fail();
+        Assert.Equal(0, InGame.GetComponent<Hearts>().Remaining);
+        Scenes.Run(Find<UI_OnTimeUp>().waveRestart.OnWaveRestart);
+        Assert.Equal(30, Coins);
+        Scenes.Wait(1.4f);
+        Assert.Equal("Failure", flow.State);
+        Assert.True(Scenes.WaitFor(() => flow.State == "Wave" && Target != null, 2));
+        Assert.Equal(1, InGame.GetComponent<Hearts>().Remaining);
+        Assert.Equal(("red", 3), (Target.id, Find<BlockWaveSpawner>().Current.GetComponentsInChildren<Block>().Length));
+        Smash();
+        Assert.Equal(2, Find<Streaks>().PerfectBlocks);
+        Assert.Equal(30, PlayerPrefs.GetInt("total_coin"));
+        Assert.Equal("", errors.ToString());
+    }
+
+    [Fact]
+    public void Revive_ByVideo_NoneAvailableShowsTheMessage_AWatchedVideoRevives()
+    {
+        Play(1);
+        Fail();
+        var revive = Find<UI_OnTimeUp>().waveRestart;
+        Scenes.Run(revive.OnWaveRestart);
+        Assert.True(Find<UI_VideoUnavailable>().enabled);
+        Assert.Equal("Failure", flow.State);
+        IronSource.Agent.SetRewardedVideoAvailable(true);
+        Scenes.Run(revive.OnWaveRestart);
+        Scenes.Wait(6f);
+        Assert.Equal("Failure", flow.State);
+        Scenes.Run(() => IronSource.Agent.FinishRewardedVideo(true));
+        Assert.True(Scenes.WaitFor(() => flow.State == "Wave" && Target != null, 2));
+        Assert.Equal(1, InGame.GetComponent<Hearts>().Remaining);
+        Assert.Equal(0, Prefs("attempts"));
+        Assert.Contains("No Rewarded Video Available!", errors.ToString());
+    }
+
+    [Fact]
+    public void Win_WaveLevel_RecordsIt_PaysTheFirstTimeBonusOnce_OffersFullStarsForAVideo_StartsTheNext()
+    {
+        Play(1);
+        Clear();
+        Assert.Equal((1, 1), (Prefs("complete"), PlayerPrefs.GetInt("Level 2_unlocked")));
+        var stars = InGame.GetComponent<Stars>();
+        Assert.Equal((0, 0), (stars.AchievedThisGame, stars.HighestAwarded));
+        Assert.True(Scenes.WaitFor(() => Coins == 50, 2));
+        Retry();
+        Clear();
+        Scenes.Wait(2f);
+        Assert.Equal(50, Coins);
+        Scenes.Run(Find<UI_BlockSmash>().OnSmash);
+        Assert.True(Scenes.WaitFor(() => flow.State == "OfferFullStarsVideo", 3));
+        IronSource.Agent.SetRewardedVideoAvailable(true);
+        Scenes.Run(() => Find<Game>().OnWatchVideo("rewardedAdPlacement"));
+        Scenes.Run(() => IronSource.Agent.FinishRewardedVideo(true));
+        Assert.Equal((3, 3), (stars.HighestAwarded, PlayerPrefs.GetInt("Level 1_stars")));
+        AtWave();
+        Assert.Equal("Level 2", InGame.name);
+        Assert.Equal("", errors.ToString());
+    }
+
+    [Fact]
+    public void Win_TimedLevel_StarsFromTheScore_BonusCoins_FullStarsGoStraightToTheNextLevel()
+    {
+        Play(3);
+        Clear();
+        var stars = InGame.GetComponent<Stars>();
+        Assert.Equal((3, 3, 3), (stars.AchievedThisGame, stars.HighestAwarded, PlayerPrefs.GetInt("Level 3_stars")));
+        Assert.True(Scenes.WaitFor(() => Find<UI_Bonus>() != null, 3));
+        Scenes.Wait(1f);
+        int bonus = Object.FindObjectsOfType<UI_Bonus>().Sum(b => int.Parse(b.bonusText.text));
+        Assert.True(bonus > 0);
+        Assert.Equal(50 + bonus, Coins);
+        Assert.Equal(800, JsonUtility.FromJson<Streaks.Stats>(PlayerPrefs.GetString("stats_Level 3")).Score);
+        Scenes.Run(Find<UI_BlockSmash>().OnSmash);
+        Assert.True(Scenes.WaitFor(() => flow.State == "NextLevel", 3));
+        AtWave();
+        Assert.Equal("Level 4", InGame.name);
+        Assert.True(InGame.IsUnlocked);
+        Assert.Equal("", errors.ToString());
+    }
+
+    // ---- the rules
+
+    [Fact]
+    public void Hearts_OneLostPerWrongColour_NoneForARightOne_NeverBelowZero()
+    {
+        Play(1);
+        var hearts = InGame.GetComponent<Hearts>();
+        Smash();
+        Assert.Equal(3, hearts.Remaining);
+        Miss();
+        Miss();
+        Assert.Equal(("Wave", 1), (flow.State, hearts.Remaining));
+        Miss();
+        Assert.Equal(("Failure", 0), (flow.State, hearts.Remaining));
+        Find<Rule_WrongColour>().OnWrongColour(null);
+        Assert.Equal(0, hearts.Remaining);
+    }
+
+    [Fact]
+    public void Meter_BreaksItsRuleOnlyBelowZero()
+    {
+        Play(2);
+        var meter = Find<Rule_BlockMeter>();
+        Miss();
+        Scenes.Wait(0.6f);
+        Miss();
+        Scenes.Wait(0.6f);
+        Assert.Equal((0f, false, "Wave"), (meter.currentValue, meter.IsBroken, flow.State));
+        Miss();
+        Assert.Equal((0f, true, "Failure"), (meter.currentValue, meter.IsBroken, flow.State));
+    }
+
+    [Fact]
+    public void RetryLevel_TwoFree_ThenAnInterstitialWhenLoaded_ElseStartsAnyway_FourFreeAfterTheAd()
+    {
+        Play(1);
+        int Retries() => (int)PlayerPrefs.GetFloat("retries");
+        for (int i = 1; i <= 3; i++)
+        {
+            Fail();
+            Retry();
+            Assert.Equal((Math.Min(i, 2), i), (Retries(), Prefs("attempts")));
+        }
+        Assert.Equal(1, IronSource.Agent.InterstitialLoads);
+        IronSource.Agent.SetInterstitialLoaded(true);
+        Fail();
+        Scenes.Run(Find<Game>().OnLevelRetry);
+        Scenes.Wait(1f);
+        Assert.Equal("RetryLevel", flow.State);
+        Scenes.Run(IronSource.Agent.FinishInterstitial);
+        AtWave();
+        Assert.Equal((0, 1f), (Retries(), PlayerPrefs.GetFloat("seenRetryAd")));
+        for (int i = 1; i <= 5; i++)
+        {
+            Fail();
+            Retry();
+            Assert.Equal(Math.Min(i, 4), Retries());
+        }
+        Assert.Equal(2, IronSource.Agent.InterstitialLoads);
+    }
+
+    [Fact]
+    public void Countdown_BackPathRunsOnce_WhileTheStateLingers()
+    {
+        Play(1);
+        Fail();
+        flow.enabled = false;
+        var failure = flow.Get<FailureState>();
+        for (float t = 0f; t < 7f; t += Frame)
+        {
+            Engine.Tick(Frame);
+            failure.OnStateUpdate(flow.Animator, flow.Animator.GetCurrentAnimatorStateInfo(0), 0);
+        }
+        Assert.Equal((1, 1), (Prefs("attempts"), Prefs("failTimeout")));
+        Assert.True(flow.Animator.GetBool("FailureState_retry"));
+        flow.enabled = true;
+        AtWave();
+        Assert.Equal("Level 1", InGame.name);
+    }
+
+    [Fact]
+    public void Streaks_GradeBreaksAtTheirTimeLimits()
+    {
+        var go = new GameObject("Streaks");
+        var streaks = go.AddComponent<Streaks>();
+        var scorer = go.AddComponent<UI_BlockScorer>();
+        scorer.text = go.AddComponent<TMPro.TextMeshProUGUI>();
+        string Grade(float time)
+        {
+            streaks.OnBlockBreak(time, "red", 1f);
+            scorer.ScoreShow(time);
+            return scorer.text.text + streaks.CurrentStreak;
+        }
+        Assert.Equal("Perfect!1", Grade(Streaks.BLOCK_PERFECT_TIME));
+        Assert.Equal("Great!2", Grade(Streaks.BLOCK_GREAT_TIME));
+        Assert.Equal("Ok0", Grade(Streaks.BLOCK_OK_TIME));
+        Assert.Equal("Great!1", Grade(0.41f));
+        Assert.Equal("Slow...0", Grade(1.51f));
+        streaks.OnBlockBreak(float.PositiveInfinity, "red", 1f);
+        Assert.Equal((1, 2, 1, 1, 1, 2), (streaks.PerfectBlocks, streaks.GreatBlocks, streaks.OkBlocks, streaks.SlowBlocks, streaks.MissedBlocks, streaks.HighestStreak));
+    }
+}
