@@ -2,26 +2,15 @@ using UnityEngine;
 
 /// <summary>
 /// The player's total of one currency, saved in PlayerPrefs under "total_" + the currency's name.
-/// The total is read back on first use.
+/// The total is read from PlayerPrefs at each use, so wiping them (delete all data) clears it.
 /// </summary>
 public class TotalCurrency : MonoBehaviour
 {
     public Currency currencyReference;
 
-    private int total;
-    private bool loaded;
-
     public int Total
     {
-        get
-        {
-            if (!loaded)
-            {
-                total = PlayerPrefs.GetInt(Key, 0);
-                loaded = true;
-            }
-            return total;
-        }
+        get { return PlayerPrefs.GetInt(Key, 0); }
     }
 
     private string Key { get { return "total_" + currencyReference.name; } }
@@ -32,11 +21,10 @@ public class TotalCurrency : MonoBehaviour
     /// </summary>
     public void Change(int amount, bool saveOnChange = false, bool animateVisualBar = false, float delay = 0f)
     {
-        total = Total + amount;
+        PlayerPrefs.SetInt(Key, Total + amount);
 
         if (saveOnChange)
         {
-            PlayerPrefs.SetInt(Key, total);
             PlayerPrefs.Save();
         }
 

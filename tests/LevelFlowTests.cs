@@ -15,44 +15,38 @@ public class LevelFlowTests : GameTest
 {
     LevelFlow flow;
 
-    static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
-    static Block Target => Find<BlockDetector>().detectedBlocks.FirstOrDefault(b => b != null);
     static Level InGame => Find<Levels>().InGameLevel;
     static int Coins => Find<TotalCurrency>().Total;
     static int Prefs(string key) => PlayerPrefs.GetInt(InGame.name + "_" + key);
 
-    /// <summary>Progress with levels up to n open, remote config published (countdownLoadState as given), then level n to its first wave.</summary>
+    /// <summary>Progress with levels up to n open and the coins given, remote config published (with countdownLoadState when given), then level n to its first block.</summary>
     void Play(int n, string countdownLoadState = null, int coins = 0)
     {
-        for (int i = 2; i <= n; i++) PlayerPrefs.SetInt("Level " + i + "_unlocked", 1);
         PlayerPrefs.SetInt("total_coin", coins);
-        string config = Path.Combine(dataDir, "config.json");
-        File.WriteAllText(config, countdownLoadState == null ? "{}" : "{\"countdownLoadState\":\"" + countdownLoadState + "\"}");
-        Environment.SetEnvironmentVariable("FIREBASE_REMOTE_CONFIG_FILE", config);
-        LevelFlow.Out = null;
-        Scenes.Boot();
-        Assert.True(Scenes.Play(n));
-        AtWave();
+        if (countdownLoadState != null) File.WriteAllText(Path.Combine(dataDir, "remote.json"), "{\"countdownLoadState\":\"" + countdownLoadState + "\"}");
+        Boot(Enumerable.Range(2, n - 1).ToArray());
+        flow = PlayLevel(n);
+        Assert.True(Scenes.WaitFor(() => Lowest() != null, 2));
     }
 
-    /// <summary>Waits for a (new, after a reload) level in its wave state with a block to hit.</summary>
+    /// <summary>Waits for the level, reloaded, in its wave state with a block to hit.</summary>
     void AtWave()
     {
         var old = flow;
-        Assert.True(Scenes.WaitFor(() => (flow = Find<LevelFlow>()) != null && flow != old && flow.State == "Wave" && Target != null, 5));
+        Assert.True(Scenes.WaitFor(() => (flow = Find<LevelFlow>()) != old && flow?.State == "Wave" && Lowest() != null, 5));
     }
 
-    void Smash()
+    void Hit()
     {
-        var block = Target;
+        var block = Lowest();
         Scenes.Press(block.id);
         Assert.True(block.IsDisappearing);
-        Scenes.WaitFor(() => Target != null || flow.State != "Wave", 4);
+        Scenes.WaitFor(() => Lowest() != null || flow.State != "Wave", 4);
     }
 
     void Miss()
     {
-        Scenes.Press(Scenes.Colours.First(c => c != Target.id));
+        Scenes.Press(Scenes.Colours.First(c => c != Lowest().id));
         Engine.Tick(Frame);
     }
 
@@ -60,13 +54,6 @@ public class LevelFlowTests : GameTest
     {
         while (flow.State == "Wave") Miss();
         Assert.Equal("Failure", flow.State);
-    }
-
-    /// <summary>Smashes every block of every wave until the level is won.</summary>
-    void Clear()
-    {
-        while (Scenes.WaitFor(() => Target != null || flow.State == "Success", 8) && flow.State != "Success") Smash();
-        Assert.Equal("Success", flow.State);
     }
 
     void Retry()
@@ -84,23 +71,23 @@ public class LevelFlowTests : GameTest
         var spawner = Find<BlockWaveSpawner>();
         var streaks = Find<Streaks>();
         var meter = Find<Rule_BlockMeter>();
-        Assert.Equal("green", Target.id);
+        Assert.Equal("green", Lowest().id);
         Miss();
         Assert.Equal(1, streaks.MissedBlocks);
         Assert.Equal(5f, meter.currentValue);
-        Assert.False(Target.IsDisappearing);
+        Assert.False(Lowest().IsDisappearing);
         Scenes.Wait(0.6f);
-        Smash();
+        Hit();
         Assert.Equal(("Perfect!", 1, 7f), (Find<UI_BlockScorer>().text.text, streaks.CurrentStreak, meter.currentValue));
-        Smash();
-        Smash();
+        Hit();
+        Hit();
         Assert.Equal((3, 1, 2), (streaks.CurrentStreak, streaks.PerfectBlocks, streaks.GreatBlocks));
         Assert.Equal("WaveComplete", flow.State);
         Assert.False(Find<Objectives>().AllComplete);
-        Assert.True(Scenes.WaitFor(() => spawner.Index == 1 && Target != null, 6));
+        Assert.True(Scenes.WaitFor(() => spawner.Index == 1 && Lowest() != null, 6));
         Assert.Equal("Wave", flow.State);
-        Assert.Equal("red", Target.id);
-        Clear();
+        Assert.Equal("red", Lowest().id);
+        Smash(flow, 0f);
         Assert.True(Find<Objectives>().AllComplete);
         Assert.Equal(7, streaks.PerfectBlocks + streaks.GreatBlocks + streaks.OkBlocks + streaks.SlowBlocks);
         Assert.Equal("", errors.ToString());
@@ -142,17 +129,17 @@ public class LevelFlowTests : GameTest
     public void Revive_WithCoins_ChargesThePrice_RestartsTheWave_WithAHeart()
     {
         Play(1, coins: 80);
-        Smash();
+        Hit();
         Fail();
         Assert.Equal(0, InGame.GetComponent<Hearts>().Remaining);
         Scenes.Run(Find<UI_OnTimeUp>().waveRestart.OnWaveRestart);
         Assert.Equal(30, Coins);
         Scenes.Wait(1.4f);
         Assert.Equal("Failure", flow.State);
-        Assert.True(Scenes.WaitFor(() => flow.State == "Wave" && Target != null, 2));
+        Assert.True(Scenes.WaitFor(() => flow.State == "Wave" && Lowest() != null, 2));
         Assert.Equal(1, InGame.GetComponent<Hearts>().Remaining);
-        Assert.Equal(("red", 3), (Target.id, Find<BlockWaveSpawner>().Current.GetComponentsInChildren<Block>().Length));
-        Smash();
+        Assert.Equal(("red", 3), (Lowest().id, Find<BlockWaveSpawner>().Current.GetComponentsInChildren<Block>().Length));
+        Hit();
         Assert.Equal(2, Find<Streaks>().PerfectBlocks);
         Assert.Equal(30, PlayerPrefs.GetInt("total_coin"));
         Assert.Equal("", errors.ToString());
@@ -172,7 +159,7 @@ public class LevelFlowTests : GameTest
         Scenes.Wait(6f);
         Assert.Equal("Failure", flow.State);
         Scenes.Run(() => IronSource.Agent.FinishRewardedVideo(true));
-        Assert.True(Scenes.WaitFor(() => flow.State == "Wave" && Target != null, 2));
+        Assert.True(Scenes.WaitFor(() => flow.State == "Wave" && Lowest() != null, 2));
         Assert.Equal(1, InGame.GetComponent<Hearts>().Remaining);
         Assert.Equal(0, Prefs("attempts"));
         Assert.Contains("No Rewarded Video Available!", errors.ToString());
@@ -182,13 +169,13 @@ public class LevelFlowTests : GameTest
     public void Win_WaveLevel_RecordsIt_PaysTheFirstTimeBonusOnce_OffersFullStarsForAVideo_StartsTheNext()
     {
         Play(1);
-        Clear();
+        Smash(flow, 0f);
         Assert.Equal((1, 1), (Prefs("complete"), PlayerPrefs.GetInt("Level 2_unlocked")));
         var stars = InGame.GetComponent<Stars>();
         Assert.Equal((0, 0), (stars.AchievedThisGame, stars.HighestAwarded));
         Assert.True(Scenes.WaitFor(() => Coins == 50, 2));
         Retry();
-        Clear();
+        Smash(flow, 0f);
         Scenes.Wait(2f);
         Assert.Equal(50, Coins);
         Scenes.Run(Find<UI_BlockSmash>().OnSmash);
@@ -206,7 +193,7 @@ public class LevelFlowTests : GameTest
     public void Win_TimedLevel_StarsFromTheScore_BonusCoins_FullStarsGoStraightToTheNextLevel()
     {
         Play(3);
-        Clear();
+        Smash(flow, 0f);
         var stars = InGame.GetComponent<Stars>();
         Assert.Equal((3, 3, 3), (stars.AchievedThisGame, stars.HighestAwarded, PlayerPrefs.GetInt("Level 3_stars")));
         Assert.True(Scenes.WaitFor(() => Find<UI_Bonus>() != null, 3));
@@ -230,7 +217,7 @@ public class LevelFlowTests : GameTest
     {
         Play(1);
         var hearts = InGame.GetComponent<Hearts>();
-        Smash();
+        Hit();
         Assert.Equal(3, hearts.Remaining);
         Miss();
         Miss();

@@ -17,7 +17,6 @@ using Object = UnityEngine.Object;
 /// </summary>
 public class MenuTests : GameTest
 {
-    static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
     static int Coins => Find<TotalCurrency>().Total;
     static Purchaseable Sold(string name) => Find<Purchaseables>().AllPurchaseables.First(p => p.name == name);
     static T Item<T>(string sold) where T : Item => (T)Sold(sold).items[0];
@@ -27,7 +26,7 @@ public class MenuTests : GameTest
     static UI_LevelPack Pack(int n) => Object.FindObjectsOfType<UI_LevelPack>().First(p => p.levelPack.name == "Pack " + n);
     static string CurrentLevelText => Find<UI_CurrentLevel>().GetComponent<TextMeshProUGUI>().text;
     static UI_Skin[] SkinEntries => Find<UI_Skins>().content.GetComponentsInChildren<UI_Skin>();
-    static int FullStarsOffers => Find<AnalyticsWrapper>().events.Count(e => e.name == "ON_FULL_STARS_OFFER");
+    static int FullStarsOffers => Events("ON_FULL_STARS_OFFER").Length;
     static UI_DailyRewardItem[] Days => Object.FindObjectsOfType<UI_DailyRewardItem>().OrderBy(d => d.Day).ToArray();
 
     /// <summary>Plays an animation state's exit on the object's animator, as its controller would.</summary>
@@ -48,43 +47,17 @@ public class MenuTests : GameTest
         Assert.True(bought, name);
     }
 
-    /// <summary>The game starts with the published remote config (none: defaults, daily rewards off).</summary>
-    void Boot(string config = "{}")
-    {
-        string file = Path.Combine(dataDir, "remote.json");
-        File.WriteAllText(file, config);
-        Environment.SetEnvironmentVariable("FIREBASE_REMOTE_CONFIG_FILE", file);
-        LevelFlow.Out = null;
-        Scenes.Boot();
-        Scenes.Wait(0.1f);
-    }
-
-    /// <summary>The program closes and runs again: the world and the prefs in memory are gone.</summary>
-    void Restart(string config = "{}")
-    {
-        Engine.Reset();
-        Boot(config);
-    }
-
     /// <summary>Plays level n from the level list and smashes each block soon after it lands, to the win.</summary>
     static LevelFlow Win(int n)
     {
-        Assert.True(Scenes.Play(n), "level " + n + " listed and open");
-        Assert.True(Scenes.WaitFor(() => Find<LevelFlow>()?.State == "Wave", 5));
-        var flow = Find<LevelFlow>();
-        Block seen = null;
-        float since = 0f;
-        for (float t = 0f; t < 60f && flow.State != "Success"; t += Frame)
-        {
-            var first = Find<BlockDetector>().detectedBlocks.FirstOrDefault(b => b != null);
-            if (first != seen) { seen = first; since = 0f; }
-            else if (first != null && (since += Frame) >= 0.1f) Scenes.Press(first.id);
-            Engine.Tick(Frame);
-        }
-        Assert.Equal("Success", flow.State);
+        var flow = PlayLevel(n);
+        Smash(flow, 0.1f);
         Scenes.Wait(0.2f);
         return flow;
     }
+
+    /// <summary>Remote config publishes the daily rewards switched on.</summary>
+    void DailyRewardsOn() => File.WriteAllText(Path.Combine(dataDir, "remote.json"), "{\"dailyRewards\":\"true\"}");
 
     static void Home()
     {
@@ -131,8 +104,7 @@ public class MenuTests : GameTest
         Boot();
         Win(1);
         Home();
-        Assert.True(Scenes.Play(2));
-        Assert.True(Scenes.WaitFor(() => Find<LevelFlow>()?.State == "Wave", 5));
+        PlayLevel(2);
         Home();
 
         Restart();
@@ -152,8 +124,7 @@ public class MenuTests : GameTest
     [Fact]
     public void PackOpensWithTheStarsItNeedsAndTheMenuSaysWhenAllLevelsAreDone()
     {
-        PlayerPrefs.SetInt("Level 3_unlocked", 1);
-        Boot();
+        Boot(3);
         Win(3);
         Assert.Equal(3, Find<Levels>().InGameLevel.GetComponent<Stars>().HighestAwarded);
 
@@ -349,8 +320,8 @@ public class MenuTests : GameTest
     [Fact]
     public void DailyRewardPaysTheNextDayOnlyOnceIn24HoursUntilTheLastDay()
     {
-        const string daily = "{\"dailyRewards\":\"true\"}";
-        Boot(daily);
+        DailyRewardsOn();
+        Boot();
         Assert.True(Find<UI_DailyRewards>().GetComponent<Animator>().IsTriggerSet("OpenDisplay"));
         Assert.Equal(Enumerable.Range(1, 7), Days.Select(d => d.Day));
         Assert.Equal("100 Coins", Days[0].text.text);
@@ -361,7 +332,7 @@ public class MenuTests : GameTest
         Assert.True(Find<UI_DailyRewards>().GetComponent<Animator>().IsTriggerSet("CloseDisplay"));
 
         // The same day again: nothing on offer.
-        Restart(daily);
+        Restart();
         Assert.Empty(Days);
 
         // A day later the second day is next.
@@ -370,7 +341,7 @@ public class MenuTests : GameTest
         saved["lastDaily"] = DateTime.Now.AddHours(-25).ToString();
         PlayerPrefs.SetString("dailies", saved.ToString());
         PlayerPrefs.Save();
-        Restart(daily);
+        Restart();
         Assert.True(Days[0].animator.IsTriggerSet("Claimed"));
         Assert.True(Days[1].animator.IsTriggerSet("Available"));
         Click(Days[1]);
@@ -380,7 +351,7 @@ public class MenuTests : GameTest
         saved["progress"] = 6;
         PlayerPrefs.SetString("dailies", saved.ToString());
         PlayerPrefs.Save();
-        Restart(daily);
+        Restart();
         Click(Days[6]);
         Assert.True(Sold("Neon Blocks").IsOwned(false));
         Scenes.Wait(2.1f);
@@ -389,7 +360,7 @@ public class MenuTests : GameTest
         saved["lastDaily"] = DateTime.Now.AddHours(-25).ToString();
         PlayerPrefs.SetString("dailies", saved.ToString());
         PlayerPrefs.Save();
-        Restart(daily);
+        Restart();
         Assert.Empty(Days);
         Assert.Equal("", errors.ToString());
     }

@@ -14,56 +14,16 @@ using Object = UnityEngine.Object;
 /// </summary>
 public class MiscTests : GameTest
 {
-    static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
-
-    /// <summary>A player's saved progress: the given levels open. Then the game starts (remote config published, so no fetch error).</summary>
-    void Boot(params int[] unlocked)
-    {
-        foreach (int n in unlocked) PlayerPrefs.SetInt("Level " + n + "_unlocked", 1);
-        PlayerPrefs.Save();
-        string config = Path.Combine(dataDir, "remote.json");
-        File.WriteAllText(config, "{}");
-        Environment.SetEnvironmentVariable("FIREBASE_REMOTE_CONFIG_FILE", config);
-        LevelFlow.Out = null;
-        Scenes.Boot();
-    }
-
-    /// <summary>The game closed and started again: the world and the in-memory prefs are gone.</summary>
-    void Restart(params int[] unlocked)
-    {
-        Engine.Reset();
-        Boot(unlocked);
-    }
-
+    /// <summary>Level n under way, its lowest block named to the effects (the detector does that in its next update).</summary>
     static LevelFlow Start(int n)
     {
-        Assert.True(Scenes.WaitFor(() => Scenes.Play(n), 1));
-        Assert.True(Scenes.WaitFor(() => Find<LevelFlow>()?.State == "Wave" && Lowest() != null, 5));
-        // The detector names its block to the effects in its next update.
+        var flow = PlayLevel(n);
+        Assert.True(Scenes.WaitFor(() => Lowest() != null, 3));
         Engine.Tick(Frame);
-        return Find<LevelFlow>();
-    }
-
-    static Block Lowest() => Find<BlockDetector>().detectedBlocks.FirstOrDefault(b => b != null);
-
-    /// <summary>Smashes each block gap seconds after it reaches the detector, until the level is won.</summary>
-    static void Smash(LevelFlow flow, float gap)
-    {
-        Block seen = null;
-        float since = 0f;
-        for (float t = 0f; t < 60f && flow.State != "Success"; t += Frame)
-        {
-            var first = Lowest();
-            if (first != seen) { seen = first; since = 0f; }
-            else if (first != null && (since += Frame) >= gap) Scenes.Press(first.id);
-            Engine.Tick(Frame);
-        }
-        Assert.Equal("Success", flow.State);
+        return flow;
     }
 
     static string Wrong(Block block) => Scenes.Colours.First(c => c != block.id);
-
-    static AnalyticsWrapper.AnalyticsEvent[] Events(string name) => Find<AnalyticsWrapper>().events.Where(e => e.name == name).ToArray();
 
     [Fact]
     public void StatisticsShowTheRunAndMarkOnlyWhatBeatsTheBestOfEarlierRuns()
@@ -170,10 +130,11 @@ public class MiscTests : GameTest
     [Fact]
     public void DeleteAllDataWipesProgressAndReloadsTheMenu()
     {
-        Boot(2);
         PlayerPrefs.SetInt("Level 1_stars", 3);
-        Engine.Run(() => Find<Levels>().AllLevels[0].GetComponent<Stars>().Load());
+        PlayerPrefs.SetInt("total_coin", 120);
+        Boot(2);
         Assert.Equal(3, Find<TotalStars>().Collected);
+        Assert.Equal("120", Find<UI_TotalCurrency>().text.text);
         var menu = Find<UI_Levels>();
         Scenes.Run(() => Find<UI_DeleteAllData>().Trigger());
         Assert.Equal(0, Find<TotalStars>().Collected);
@@ -181,6 +142,8 @@ public class MiscTests : GameTest
         Engine.Tick(Frame);
         Assert.Equal("MainMenu", SceneManager.CurrentScene);
         Assert.True(menu == null);
+        Engine.Tick(Frame);
+        Assert.Equal("0", Find<UI_TotalCurrency>().text.text);
         Restart();
         Assert.False(Find<Levels>().AllLevels[1].IsUnlocked);
         Assert.Equal(0, Find<TotalStars>().Collected);
@@ -310,6 +273,8 @@ public class MiscTests : GameTest
         Scenes.Run(() => Find<UI_GameQuit>().OnQuit());
 
         flow = Start(2);
+        // The split test's impact effect (projectile) shows, the others not.
+        Assert.Equal(new[] { true, false }, Find<UI_ImpactEffect>().impactEffects.Select(e => e.activeSelf));
         var block = Lowest();
         var hammer = Find<UI_HammerAnim>();
         var hammers = new[] { hammer.redAnimator, hammer.blueAnimator, hammer.greenAnimator, hammer.yellowAnimator };
@@ -401,9 +366,9 @@ public class MiscTests : GameTest
             Assert.StartsWith("Error: Mobile.FetchDeferredAppLinkData:", Draw(links, "Fetch Deferred App Link"));
             var pay = Menu("Pay");
             GUILayout.Type("Product: ", "coins_100");
-            Assert.StartsWith("Error: Canvas.Pay:", Draw(pay, "Call Pay"));
+            Assert.Equal("Error: Canvas.Pay(coins_100): the Facebook service is not available here", Draw(pay, "Call Pay"));
             Assert.Equal(5, LogView.Lines.Count);
-            Assert.Contains("Error: Canvas.Pay: the Facebook service is not available here", LogView.Lines);
+            Assert.Equal(pay.Status, LogView.Lines.Last());
         }
         finally
         {

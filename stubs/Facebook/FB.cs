@@ -47,7 +47,7 @@ namespace Facebook.Unity
             public static void Pay(string product, string action, int quantity, int? quantityMin, int? quantityMax,
                 string requestId, string pricepointId, string testCurrency, FacebookDelegate<IPayResult> callback)
             {
-                callback(new UnavailableResult("Canvas.Pay"));
+                callback(new UnavailableResult("Canvas.Pay(" + product + ")"));
             }
         }
 
