@@ -196,7 +196,8 @@ public class LevelFlowTests : GameTest
         Smash(flow, 0f);
         var stars = InGame.GetComponent<Stars>();
         Assert.Equal((3, 3, 3), (stars.AchievedThisGame, stars.HighestAwarded, PlayerPrefs.GetInt("Level 3_stars")));
-        Assert.True(Scenes.WaitFor(() => Find<UI_Bonus>() != null, 3));
+        Assert.True(Scenes.WaitFor(() => Find<UI_LevelPassed>()?.star3.enabled == true, 4));
+        Assert.NotNull(Find<UI_Bonus>());
         Scenes.Wait(1f);
         int bonus = Object.FindObjectsOfType<UI_Bonus>().Sum(b => int.Parse(b.bonusText.text));
         Assert.True(bonus > 0);
