@@ -180,7 +180,7 @@ public class SuccessState : BaseGameState
 		{
 			game.OnGameBackEvent += new Action(this.Game_OnGameBackEvent);
 			game.OnLevelRetryEvent += new Action(this.Game_OnLevelRetryEvent);
-			if (uI_RewardOffer == null || !uI_RewardOffer.NoReward)
+			if (uI_RewardOffer != null && !uI_RewardOffer.NoReward)
 			{
 				game.OnFreeOfferClaimedEvent += new Action<bool>(this.Game_FreeOfferClaimed);
 				game.OnWatchVideoEvent += new Action<bool>(this.Game_OnWatchVideoEvent);
