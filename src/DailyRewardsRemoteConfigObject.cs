@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using SimpleJSON;
 
-[CreateAssetMenu(menuName = "ColorTap Config/Daily Rewards")]
 public class DailyRewardsRemoteConfigObject : RemoteConfigObject
 {
     // JSON keys

@@ -1,7 +1,6 @@
 using UnityEngine;
 using SimpleJSON;
 
-[CreateAssetMenu(menuName = "ColorTap Config/Impact Effect")]
 public class ImpactEffectConfigObject : RemoteConfigObject
 {
     // JSON keys

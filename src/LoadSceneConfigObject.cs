@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using SimpleJSON;
 
-[CreateAssetMenu(menuName = "ColorTap Config/Load Scene")]
 public class LoadSceneConfigObject : RemoteConfigObject
 {
     // JSON keys
