@@ -15,7 +15,6 @@ using Object = UnityEngine.Object;
 public class ReplayTests : GameTest
 {
     static LevelFlow Flow => Object.FindObjectOfType<LevelFlow>();
-    static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
 
     /// <summary>Publishes the replay upload config (its data entries) in remote config, then boots the game.</summary>
     void Boot(string upload)
