@@ -18,29 +18,26 @@ public class BlockWaveSpawner : MonoBehaviour
     public bool rememberLastIndex = false;
 
     private BlockWave[] waves;
-    private BlockWave current;
-    private int index = 0;
     private bool waveCleared = false;
-    private bool trackIsEmpty = true;
     private bool dropped = false;
 
-    public BlockWave Current { get { return current; } }
+    public BlockWave Current { get; private set; }
 
     /// <summary>
     /// Zero-based index of the current wave.
     /// </summary>
-    public int Index { get { return index; } }
+    public int Index { get; private set; }
 
     /// <summary>
     /// True until a wave is prepared and again once all its blocks are off the track.
     /// </summary>
-    public bool TrackIsEmpty { get { return trackIsEmpty; } }
+    public bool TrackIsEmpty { get; private set; } = true;
 
     private void OnEnable()
     {
         if (!rememberLastIndex)
         {
-            index = 0;
+            Index = 0;
             waveCleared = false;
         }
     }
@@ -50,15 +47,15 @@ public class BlockWaveSpawner : MonoBehaviour
     /// </summary>
     private void OnDisable()
     {
-        trackIsEmpty = true;
+        TrackIsEmpty = true;
         dropped = false;
 
-        if (current == null)
+        if (Current == null)
         {
             return;
         }
 
-        foreach (Block block in current.GetComponentsInChildren<Block>())
+        foreach (Block block in Current.GetComponentsInChildren<Block>())
         {
             Destroy(block.gameObject);
         }
@@ -86,25 +83,25 @@ public class BlockWaveSpawner : MonoBehaviour
         }
         if (waveCleared)
         {
-            index++;
+            Index++;
             waveCleared = false;
         }
 
-        current = waves[index];
+        Current = waves[Index];
         Track track = FindObjectOfType<Track>();
 
-        for (int i = 0; i < current.blocks.Count; i++)
+        for (int i = 0; i < Current.blocks.Count; i++)
         {
-            Block block = Instantiate(current.blocks[i], current.transform);
+            Block block = Instantiate(Current.blocks[i], Current.transform);
             block.gameObject.SetActive(true);
             block.OnSpawn(track, i + 1);
         }
-        current.RefreshBlockPositions();
+        Current.RefreshBlockPositions();
 
-        trackIsEmpty = false;
+        TrackIsEmpty = false;
         dropped = false;
 
-        BlockWaveTimer timer = current.GetComponent<BlockWaveTimer>();
+        BlockWaveTimer timer = Current.GetComponent<BlockWaveTimer>();
         if (timer != null)
         {
             timer.enabled = true;
@@ -120,13 +117,13 @@ public class BlockWaveSpawner : MonoBehaviour
         UI_BlockCounter blockCounter = FindObjectOfType<UI_BlockCounter>();
         if (blockCounter != null)
         {
-            blockCounter.OnNewBlocks(current);
+            blockCounter.OnNewBlocks(Current);
         }
 
         UI_BlockButtons blockButtons = FindObjectOfType<UI_BlockButtons>();
         if (blockButtons != null)
         {
-            blockButtons.OnNewBlockWave(current);
+            blockButtons.OnNewBlockWave(Current);
         }
 
         BlockDetector detector = FindObjectOfType<BlockDetector>();
@@ -147,7 +144,7 @@ public class BlockWaveSpawner : MonoBehaviour
     /// </summary>
     public void StartNewWave()
     {
-        BlockWaveTimer timer = current.GetComponent<BlockWaveTimer>();
+        BlockWaveTimer timer = Current.GetComponent<BlockWaveTimer>();
         if (timer != null)
         {
             timer.TimerStarted = true;
@@ -165,22 +162,22 @@ public class BlockWaveSpawner : MonoBehaviour
     /// </summary>
     public void OnTrackEmpty()
     {
-        if (trackIsEmpty)
+        if (TrackIsEmpty)
         {
             return;
         }
 
-        trackIsEmpty = true;
+        TrackIsEmpty = true;
         dropped = false;
         waveCleared = true;
 
-        BlockWaveTimer timer = current.GetComponent<BlockWaveTimer>();
+        BlockWaveTimer timer = Current.GetComponent<BlockWaveTimer>();
         if (timer != null)
         {
             timer.StopTimer();
         }
 
-        if (index == waves.Length - 1)
+        if (Index == waves.Length - 1)
         {
             Objective_ClearAllBlockWaves objective = FindObjectOfType<Objective_ClearAllBlockWaves>();
             if (objective != null)
@@ -196,10 +193,10 @@ public class BlockWaveSpawner : MonoBehaviour
     /// </summary>
     private void DropBlocks()
     {
-        current.RefreshBlockPositions();
+        Current.RefreshBlockPositions();
 
         int down = 0;
-        foreach (Block block in current.GetComponentsInChildren<Block>())
+        foreach (Block block in Current.GetComponentsInChildren<Block>())
         {
             if (block.IsDisappearing)
             {

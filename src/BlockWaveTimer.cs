@@ -8,51 +8,41 @@ public class BlockWaveTimer : MonoBehaviour
 {
     public float time = 30f;
 
-    private float timer = 0f;
-    private bool timerStarted = false;
-
     /// <summary>
     /// Seconds left.
     /// </summary>
-    public float Timer
-    {
-        get { return timer; }
-    }
+    public float Timer { get; private set; }
 
-    public bool TimerStarted
-    {
-        get { return timerStarted; }
-        set { timerStarted = value; }
-    }
+    public bool TimerStarted { get; set; }
 
     /// <summary>
     /// Fills the timer with the wave's full time.
     /// </summary>
     public void GetTime()
     {
-        timer = time;
+        Timer = time;
     }
 
     public void StopTimer()
     {
-        timerStarted = false;
+        TimerStarted = false;
     }
 
     void Update()
     {
-        if (!timerStarted)
+        if (!TimerStarted)
         {
             return;
         }
 
-        timer -= TimeLayers.InGame.deltaTime;
-        if (timer > 0f)
+        Timer -= TimeLayers.InGame.deltaTime;
+        if (Timer > 0f)
         {
             return;
         }
 
-        timer = 0f;
-        timerStarted = false;
+        Timer = 0f;
+        TimerStarted = false;
         enabled = false;
 
         Rule_WaveTimerUp rule = FindObjectOfType<Rule_WaveTimerUp>();

@@ -17,11 +17,8 @@ public class Level : MonoBehaviour
     public BlocksBrokenScoring blocksBrokenScoring;
     public bool rateGame;
 
-    private bool unlocked;
-    private bool complete;
-
-    public bool IsUnlocked { get { return unlocked; } }
-    public bool IsComplete { get { return complete; } }
+    public bool IsUnlocked { get; private set; }
+    public bool IsComplete { get; private set; }
 
     public FirstTime GetFirstTime()
     {
@@ -30,20 +27,20 @@ public class Level : MonoBehaviour
 
     public void Unlock()
     {
-        unlocked = true;
+        IsUnlocked = true;
         Save();
     }
 
     public void Complete()
     {
-        complete = true;
+        IsComplete = true;
         Save();
     }
 
     public void Load()
     {
-        unlocked = PlayerPrefs.GetInt(name + "_unlocked") == 1;
-        complete = PlayerPrefs.GetInt(name + "_complete") == 1;
+        IsUnlocked = PlayerPrefs.GetInt(name + "_unlocked") == 1;
+        IsComplete = PlayerPrefs.GetInt(name + "_complete") == 1;
         FirstTime firstTime = GetFirstTime();
         if (firstTime != null)
         {
@@ -56,8 +53,8 @@ public class Level : MonoBehaviour
 
     public void Save()
     {
-        PlayerPrefs.SetInt(name + "_unlocked", unlocked ? 1 : 0);
-        PlayerPrefs.SetInt(name + "_complete", complete ? 1 : 0);
+        PlayerPrefs.SetInt(name + "_unlocked", IsUnlocked ? 1 : 0);
+        PlayerPrefs.SetInt(name + "_complete", IsComplete ? 1 : 0);
         FirstTime firstTime = GetFirstTime();
         if (firstTime != null)
         {
@@ -65,22 +62,5 @@ public class Level : MonoBehaviour
             PlayerPrefs.SetInt(name + "_firstTimeBadge", firstTime.firstTimeBadge ? 1 : 0);
         }
         PlayerPrefs.Save();
-    }
-
-    /// <summary>
-    /// Back to a level never played, in memory only.
-    /// </summary>
-    public void Clear()
-    {
-        unlocked = false;
-        complete = false;
-        FirstTime firstTime = GetFirstTime();
-        if (firstTime != null)
-        {
-            firstTime.IsPlayerFirstTime = true;
-            firstTime.firstTimeBadge = false;
-        }
-        Stars stars = GetComponent<Stars>();
-        if (stars != null) stars.Clear();
     }
 }

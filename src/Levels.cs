@@ -53,7 +53,7 @@ public class Levels : MonoBehaviour
         {
             AllLevels[i].number = i + 1;
             AllLevels[i].Load();
-            AllLevels[i].gameObject.SetActive(AllLevels[i] == InGameLevel);
+            AllLevels[i].gameObject.SetActive(false);
         }
         Load();
     }
@@ -61,16 +61,12 @@ public class Levels : MonoBehaviour
     private void Load()
     {
         // The first level is always open.
-        if (AllLevels.Length > 0 && !AllLevels[0].IsUnlocked)
+        if (!AllLevels[0].IsUnlocked)
         {
             AllLevels[0].Unlock();
         }
 
-        LastLevel = null;
-        foreach (Level l in AllLevels)
-        {
-            if (l.name == PlayerPrefs.GetString(lastLevelKey)) LastLevel = l;
-        }
+        LastLevel = Array.Find(AllLevels, l => l.name == PlayerPrefs.GetString(lastLevelKey));
 
         string played = PlayerPrefs.GetString(lastPlayedKey);
         OneDaySincePlay = played.Length > 0 && DateTime.UtcNow - new DateTime(long.Parse(played)) >= TimeSpan.FromDays(1);
@@ -143,7 +139,7 @@ public class Levels : MonoBehaviour
         level.Complete();
 
         Level next = Next(level);
-        if (next != null && !next.IsUnlocked) next.Unlock();
+        if (next != null) next.Unlock();
     }
 
     /// <summary>
@@ -159,8 +155,7 @@ public class Levels : MonoBehaviour
         }
 
         OnQuit();
-        Game game = FindObjectOfType<Game>();
-        if (game != null) game.OnQuit();
+        FindObjectOfType<Game>().OnQuit();
     }
 
     public void OnQuit()
@@ -203,7 +198,7 @@ public class Levels : MonoBehaviour
     private void Fail(string kind, bool firstTryLost)
     {
         Count(kind);
-        if (!firstTryLost || InGameLevel == null) return;
+        if (!firstTryLost) return;
         FirstTime firstTime = InGameLevel.GetFirstTime();
         if (firstTime != null) firstTime.FirstTimeComplete(false);
         InGameLevel.Save();
@@ -211,7 +206,6 @@ public class Levels : MonoBehaviour
 
     private void Count(string kind)
     {
-        if (InGameLevel == null) return;
         string key = InGameLevel.name + "_" + kind;
         PlayerPrefs.SetInt(key, PlayerPrefs.GetInt(key) + 1);
         PlayerPrefs.Save();
@@ -220,19 +214,15 @@ public class Levels : MonoBehaviour
     private Level Next(Level level)
     {
         int i = Array.IndexOf(AllLevels, level) + 1;
-        return i > 0 && i < AllLevels.Length ? AllLevels[i] : null;
+        return i < AllLevels.Length ? AllLevels[i] : null;
     }
 
     /// <summary>
-    /// Forgets all progress in memory (after PlayerPrefs were wiped), back to a fresh start.
+    /// Reads the progress back after PlayerPrefs were wiped: a fresh start, no level in play.
     /// </summary>
     public void Clear()
     {
-        foreach (Level l in AllLevels)
-        {
-            l.Clear();
-        }
         SetInGame(null);
-        Load();
+        Start();
     }
 }

@@ -22,35 +22,12 @@ public class Rule_WrongColour : Rule
     /// </summary>
     void OnEnable()
     {
-        FindHearts();
-    }
-
-    private void FindHearts()
-    {
-        Levels levels = FindObjectOfType<Levels>();
-        if (levels != null && levels.InGameLevel != null)
-        {
-            hearts = levels.InGameLevel.GetComponent<Hearts>();
-        }
-
-        if (hearts != null)
-        {
-            hearts.Setup();
-        }
+        hearts = FindObjectOfType<Levels>().InGameLevel.GetComponent<Hearts>();
+        hearts.Setup();
     }
 
     public void OnWrongColour(UI_BlockRemoverPressed button)
     {
-        // Looked up (and filled) here when the level was not set yet as the rule was enabled.
-        if (hearts == null)
-        {
-            FindHearts();
-            if (hearts == null)
-            {
-                return;
-            }
-        }
-
         hearts.OnLoseHeart();
 
         if (hearts.Remaining == 0)

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -8,36 +7,27 @@ public class Rules : MonoBehaviour
 {
     public delegate void OnRuleBrokenDelegate(Rule rule);
 
-    private List<OnRuleBrokenDelegate> listeners = new List<OnRuleBrokenDelegate>();
-    private Rule lastBrokenRule;
+    private OnRuleBrokenDelegate listeners;
 
     /// <summary>
     /// The rule broken most recently; null until one breaks and again after a retry.
     /// </summary>
-    public Rule LastBrokenRule
-    {
-        get { return lastBrokenRule; }
-    }
+    public Rule LastBrokenRule { get; private set; }
 
     public void AddListener(OnRuleBrokenDelegate del)
     {
-        listeners.Add(del);
+        listeners += del;
     }
 
     public void RemoveListener(OnRuleBrokenDelegate del)
     {
-        listeners.Remove(del);
+        listeners -= del;
     }
 
     public void OnRuleBroken(Rule rule)
     {
-        lastBrokenRule = rule;
-
-        // A copy, so a listener may remove itself while being called.
-        foreach (OnRuleBrokenDelegate listener in new List<OnRuleBrokenDelegate>(listeners))
-        {
-            listener(rule);
-        }
+        LastBrokenRule = rule;
+        if (listeners != null) listeners(rule);
     }
 
     /// <summary>
@@ -45,7 +35,7 @@ public class Rules : MonoBehaviour
     /// </summary>
     public void OnRetry()
     {
-        lastBrokenRule = null;
+        LastBrokenRule = null;
 
         foreach (Rule rule in GetComponentsInChildren<Rule>())
         {

@@ -15,7 +15,7 @@ public class Score : MonoBehaviour
         blocksBroken = 0;
     }
 
-    public virtual void OnBlockBreak()
+    public void OnBlockBreak()
     {
         blocksBroken++;
     }

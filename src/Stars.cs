@@ -15,23 +15,18 @@ public class Stars : MonoBehaviour
 
     private int highestAwarded;
     private bool awardedByVideo;
-    private float ratio;
 
     public int HighestAwarded { get { return highestAwarded; } }
 
     /// <summary>
-    /// Score over maximum score of the level's scoring; the last value read when it has none.
+    /// Score over maximum score of the level's scoring; 0 when it has none.
     /// </summary>
     public float Ratio
     {
         get
         {
             BlocksBrokenScoring scoring = GetComponent<Level>().blocksBrokenScoring;
-            if (scoring != null)
-            {
-                ratio = (float)scoring.CurrentScore / scoring.MaximumScore;
-            }
-            return ratio;
+            return scoring != null ? (float)scoring.CurrentScore / scoring.MaximumScore : 0f;
         }
     }
 
@@ -56,7 +51,6 @@ public class Stars : MonoBehaviour
     public void OnLevelStart()
     {
         awardedByVideo = false;
-        ratio = 0f;
     }
 
     public void OnAwardedByVideo()
@@ -79,12 +73,5 @@ public class Stars : MonoBehaviour
     public void Load()
     {
         highestAwarded = PlayerPrefs.GetInt(name + "_stars");
-    }
-
-    public void Clear()
-    {
-        highestAwarded = 0;
-        awardedByVideo = false;
-        ratio = 0f;
     }
 }

@@ -26,64 +26,53 @@ public class Streaks : MonoBehaviour
         public int BlocksPerMinute;
     }
 
-    private int perfectBlocks, greatBlocks, okBlocks, slowBlocks, missedBlocks;
-    private int currentStreak, highestStreak;
-    private float timeToClear, coins;
-    private Stats previousStats;
+    private float coins;
     private string levelName;
 
-    public int PerfectBlocks { get { return perfectBlocks; } }
-    public int GreatBlocks { get { return greatBlocks; } }
-    public int OkBlocks { get { return okBlocks; } }
-    public int SlowBlocks { get { return slowBlocks; } }
-    public int MissedBlocks { get { return missedBlocks; } }
-    public int CurrentStreak { get { return currentStreak; } }
-    public int HighestStreak { get { return highestStreak; } }
+    public int PerfectBlocks { get; private set; }
+    public int GreatBlocks { get; private set; }
+    public int OkBlocks { get; private set; }
+    public int SlowBlocks { get; private set; }
+    public int MissedBlocks { get; private set; }
+    public int CurrentStreak { get; private set; }
+    public int HighestStreak { get; private set; }
     public int CoinsEarned { get { return Mathf.RoundToInt(coins); } }
 
     /// <summary>
     /// In-game seconds from the first break to the last.
     /// </summary>
-    public float TimeToClear { get { return timeToClear; } }
+    public float TimeToClear { get; private set; }
 
-    private int Breaks { get { return perfectBlocks + greatBlocks + okBlocks + slowBlocks; } }
+    private int Breaks { get { return PerfectBlocks + GreatBlocks + OkBlocks + SlowBlocks; } }
 
-    public float AverageBreakTime { get { return Breaks > 0 ? timeToClear / Breaks : 0f; } }
+    public float AverageBreakTime { get { return Breaks > 0 ? TimeToClear / Breaks : 0f; } }
 
-    public int BlocksPerMinute { get { return timeToClear > 0f ? Mathf.RoundToInt(Breaks * 60f / timeToClear) : 0; } }
+    public int BlocksPerMinute { get { return TimeToClear > 0f ? Mathf.RoundToInt(Breaks * 60f / TimeToClear) : 0; } }
 
     /// <summary>
     /// The best stats stored for this level before this run, or null when it has none.
     /// </summary>
-    public Stats PreviousStats { get { return previousStats; } }
+    public Stats PreviousStats { get; private set; }
 
     void Start()
     {
-        Levels levels = FindObjectOfType<Levels>();
-        if (levels != null && levels.InGameLevel != null)
+        levelName = FindObjectOfType<Levels>().InGameLevel.name;
+        string json = PlayerPrefs.GetString(statsKey + levelName);
+        if (json.Length > 0)
         {
-            levelName = levels.InGameLevel.name;
-            string json = PlayerPrefs.GetString(statsKey + levelName);
-            if (json.Length > 0)
-            {
-                previousStats = JsonUtility.FromJson<Stats>(json);
-            }
+            PreviousStats = JsonUtility.FromJson<Stats>(json);
         }
 
         // The run's stats are stored once every objective of the level is complete, a frame later: the
         // last break completes them before it is counted.
-        Objectives objectives = FindObjectOfType<Objectives>();
-        if (objectives != null)
-        {
-            objectives.AddListener(() => Invoke("SaveStats", 0f));
-        }
+        FindObjectOfType<Objectives>().AddListener(() => Invoke("SaveStats", 0f));
     }
 
     public void ResetScoringCounters()
     {
-        perfectBlocks = greatBlocks = okBlocks = slowBlocks = missedBlocks = 0;
-        currentStreak = highestStreak = 0;
-        timeToClear = coins = 0f;
+        PerfectBlocks = GreatBlocks = OkBlocks = SlowBlocks = MissedBlocks = 0;
+        CurrentStreak = HighestStreak = 0;
+        TimeToClear = coins = 0f;
     }
 
     /// <summary>
@@ -94,34 +83,34 @@ public class Streaks : MonoBehaviour
     {
         if (float.IsPositiveInfinity(time))
         {
-            missedBlocks++;
-            currentStreak = 0;
+            MissedBlocks++;
+            CurrentStreak = 0;
             return;
         }
 
         if (time <= BLOCK_PERFECT_TIME)
         {
-            perfectBlocks++;
-            currentStreak++;
+            PerfectBlocks++;
+            CurrentStreak++;
         }
         else if (time <= BLOCK_GREAT_TIME)
         {
-            greatBlocks++;
-            currentStreak++;
+            GreatBlocks++;
+            CurrentStreak++;
         }
         else if (time <= BLOCK_OK_TIME)
         {
-            okBlocks++;
-            currentStreak = 0;
+            OkBlocks++;
+            CurrentStreak = 0;
         }
         else
         {
-            slowBlocks++;
-            currentStreak = 0;
+            SlowBlocks++;
+            CurrentStreak = 0;
         }
 
-        highestStreak = Mathf.Max(highestStreak, currentStreak);
-        timeToClear += time;
+        HighestStreak = Mathf.Max(HighestStreak, CurrentStreak);
+        TimeToClear += time;
         coins += multiplier;
     }
 
@@ -131,19 +120,14 @@ public class Streaks : MonoBehaviour
     /// </summary>
     private void SaveStats()
     {
-        if (levelName == null)
-        {
-            return;
-        }
-
-        Stats old = previousStats != null ? previousStats : new Stats();
+        Stats old = PreviousStats ?? new Stats();
         Stats best = new Stats();
         BlocksBrokenScoring scoring = FindObjectOfType<BlocksBrokenScoring>();
         best.Score = scoring != null ? Mathf.Max(old.Score, scoring.CurrentScore) : old.Score;
         // Lower is better for the time; 0 means none stored.
-        best.TimeToClear = (old.TimeToClear == 0f || (timeToClear > 0f && timeToClear < old.TimeToClear)) ? timeToClear : old.TimeToClear;
+        best.TimeToClear = (old.TimeToClear == 0f || (TimeToClear > 0f && TimeToClear < old.TimeToClear)) ? TimeToClear : old.TimeToClear;
         best.CoinsEarned = Mathf.Max(old.CoinsEarned, CoinsEarned);
-        best.HighestCombo = Mathf.Max(old.HighestCombo, highestStreak);
+        best.HighestCombo = Mathf.Max(old.HighestCombo, HighestStreak);
         best.BlocksPerMinute = Mathf.Max(old.BlocksPerMinute, BlocksPerMinute);
 
         PlayerPrefs.SetString(statsKey + levelName, JsonUtility.ToJson(best));

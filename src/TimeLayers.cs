@@ -27,7 +27,6 @@ public class TimeLayers : MonoBehaviour
     public float scale = 1f;
     public float slomoScale = 0.25f;
 
-    private float time = 0f;
     private Animator animator;
 
     public float deltaTime { get { return Time.deltaTime * scale; } }
@@ -35,7 +34,7 @@ public class TimeLayers : MonoBehaviour
     /// <summary>
     /// In-game seconds since the layer started, slowed with the layer.
     /// </summary>
-    public float fixedTime { get { return time; } }
+    public float fixedTime { get; private set; }
 
     private void Awake()
     {
@@ -48,7 +47,7 @@ public class TimeLayers : MonoBehaviour
 
     private void Update()
     {
-        time += deltaTime;
+        fixedTime += deltaTime;
     }
 
     /// <summary>

@@ -10,28 +10,27 @@ public class TotalStars : MonoBehaviour
         get
         {
             int total = 0;
-            Levels levels = FindObjectOfType<Levels>();
-            if (levels == null) return 0;
-            foreach (Level l in levels.AllLevels)
+            foreach (Stars stars in AllStars())
             {
-                Stars stars = l.GetComponent<Stars>();
-                if (stars != null) total += stars.HighestAwarded;
+                total += stars.HighestAwarded;
             }
             return total;
         }
     }
 
     /// <summary>
-    /// Forgets every level's best stars in memory (after PlayerPrefs were wiped).
+    /// Reads every level's best stars back after PlayerPrefs were wiped.
     /// </summary>
     public void Clear()
     {
-        Levels levels = FindObjectOfType<Levels>();
-        if (levels == null) return;
-        foreach (Level l in levels.AllLevels)
+        foreach (Stars stars in AllStars())
         {
-            Stars stars = l.GetComponent<Stars>();
-            if (stars != null) stars.Clear();
+            stars.Load();
         }
+    }
+
+    private Stars[] AllStars()
+    {
+        return FindObjectOfType<Levels>().GetComponentsInChildren<Stars>(true);
     }
 }

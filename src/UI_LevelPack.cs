@@ -10,10 +10,7 @@ public class UI_LevelPack : MonoBehaviour {
     public string sceneName;
 
     private void Start () {
-        Animator animator = GetComponent<Animator>();
-        if (animator != null) {
-            animator.SetBool("isUnlocked", levelPack.IsUnlocked);
-        }
+        GetComponent<Animator>().SetBool("isUnlocked", levelPack.IsUnlocked);
     }
 
     /// <summary>
@@ -31,9 +28,6 @@ public class UI_LevelPack : MonoBehaviour {
     }
 
     public void NotEnoughStars () {
-        Animator animator = GetComponent<Animator>();
-        if (animator != null) {
-            animator.SetTrigger("NotEnoughStars");
-        }
+        GetComponent<Animator>().SetTrigger("NotEnoughStars");
     }
 }

@@ -8,10 +8,6 @@ public class UI_NextLevel : MonoBehaviour {
 
     public bool NextLevelRequested { get; private set; }
 
-    private void OnEnable () {
-        NextLevelRequested = false;
-    }
-
     public void RequestNextLevel () {
         NextLevelRequested = true;
     }

@@ -10,10 +10,7 @@ public class UI_ProjectileEffect : MonoBehaviour
 
     public void TriggerEffect(Block block, bool isMiss)
     {
-        if (projectile != null)
-        {
-            projectile.color = block.trailColor;
-        }
+        projectile.color = block.trailColor;
 
         Animator animator = GetComponent<Animator>();
         if (animator != null)

@@ -13,10 +13,6 @@ public class UI_Score : MonoBehaviour
     public void ScoreUpdate(int value)
     {
         score += value;
-
-        if (text != null)
-        {
-            text.text = score.ToString();
-        }
+        text.text = score.ToString();
     }
 }

@@ -16,12 +16,7 @@ public class UI_StarBar_BlocksSmashed : MonoBehaviour {
     private float shown;
 
     private void Update () {
-        Levels levels = FindObjectOfType<Levels>();
-        if (levels == null || levels.InGameLevel == null) {
-            return;
-        }
-
-        Stars stars = levels.InGameLevel.GetComponent<Stars>();
+        Stars stars = FindObjectOfType<Levels>().InGameLevel.GetComponent<Stars>();
         if (stars == null) {
             return;
         }

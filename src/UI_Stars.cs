@@ -12,11 +12,7 @@ public class UI_Stars : MonoBehaviour {
 
     private void OnEnable () {
         if (inGame) {
-            Levels levels = FindObjectOfType<Levels>();
-            if (levels == null || levels.InGameLevel == null) {
-                return;
-            }
-            level = levels.InGameLevel;
+            level = FindObjectOfType<Levels>().InGameLevel;
         }
 
         if (level == null) {

@@ -13,11 +13,6 @@ public class UI_Streak : MonoBehaviour
 
     void Update()
     {
-        if (fill == null)
-        {
-            return;
-        }
-
         float elapsed = TimeLayers.InGame.fixedTime - lastBlockBreak;
         fill.fillAmount = Mathf.Max(0f, 1f - elapsed / Streaks.BLOCK_GREAT_TIME);
     }

@@ -12,7 +12,7 @@ public class UI_Timer : MonoBehaviour
 
     void Update()
     {
-        if (timer == null || text == null)
+        if (timer == null)
         {
             return;
         }

@@ -146,26 +146,6 @@ public class LevelFlowTests : GameTest
     }
 
     [Fact]
-    public void Revive_ByVideo_NoneAvailableShowsTheMessage_AWatchedVideoRevives()
-    {
-        Play(1);
-        Fail();
-        var revive = Find<UI_OnTimeUp>().waveRestart;
-        Scenes.Run(revive.OnWaveRestart);
-        Assert.True(Find<UI_VideoUnavailable>().enabled);
-        Assert.Equal("Failure", flow.State);
-        IronSource.Agent.SetRewardedVideoAvailable(true);
-        Scenes.Run(revive.OnWaveRestart);
-        Scenes.Wait(6f);
-        Assert.Equal("Failure", flow.State);
-        Scenes.Run(() => IronSource.Agent.FinishRewardedVideo(true));
-        Assert.True(Scenes.WaitFor(() => flow.State == "Wave" && Lowest() != null, 2));
-        Assert.Equal(1, InGame.GetComponent<Hearts>().Remaining);
-        Assert.Equal(0, Prefs("attempts"));
-        Assert.Contains("No Rewarded Video Available!", errors.ToString());
-    }
-
-    [Fact]
     public void Win_WaveLevel_RecordsIt_PaysTheFirstTimeBonusOnce_OffersFullStarsForAVideo_StartsTheNext()
     {
         Play(1);

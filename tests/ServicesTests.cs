@@ -54,6 +54,7 @@ public class ServicesTests : GameTest
         Assert.True(fade.IsTriggerSet("FadeFromBlack"));
         Assert.True(Scenes.WaitFor(() => flow.State == "Wave", 1));
         Assert.True(Find<Game>().RewardedAdWatched);
+        Assert.Equal(1, Find<Levels>().InGameLevel.GetComponent<Hearts>().Remaining);
 
         foreach (var name in new[] { "EVENT_NAME_AD_IMPRESSION", "EVENT_NAME_AD_CLICK", "AD_WATCH_SUCCESS" })
         {
