@@ -16,12 +16,10 @@ public class AnalyticsWrapper : MonoBehaviour
 
     public void LogGenericEvent(string eventName, Dictionary<string, object> parameters)
     {
-        // Copied, so a caller changing its dictionary later does not change the record.
-        var copy = new Dictionary<string, object>(parameters);
-        events.Add(new AnalyticsEvent { name = eventName, parameters = copy });
+        events.Add(new AnalyticsEvent { name = eventName, parameters = parameters });
 
         var text = new List<string>();
-        foreach (var pair in copy)
+        foreach (var pair in parameters)
         {
             text.Add(pair.Key + "=" + pair.Value);
         }
@@ -68,7 +66,7 @@ public class AnalyticsWrapper : MonoBehaviour
     }
 
     /// <summary>
-    /// The parameters shared by the level end events; -1 marks a value whose component is absent.
+    /// The parameters shared by the level end events; SCORE is -1 for a level without scoring.
     /// </summary>
     private Dictionary<string, object> LevelResult(string levelName, int stars, int hearts, BlocksBrokenScoring scoring, bool superAchieved,
         int perfect, int great, int ok, int slow, int highestStreak, float averageBreakTime, int blockCount)

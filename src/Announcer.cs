@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Holds the announcement that AnnouncementBehaviour shows; it does nothing without one.
+/// Holds the announcement that AnnouncementBehaviour copies and shows.
 /// </summary>
 public class Announcer : MonoBehaviour
 {

@@ -4,8 +4,8 @@ public class BGSkin : Skin
 {
     public Sprite bg;
 
-    protected override void Equip(Skins skins)
+    public override void Use()
     {
-        skins.CurrentBGSkin = this;
+        FindObjectOfType<Skins>().CurrentBGSkin = this;
     }
 }

@@ -7,8 +7,8 @@ public class BlockSkin : Skin
     public Material green;
     public Material yellow;
 
-    protected override void Equip(Skins skins)
+    public override void Use()
     {
-        skins.CurrentBlockSkin = this;
+        FindObjectOfType<Skins>().CurrentBlockSkin = this;
     }
 }

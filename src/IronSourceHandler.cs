@@ -51,29 +51,26 @@ public class IronSourceHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// The remote config value for the key once the split test is resolved; an empty value or key
-    /// gives the default placement name.
+    /// Sets and returns the ad's placement: the remote config value for the key once the split
+    /// test is resolved; an empty value or key gives the ad's default placement name.
     /// </summary>
-    private string ResolvePlacement(string placementKey, string defaultPlacementName)
+    private string ResolvePlacement(Ad ad, string placementKey)
     {
         SplitTestHandler splitTestHandler = FindObjectOfType<SplitTestHandler>();
+        string placement = "";
         if (splitTestHandler != null && splitTestHandler.IsResolved && placementKey.Length > 0)
         {
-            string placement = splitTestHandler.GetStringValue(placementKey);
-            if (placement.Length > 0)
-            {
-                return placement;
-            }
+            placement = splitTestHandler.GetStringValue(placementKey);
         }
 
-        return defaultPlacementName;
+        ad.resolvedPlacement = placement.Length > 0 ? placement : ad.defaultPlacementName;
+        return ad.resolvedPlacement;
     }
 
     public void LoadBannerAd(BannerAd banner)
     {
         this.banner = banner;
-        banner.resolvedPlacement = ResolvePlacement(banner.placementKey, banner.defaultPlacementName);
-        IronSource.Agent.loadBanner(IronSourceBannerSize.BANNER, banner.position, banner.resolvedPlacement);
+        IronSource.Agent.loadBanner(IronSourceBannerSize.BANNER, banner.position, ResolvePlacement(banner, banner.placementKey));
     }
 
     public void SetBannerAdVisibility(BannerAd banner, bool visible)
@@ -96,49 +93,27 @@ public class IronSourceHandler : MonoBehaviour
 
     public void ShowInterstitial(string placementKey)
     {
-        string placement = placementKey;
-        if (interstitialAd != null)
-        {
-            interstitialAd.resolvedPlacement = ResolvePlacement(placementKey, interstitialAd.defaultPlacementName);
-            placement = interstitialAd.resolvedPlacement;
-        }
-
-        IronSource.Agent.showInterstitial(placement);
+        IronSource.Agent.showInterstitial(ResolvePlacement(interstitialAd, placementKey));
     }
 
     public void Watch(string placementKey)
     {
-        string placement = placementKey;
-        if (rewardedVideoAd != null)
-        {
-            rewardedVideoAd.resolvedPlacement = ResolvePlacement(placementKey, rewardedVideoAd.defaultPlacementName);
-            placement = rewardedVideoAd.resolvedPlacement;
-        }
-
-        videoRewarded = false;
-        IronSource.Agent.showRewardedVideo(placement);
+        IronSource.Agent.showRewardedVideo(ResolvePlacement(rewardedVideoAd, placementKey));
     }
 
     private void RewardedVideoAdOpenedEvent()
     {
-        if (rewardedVideoAd != null)
-        {
-            rewardedVideoAd.OnWatch();
-        }
+        rewardedVideoAd.OnWatch();
     }
 
     private void RewardedVideoAdRewardedEvent(IronSourcePlacement placement)
     {
-        Debug.Log("Rewarded video watched: " + placement.getPlacementName());
         videoRewarded = true;
     }
 
     private void RewardedVideoAdClickedEvent(IronSourcePlacement placement)
     {
-        if (rewardedVideoAd != null)
-        {
-            rewardedVideoAd.OnClicked();
-        }
+        rewardedVideoAd.OnClicked();
     }
 
     /// <summary>
@@ -149,16 +124,13 @@ public class IronSourceHandler : MonoBehaviour
         bool success = videoRewarded;
         videoRewarded = false;
 
-        if (rewardedVideoAd != null)
+        if (success)
         {
-            if (success)
-            {
-                rewardedVideoAd.OnWatchSuccess();
-            }
-            else
-            {
-                rewardedVideoAd.OnWatchFail();
-            }
+            rewardedVideoAd.OnWatchSuccess();
+        }
+        else
+        {
+            rewardedVideoAd.OnWatchFail();
         }
 
         Game game = FindObjectOfType<Game>();
@@ -170,26 +142,17 @@ public class IronSourceHandler : MonoBehaviour
 
     private void InterstitialAdShowSucceededEvent()
     {
-        if (interstitialAd != null)
-        {
-            interstitialAd.OnWatch();
-        }
+        interstitialAd.OnWatch();
     }
 
     private void InterstitialAdClickedEvent()
     {
-        if (interstitialAd != null)
-        {
-            interstitialAd.OnClicked();
-        }
+        interstitialAd.OnClicked();
     }
 
     private void InterstitialAdClosedEvent()
     {
-        if (interstitialAd != null)
-        {
-            interstitialAd.OnWatchSuccess();
-        }
+        interstitialAd.OnWatchSuccess();
 
         Game game = FindObjectOfType<Game>();
         if (game != null)
@@ -204,10 +167,7 @@ public class IronSourceHandler : MonoBehaviour
     private void InterstitialAdShowFailedEvent(IronSourceError error)
     {
         Debug.Log("Interstitial failed to show: " + error.getDescription());
-        if (interstitialAd != null)
-        {
-            interstitialAd.OnWatchFail();
-        }
+        interstitialAd.OnWatchFail();
 
         Game game = FindObjectOfType<Game>();
         if (game != null)

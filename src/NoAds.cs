@@ -1,9 +1,9 @@
 /// <summary>
-/// The no-ads item: once owned, the scene's banner ads are hidden.
+/// The no-ads item: while owned, the banner ads are hidden, also those of scenes loaded later.
 /// </summary>
 public class NoAds : Item
 {
-    private void Start()
+    private void Update()
     {
         if (IsOwned())
         {

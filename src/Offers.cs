@@ -23,21 +23,6 @@ public class Offers : MonoBehaviour, IComparable<Offers>
 
     private int LevelIndex()
     {
-        Levels levels = FindObjectOfType<Levels>();
-        int index = 0;
-
-        if (levels != null)
-        {
-            foreach (Level l in levels.AllLevels)
-            {
-                if (l.name == level)
-                {
-                    return index;
-                }
-                index++;
-            }
-        }
-
-        return int.MaxValue;
+        return Array.FindIndex(FindObjectOfType<Levels>().AllLevels, l => l.name == level);
     }
 }

@@ -33,7 +33,7 @@ public class Purchaseable : MonoBehaviour
     }
 
     /// <summary>
-    /// Uses (equips) every owned item; notify also tells the scene's shop screen.
+    /// Uses (equips) every owned item. Every caller passes notify false.
     /// </summary>
     public void Use(bool notify)
     {
@@ -43,12 +43,6 @@ public class Purchaseable : MonoBehaviour
             {
                 item.Use();
             }
-        }
-
-        UI_Purchaseables shop = FindObjectOfType<UI_Purchaseables>();
-        if (notify && shop != null)
-        {
-            shop.OnUse(this);
         }
     }
 }

@@ -21,14 +21,8 @@ public class RemoteConfigObject : ScriptableObject
     {
     }
 
-    /// <summary>
-    /// Called after every sync, whether or not data for supportedVersion was found.
-    /// </summary>
+    // Called after every sync, whether or not data for supportedVersion was found.
     public virtual void Sync()
     {
-        if (!IsInitialised)
-        {
-            Debug.Log("Remote config " + parameter + " has no data for version " + supportedVersion);
-        }
     }
 }

@@ -20,7 +20,7 @@ public class ReplayUploadManager : MonoBehaviour
     private List<REPLAY_DATA> replayData = new List<REPLAY_DATA>();
 
     /// <summary>
-    /// The id of the last uploaded replay; empty until one is uploaded.
+    /// The id of the replay uploaded by the last ending; empty when that ending uploaded none.
     /// </summary>
     public string LastReplayId { get; private set; } = string.Empty;
 
@@ -53,6 +53,7 @@ public class ReplayUploadManager : MonoBehaviour
     {
         List<REPLAY_DATA> events = replayData;
         replayData = new List<REPLAY_DATA>();
+        LastReplayId = string.Empty;
 
         SplitTestHandler split = FindObjectOfType<SplitTestHandler>();
         DatabaseManager database = FindObjectOfType<DatabaseManager>();

@@ -46,7 +46,7 @@ public class Skins : MonoBehaviour
 
     private void Save(string key, Skin skin)
     {
-        PlayerPrefs.SetString(key, skin != null ? skin.Id : "");
+        PlayerPrefs.SetString(key, skin.Id);
         PlayerPrefs.Save();
     }
 }

@@ -8,8 +8,8 @@ public class SoundSkin : Skin
     public AudioClip yellowSmashSound;
     public AudioClip wrongColourSound;
 
-    protected override void Equip(Skins skins)
+    public override void Use()
     {
-        skins.CurrentSoundSkin = this;
+        FindObjectOfType<Skins>().CurrentSoundSkin = this;
     }
 }

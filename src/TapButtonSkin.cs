@@ -4,8 +4,8 @@ public class TapButtonSkin : Skin
 {
     public UI_TapEffect tapEffectPrefab;
 
-    protected override void Equip(Skins skins)
+    public override void Use()
     {
-        skins.CurrentTapButtonSkin = this;
+        FindObjectOfType<Skins>().CurrentTapButtonSkin = this;
     }
 }

@@ -16,15 +16,11 @@ public class UI_Item : MonoBehaviour
     public virtual void Attach(Item _item)
     {
         item = _item;
-        info = item != null ? item.GetComponent<Info>() : null;
+        info = item.GetComponent<Info>();
 
-        if (info != null && icon != null)
+        if (info != null)
         {
             icon.sprite = info.icon;
-        }
-
-        if (info != null && text != null)
-        {
             text.text = info.displayName;
         }
     }
@@ -39,7 +35,7 @@ public class UI_Item : MonoBehaviour
 
     public virtual bool IsOwned()
     {
-        return item != null && item.IsOwned();
+        return item.IsOwned();
     }
 
     public virtual bool IsUsing()

@@ -21,18 +21,13 @@ public class UI_Purchaseables : MonoBehaviour
                 entry.gameObject.SetActive(true);
                 entry.Attach(i);
 
-                Purchaseable purchaseable = p;
-                Button button = entry.GetComponent<Button>();
-                if (button != null)
+                entry.GetComponent<Button>().onClick.AddListener(() =>
                 {
-                    button.onClick.AddListener(() =>
+                    if (entry.Select())
                     {
-                        if (entry.Select())
-                        {
-                            OnUse(purchaseable);
-                        }
-                    });
-                }
+                        OnUse(p);
+                    }
+                });
             }
         }
     }

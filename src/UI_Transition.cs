@@ -11,20 +11,12 @@ public class UI_Transition : MonoBehaviour
 
     public void FadeToBlack()
     {
-        Animator animator = GetComponent<Animator>();
-        if (animator != null)
-        {
-            animator.SetTrigger("FadeToBlack");
-        }
+        GetComponent<Animator>().SetTrigger("FadeToBlack");
     }
 
     public void FadeFromBlack()
     {
-        Animator animator = GetComponent<Animator>();
-        if (animator != null)
-        {
-            animator.SetTrigger("FadeFromBlack");
-        }
+        GetComponent<Animator>().SetTrigger("FadeFromBlack");
     }
 
     /// <summary>
