@@ -29,12 +29,12 @@ namespace Facebook.Unity
     {
         public static string AppId = string.Empty;
 
-        public static readonly List<(string logEvent, float? valueToSum, Dictionary<string, object> parameters)> LoggedEvents =
-            new List<(string, float?, Dictionary<string, object>)>();
+        public static readonly List<(string logEvent, Dictionary<string, object> parameters)> LoggedEvents =
+            new List<(string, Dictionary<string, object>)>();
 
         public static void LogAppEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null)
         {
-            LoggedEvents.Add((logEvent, valueToSum, parameters));
+            LoggedEvents.Add((logEvent, parameters));
         }
 
         public static void GetAppLink(FacebookDelegate<IAppLinkResult> callback)

@@ -1,13 +1,13 @@
 // Stands in for the Firebase Realtime Database SDK (namespace Firebase.Database). The database is an
-// in-process JSON tree that really stores what SetRawJsonValueAsync writes ("null" deletes) and answers
+// in-process JSON tree that really stores what SetRawJsonValueAsync writes and answers
 // GetValueAsync from it; queries really order (OrderByChild, else by key, as Firebase orders: missing/null,
 // false, true, numbers, strings, objects; ties and plain references by key, integer keys first), filter
 // (EqualTo on the ordered child) and cut (LimitToFirst) the children.
 // The tree is kept in the JSON file named by env FIREBASE_DATABASE_FILE (default: database.json under
 // Application.persistentDataPath), read on first use (and again when that name changes), written after each write.
 // Tasks come back already completed: the work is done during the call. A ContinueWith on them without a
-// scheduler still queues its continuation to TaskScheduler.Current (the thread pool, as in Unity), so
-// continuations run off the caller's thread and a host waits for their effects.
+// scheduler queues its continuation to TaskScheduler.Current: within Engine.Tick / Engine.Run that is the
+// engine's main-thread queue, run before the call returns.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,7 +26,6 @@ namespace Firebase.Database
 
         public DatabaseReference GetReference(string path) { return RootReference.Child(path); }
 
-        static readonly object gate = new object();
         static string loadedFile;
         static JsonObject root;
 
@@ -45,37 +44,25 @@ namespace Firebase.Database
 
         internal static JsonNode Read(string[] path)
         {
-            lock (gate)
-            {
-                JsonNode node = Root();
-                foreach (string key in path)
-                    node = node is JsonObject o ? o[key] : null;
-                return node == null ? null : node.DeepClone();
-            }
+            JsonNode node = Root();
+            foreach (string key in path)
+                node = node is JsonObject o ? o[key] : null;
+            return node == null ? null : node.DeepClone();
         }
 
         internal static void Write(string[] path, JsonNode value)
         {
-            lock (gate)
+            JsonObject node = Root();
+            for (int i = 0; i < path.Length - 1; i++)
             {
-                JsonObject node = Root();
-                if (path.Length == 0)
-                    root = value as JsonObject ?? new JsonObject();
-                else
-                {
-                    for (int i = 0; i < path.Length - 1; i++)
-                    {
-                        if (!(node[path[i]] is JsonObject next))
-                            node[path[i]] = next = new JsonObject();
-                        node = next;
-                    }
-                    if (value == null) node.Remove(path[path.Length - 1]);
-                    else node[path[path.Length - 1]] = value;
-                }
-                string full = Path.GetFullPath(loadedFile);
-                Directory.CreateDirectory(Path.GetDirectoryName(full));
-                File.WriteAllText(full, root.ToJsonString());
+                if (!(node[path[i]] is JsonObject next))
+                    node[path[i]] = next = new JsonObject();
+                node = next;
             }
+            node[path[path.Length - 1]] = value;
+            string full = Path.GetFullPath(loadedFile);
+            Directory.CreateDirectory(Path.GetDirectoryName(full));
+            File.WriteAllText(full, root.ToJsonString());
         }
     }
 
@@ -84,22 +71,21 @@ namespace Firebase.Database
         internal readonly string[] path;
         string orderBy;
         JsonNode equalTo;
-        bool filtered;
         int limitFirst = -1;
 
         internal Query(string[] path) { this.path = path; }
 
         Query With(Action<Query> change)
         {
-            Query q = new Query(path) { orderBy = orderBy, equalTo = equalTo, filtered = filtered, limitFirst = limitFirst };
+            Query q = new Query(path) { orderBy = orderBy, equalTo = equalTo, limitFirst = limitFirst };
             change(q);
             return q;
         }
 
         public Query OrderByChild(string path) { return With(q => q.orderBy = path); }
-        public Query EqualTo(string value) { return With(q => { q.equalTo = JsonValue.Create(value); q.filtered = true; }); }
-        public Query EqualTo(double value) { return With(q => { q.equalTo = JsonValue.Create(value); q.filtered = true; }); }
-        public Query EqualTo(bool value) { return With(q => { q.equalTo = JsonValue.Create(value); q.filtered = true; }); }
+        public Query EqualTo(string value) { return With(q => q.equalTo = JsonValue.Create(value)); }
+        public Query EqualTo(double value) { return With(q => q.equalTo = JsonValue.Create(value)); }
+        public Query EqualTo(bool value) { return With(q => q.equalTo = JsonValue.Create(value)); }
         public Query LimitToFirst(int limit) { return With(q => q.limitFirst = limit); }
 
         public Task<DataSnapshot> GetValueAsync()
@@ -115,7 +101,7 @@ namespace Firebase.Database
                     return c != 0 ? c : CompareKeys(a.Key, b.Key);
                 });
                 IEnumerable<KeyValuePair<string, JsonNode>> kept = children;
-                if (filtered) kept = kept.Where(c => Rank(equalTo) == Rank(Ordered(c.Value)) && CompareValues(equalTo, Ordered(c.Value)) == 0);
+                if (equalTo != null) kept = kept.Where(c => CompareValues(equalTo, Ordered(c.Value)) == 0);
                 if (limitFirst >= 0) kept = kept.Take(limitFirst);
                 node = new JsonObject(kept);
             }
@@ -169,15 +155,8 @@ namespace Firebase.Database
 
         public Task SetRawJsonValueAsync(string jsonValue)
         {
-            try
-            {
-                FirebaseDatabase.Write(path, JsonNode.Parse(jsonValue));
-                return Task.CompletedTask;
-            }
-            catch (Exception e)
-            {
-                return Task.FromException(e);
-            }
+            FirebaseDatabase.Write(path, JsonNode.Parse(jsonValue));
+            return Task.CompletedTask;
         }
     }
 

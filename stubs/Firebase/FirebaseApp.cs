@@ -1,5 +1,5 @@
 // Stands in for the Firebase app SDK (namespaces Firebase and Firebase.Unity.Editor). The dependency check
-// always answers Available, as an already-completed task; SetEditorDatabaseUrl only records the url.
+// always answers Available, as an already-completed task; SetEditorDatabaseUrl does nothing (the database is local).
 using System.Threading.Tasks;
 
 namespace Firebase
@@ -25,12 +25,6 @@ namespace Firebase.Unity.Editor
 {
     public static class FirebaseEditorExtensions
     {
-        /// <summary>The last url passed to SetEditorDatabaseUrl.</summary>
-        public static string DatabaseUrl { get; private set; }
-
-        public static void SetEditorDatabaseUrl(this FirebaseApp app, string databaseUrl)
-        {
-            DatabaseUrl = databaseUrl;
-        }
+        public static void SetEditorDatabaseUrl(this FirebaseApp app, string databaseUrl) { }
     }
 }

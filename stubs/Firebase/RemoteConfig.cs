@@ -3,7 +3,7 @@
 // key -> value; a value that is not a string is kept as its JSON text): Info.LastFetchStatus = Success, a completed
 // task. With no such file the fetch fails: LastFetchStatus = Failure, LastFetchFailureReason = Error, a faulted
 // task. The cache age is not applied: each fetch reads the file. ActivateFetched makes the fetched values
-// override the defaults in GetValue. Continuations: see Firebase.Database (thread pool). Reset() (host, between
+// override the defaults in GetValue. Continuations: see Firebase.Database. Reset() (host, between
 // tests) forgets defaults, fetched and activated values.
 using System;
 using System.Collections.Generic;

@@ -11,7 +11,7 @@
 //   IronSource.Reset()                                - a fresh agent (nothing available, nothing recorded), between tests
 // Showing an available ad raises its opened / show-succeeded event at once; showing an interstitial that is not
 // ready raises onInterstitialAdShowFailedEvent. The agent records what it was
-// asked: AppKey, BannerLoads, BannerPlacement, BannerPosition, BannerShown, InterstitialLoads,
+// asked: BannerLoads, BannerPlacement, BannerPosition, BannerShown, InterstitialLoads,
 // RewardedVideoPlacement / InterstitialPlacement (last shown), RewardedVideoShowing / InterstitialShowing.
 using System;
 
@@ -61,7 +61,6 @@ public class IronSource
 
     public static void Reset() { Agent = new IronSource(); }
 
-    public string AppKey;
     public int BannerLoads;
     public string BannerPlacement;
     public IronSourceBannerPosition BannerPosition;
@@ -76,16 +75,15 @@ public class IronSource
     bool interstitialReady;
     bool bannerAvailable;
 
-    public void init(string appKey) { AppKey = appKey; }
+    public void init(string appKey) { }
 
     public void loadBanner(IronSourceBannerSize size, IronSourceBannerPosition position, string placementName)
     {
         BannerLoads++;
         BannerPosition = position;
         BannerPlacement = placementName;
-        if (bannerAvailable && IronSourceEvents.onBannerAdLoadedEvent != null) IronSourceEvents.onBannerAdLoadedEvent();
-        else if (!bannerAvailable && IronSourceEvents.onBannerAdLoadFailedEvent != null)
-            IronSourceEvents.onBannerAdLoadFailedEvent(new IronSourceError("No banner to load here"));
+        if (bannerAvailable) IronSourceEvents.onBannerAdLoadedEvent?.Invoke();
+        else IronSourceEvents.onBannerAdLoadFailedEvent?.Invoke(new IronSourceError("No banner to load here"));
     }
 
     public void displayBanner() { BannerShown = true; }
@@ -100,13 +98,12 @@ public class IronSource
     {
         if (!interstitialReady)
         {
-            if (IronSourceEvents.onInterstitialAdShowFailedEvent != null)
-                IronSourceEvents.onInterstitialAdShowFailedEvent(new IronSourceError("No interstitial ready"));
+            IronSourceEvents.onInterstitialAdShowFailedEvent?.Invoke(new IronSourceError("No interstitial ready"));
             return;
         }
         InterstitialPlacement = placementName;
         InterstitialShowing = true;
-        if (IronSourceEvents.onInterstitialAdShowSucceededEvent != null) IronSourceEvents.onInterstitialAdShowSucceededEvent();
+        IronSourceEvents.onInterstitialAdShowSucceededEvent?.Invoke();
     }
 
     public bool isRewardedVideoAvailable() { return videoAvailable; }
@@ -117,7 +114,7 @@ public class IronSource
             return;
         RewardedVideoPlacement = placementName;
         RewardedVideoShowing = true;
-        if (IronSourceEvents.onRewardedVideoAdOpenedEvent != null) IronSourceEvents.onRewardedVideoAdOpenedEvent();
+        IronSourceEvents.onRewardedVideoAdOpenedEvent?.Invoke();
     }
 
     // Test-only calls (see the top of the file).
@@ -133,9 +130,8 @@ public class IronSource
             return;
         RewardedVideoShowing = false;
         videoAvailable = false;
-        if (rewarded && IronSourceEvents.onRewardedVideoAdRewardedEvent != null)
-            IronSourceEvents.onRewardedVideoAdRewardedEvent(new IronSourcePlacement(RewardedVideoPlacement));
-        if (IronSourceEvents.onRewardedVideoAdClosedEvent != null) IronSourceEvents.onRewardedVideoAdClosedEvent();
+        if (rewarded) IronSourceEvents.onRewardedVideoAdRewardedEvent?.Invoke(new IronSourcePlacement(RewardedVideoPlacement));
+        IronSourceEvents.onRewardedVideoAdClosedEvent?.Invoke();
     }
 
     public void FinishInterstitial()
@@ -144,16 +140,13 @@ public class IronSource
             return;
         InterstitialShowing = false;
         interstitialReady = false;
-        if (IronSourceEvents.onInterstitialAdClosedEvent != null) IronSourceEvents.onInterstitialAdClosedEvent();
+        IronSourceEvents.onInterstitialAdClosedEvent?.Invoke();
     }
 
     public void ClickAd()
     {
-        if (RewardedVideoShowing && IronSourceEvents.onRewardedVideoAdClickedEvent != null)
-            IronSourceEvents.onRewardedVideoAdClickedEvent(new IronSourcePlacement(RewardedVideoPlacement));
-        else if (InterstitialShowing && IronSourceEvents.onInterstitialAdClickedEvent != null)
-            IronSourceEvents.onInterstitialAdClickedEvent();
-        else if (!RewardedVideoShowing && !InterstitialShowing && BannerShown && IronSourceEvents.onBannerAdClickedEvent != null)
-            IronSourceEvents.onBannerAdClickedEvent();
+        if (RewardedVideoShowing) IronSourceEvents.onRewardedVideoAdClickedEvent?.Invoke(new IronSourcePlacement(RewardedVideoPlacement));
+        else if (InterstitialShowing) IronSourceEvents.onInterstitialAdClickedEvent?.Invoke();
+        else if (BannerShown) IronSourceEvents.onBannerAdClickedEvent?.Invoke();
     }
 }

@@ -21,14 +21,13 @@ namespace UnityEngine.Purchasing
         public static string GetLocalisedPriceString(string productId)
         {
             string price;
-            return productId != null && prices.TryGetValue(productId, out price) ? price : "";
+            return prices.TryGetValue(productId, out price) ? price : "";
         }
 
         /// <summary>Answers the callback at once: true (paid) only if a test allowed it.</summary>
         public static void Purchase(string productId, Action<bool> callback)
         {
-            bool paid = productId != null && prices.ContainsKey(productId) && paidNext.Remove(productId);
-            callback(paid);
+            callback(paidNext.Remove(productId));
         }
 
         /// <summary>Test-only: the next purchase of productId succeeds.</summary>

@@ -1,6 +1,6 @@
 // Stands in for SimpleJSON (namespace SimpleJSON), the JSON node library. Parse reads text with System.Text.Json
 // into JSONObject / JSONArray / JSONString / JSONNumber / JSONBool / JSONNull nodes (empty text gives null);
-// ToString() writes JSON. A missing key or index gives a JSONNull, which reads as "" / 0 / false and converts to
+// ToString() writes JSON. A missing key gives a JSONNull, which reads as "" / 0 / false and converts to
 // a null string. Only the members the game calls.
 using System.Collections.Generic;
 using System.Globalization;
@@ -12,22 +12,18 @@ namespace SimpleJSON
     public abstract class JSONNode
     {
         public virtual JSONNode this[string key] { get { return new JSONNull(); } set { } }
-        public virtual JSONNode this[int index] { get { return new JSONNull(); } set { } }
         public virtual string Value { get { return string.Empty; } }
-        public virtual int Count { get { return 0; } }
-        public virtual IEnumerable<JSONNode> Children { get { return Enumerable.Empty<JSONNode>(); } }
 
-        public virtual double AsDouble
+        public int AsInt
         {
-            get { double d; return double.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? d : 0; }
+            get { double d; return double.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? (int)d : 0; }
         }
-        public int AsInt { get { return (int)AsDouble; } }
-        public virtual bool AsBool
+        public bool AsBool
         {
             get { bool b; return bool.TryParse(Value, out b) ? b : !string.IsNullOrEmpty(Value); }
         }
 
-        public IEnumerator<JSONNode> GetEnumerator() { return Children.GetEnumerator(); }
+        public override string ToString() { return Value; }
 
         public static JSONNode Parse(string aJSON)
         {
@@ -69,10 +65,8 @@ namespace SimpleJSON
         public override JSONNode this[string key]
         {
             get { JSONNode n; return dict.TryGetValue(key, out n) ? n : new JSONNull(); }
-            set { dict[key] = value ?? new JSONNull(); }
+            set { dict[key] = value; }
         }
-        public override int Count { get { return dict.Count; } }
-        public override IEnumerable<JSONNode> Children { get { return dict.Values; } }
 
         public override string ToString()
         {
@@ -84,15 +78,12 @@ namespace SimpleJSON
     {
         readonly List<JSONNode> list = new List<JSONNode>();
 
-        public override JSONNode this[int index]
-        {
-            get { return index >= 0 && index < list.Count ? list[index] : new JSONNull(); }
-            set { list[index] = value; }
-        }
-        public override int Count { get { return list.Count; } }
-        public override IEnumerable<JSONNode> Children { get { return list; } }
+        public JSONNode this[int index] { get { return list[index]; } }
+        public int Count { get { return list.Count; } }
 
         public void Add(JSONNode item) { list.Add(item); }
+
+        public IEnumerator<JSONNode> GetEnumerator() { return list.GetEnumerator(); }
 
         public override string ToString() { return "[" + string.Join(",", list) + "]"; }
     }
@@ -110,8 +101,6 @@ namespace SimpleJSON
         readonly double value;
         public JSONNumber(double value) { this.value = value; }
         public override string Value { get { return value.ToString("R", CultureInfo.InvariantCulture); } }
-        public override double AsDouble { get { return value; } }
-        public override string ToString() { return Value; }
     }
 
     public class JSONBool : JSONNode
@@ -119,13 +108,10 @@ namespace SimpleJSON
         readonly bool value;
         public JSONBool(bool value) { this.value = value; }
         public override string Value { get { return value ? "true" : "false"; } }
-        public override bool AsBool { get { return value; } }
-        public override string ToString() { return Value; }
     }
 
     public class JSONNull : JSONNode
     {
-        public override bool AsBool { get { return false; } }
         public override string ToString() { return "null"; }
     }
 }

@@ -4,14 +4,12 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-    public class TMP_Text : MaskableGraphic
+    public class TextMeshProUGUI : Graphic
     {
         public string text = "";
         public Color faceColor = Color.white;
         public Color outlineColor = Color.black;
     }
-
-    public class TextMeshProUGUI : TMP_Text { }
 
     public class TMP_InputField : Selectable
     {

@@ -1,6 +1,4 @@
-// Stand-in for UnityEngine.Color and Gradient: RGBA floats, Unity's named colours, and a gradient evaluated over its colour keys.
-using System;
-
+// Stand-in for UnityEngine.Color and Gradient (Unity engine): RGBA floats, Unity's named colours; a gradient with no keys set.
 namespace UnityEngine
 {
     public struct Color
@@ -14,7 +12,6 @@ namespace UnityEngine
         public static Color green => new Color(0, 1, 0);
         public static Color blue => new Color(0, 0, 1);
         public static Color yellow => new Color(1, 0.92156863f, 0.015686275f);
-        public static Color clear => new Color(0, 0, 0, 0);
         public static Color Lerp(Color x, Color y, float t)
         {
             t = Mathf.Clamp01(t);
@@ -28,30 +25,12 @@ namespace UnityEngine
         }
         public static bool operator !=(Color x, Color y) => !(x == y);
         public override bool Equals(object o) => o is Color c && r == c.r && g == c.g && b == c.b && a == c.a;
-        public override int GetHashCode() => HashCode.Combine(r, g, b, a);
-        public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
+        public override int GetHashCode() => System.HashCode.Combine(r, g, b, a);
     }
 
-    public struct GradientColorKey
-    {
-        public Color color;
-        public float time;
-        public GradientColorKey(Color col, float time) { color = col; this.time = time; }
-    }
-
-    /// <summary>Blends linearly between colour keys (sorted by time); alpha is taken from the key colours.</summary>
+    /// <summary>Unity's default gradient (no colour keys are set here): white throughout.</summary>
     public class Gradient
     {
-        public GradientColorKey[] colorKeys = { new GradientColorKey(Color.white, 0), new GradientColorKey(Color.white, 1) };
-
-        public Color Evaluate(float time)
-        {
-            var k = colorKeys;
-            if (time <= k[0].time) return k[0].color;
-            for (int i = 1; i < k.Length; i++)
-                if (time <= k[i].time)
-                    return Color.Lerp(k[i - 1].color, k[i].color, (time - k[i - 1].time) / (k[i].time - k[i - 1].time));
-            return k[k.Length - 1].color;
-        }
+        public Color Evaluate(float time) => Color.white;
     }
 }

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
-using System.Threading;
 using System.Threading.Tasks;
 using UnityEngine.SceneManagement;
 
@@ -20,11 +19,9 @@ namespace UnityEngine
         static readonly MainThread main = new MainThread();
 
         // Runs host code on the main thread's scheduler: task continuations queued there (ContinueWith without a
-        // scheduler, await) run at the start and end of each Run / Tick, as Unity runs them on the main thread.
+        // scheduler) run at the end of each Run / Tick.
         public static void Run(Action action)
         {
-            main.thread = Thread.CurrentThread;
-            main.Drain();
             var task = new Task(action);
             task.RunSynchronously(main);
             main.Drain();
@@ -35,7 +32,6 @@ namespace UnityEngine
 
         static void Frame(float deltaTime)
         {
-            Time.unscaledDeltaTime = deltaTime;
             Time.deltaTime = deltaTime * Time.timeScale;
             Time.time += Time.deltaTime;
             Time.unscaledTime += deltaTime;
@@ -44,11 +40,7 @@ namespace UnityEngine
 
             var scripts = new List<MonoBehaviour>(Live<MonoBehaviour>());
             foreach (var m in scripts)
-                if (m.on && !m.started)
-                {
-                    m.started = true;
-                    if (Send(m, "Start") is System.Collections.IEnumerator e) m.StartCoroutine(e);
-                }
+                if (m.on && !m.started) { m.started = true; Send(m, "Start"); }
             // Physics (trigger messages) between Start and Update, as in Unity's player loop.
             Physics2D.Step();
             foreach (var m in scripts)
@@ -79,9 +71,7 @@ namespace UnityEngine
         public static void Reset()
         {
             main.Clear();
-            destroys.Clear(); invokes.Clear(); coroutines.Clear();
-            for (int pass = 0; pass < 3 && objects.Count > 0; pass++)
-                foreach (var go in objects.ToArray()) if (go.transform.parent == null) go.Kill();
+            foreach (var go in objects.ToArray()) if (go.transform.parent == null) go.Kill();
             foreach (var go in objects) go.destroyed = true;
             objects.Clear(); destroys.Clear(); invokes.Clear(); coroutines.Clear();
             Physics2D.Reset();
@@ -107,15 +97,15 @@ namespace UnityEngine
         // Live components of type T on active GameObjects, in creation order (disabled components included).
         internal static IEnumerable<T> Live<T>()
         {
-            foreach (var go in objects.ToArray())
+            foreach (var go in objects)
                 if (go.activeInHierarchy)
-                    foreach (var c in go.components.ToArray())
+                    foreach (var c in go.components)
                         if (c is T t && !c.destroyed) yield return t;
         }
 
         // Calls a message method (any access, declared anywhere up the class chain) like Unity's SendMessage;
         // exceptions are logged and swallowed, as Unity does.
-        internal static object Send(object target, string name, params object[] args)
+        internal static void Send(object target, string name, params object[] args)
         {
             var type = target.GetType();
             if (!methods.TryGetValue((type, name), out var mi))
@@ -125,12 +115,11 @@ namespace UnityEngine
                         if (m.Name == name && m.GetParameters().Length == args.Length) { mi = m; break; }
                 methods[(type, name)] = mi;
             }
-            if (mi == null) return null;
-            try { return mi.Invoke(target, args); }
+            if (mi == null) return;
+            try { mi.Invoke(target, args); }
             catch (TargetInvocationException e)
             {
                 Console.Error.WriteLine("Exception in " + type.Name + "." + name + ": " + e.InnerException);
-                return null;
             }
         }
     }
@@ -138,10 +127,9 @@ namespace UnityEngine
     sealed class MainThread : TaskScheduler
     {
         readonly List<Task> queue = new List<Task>();
-        internal Thread thread;
 
         protected override void QueueTask(Task task) { lock (queue) queue.Add(task); }
-        protected override bool TryExecuteTaskInline(Task task, bool wasQueued) => Thread.CurrentThread == thread && TryExecuteTask(task);
+        protected override bool TryExecuteTaskInline(Task task, bool wasQueued) => TryExecuteTask(task);
         protected override IEnumerable<Task> GetScheduledTasks() { lock (queue) return queue.ToArray(); }
         internal void Clear() { lock (queue) queue.Clear(); }
 
@@ -159,12 +147,12 @@ namespace UnityEngine
 
     public static class Time
     {
-        public static float deltaTime, unscaledDeltaTime, time, unscaledTime, fixedTime, timeScale = 1f;
+        public static float deltaTime, time, unscaledTime, fixedTime, timeScale = 1f;
         public static int frameCount;
 
         internal static void Reset()
         {
-            deltaTime = unscaledDeltaTime = time = unscaledTime = fixedTime = 0f;
+            deltaTime = time = unscaledTime = fixedTime = 0f;
             timeScale = 1f;
             frameCount = 0;
         }

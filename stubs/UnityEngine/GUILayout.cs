@@ -3,8 +3,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public sealed class GUILayoutOption { }
-
     public static class GUILayout
     {
         static readonly List<string> clicks = new List<string>();
@@ -16,10 +14,9 @@ namespace UnityEngine
         /// <summary>Host side: the next TextField drawn after Label(label) returns text, once.</summary>
         public static void Type(string label, string text) => typed[label] = text;
 
-        public static bool Button(string text, params GUILayoutOption[] options) => clicks.Remove(text);
-        public static void Label(string text, params GUILayoutOption[] options) => lastLabel = text;
-        public static string TextField(string text, params GUILayoutOption[] options) =>
-            lastLabel != null && typed.Remove(lastLabel, out var t) ? t : text;
+        public static bool Button(string text) => clicks.Remove(text);
+        public static void Label(string text) => lastLabel = text;
+        public static string TextField(string text) => typed.Remove(lastLabel, out var t) ? t : text;
         public static void Space(float pixels) { }
     }
 }

@@ -6,21 +6,16 @@ namespace UnityEngine
     public class Sprite : Object { }
     public class Material : Object { }
     public class AudioClip : Object { }
-    public class TextAsset : Object
-    {
-        public TextAsset(string text) { this.text = text; }
-        public string text { get; }
-    }
+    public class TextAsset : Object { }
 
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public bool isPlaying { get; private set; }
         /// <summary>Host side: every clip started, by Play or PlayOneShot, in order.</summary>
         public readonly List<AudioClip> played = new List<AudioClip>();
-        public void Play() { isPlaying = true; played.Add(clip); }
+        public void Play() => played.Add(clip);
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f) => played.Add(clip);
-        public void Stop() => isPlaying = false;
+        public void Stop() { }
     }
 
     public static class AudioListener
@@ -31,20 +26,14 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         [SerializeField] float simulationSpeed = 1f;
-        Particle[] particles = new Particle[0];
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = true;
         public void Stop() => isPlaying = false;
         public MainModule main => new MainModule(this);
 
-        /// <summary>Copies the live particles (none unless SetParticles stored some) into the array; returns how many.</summary>
-        public int GetParticles(Particle[] into)
-        {
-            int n = System.Math.Min(into.Length, particles.Length);
-            System.Array.Copy(particles, into, n);
-            return n;
-        }
-        public void SetParticles(Particle[] from, int size) => particles = from[..size];
+        /// <summary>No particles are simulated here: none to get or set.</summary>
+        public int GetParticles(Particle[] into) => 0;
+        public void SetParticles(Particle[] from, int size) { }
 
         public struct MainModule
         {
@@ -62,7 +51,6 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public Material material;
     }
     public class MeshRenderer : Renderer { }
@@ -70,7 +58,6 @@ namespace UnityEngine
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
-        public Color color = Color.white;
     }
 
     public static class Gizmos
@@ -87,7 +74,7 @@ namespace UnityEngine
         public Vector3 WorldToScreenPoint(Vector3 position) => position;
     }
 
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+    public enum RenderMode { ScreenSpaceOverlay }
 
     public class Canvas : Behaviour
     {

@@ -9,8 +9,6 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) => Engine.invokes.Add((this, methodName, Time.time + time));
 
-        public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.owner == this);
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (!gameObject.activeInHierarchy)
@@ -24,10 +22,7 @@ namespace UnityEngine
             return c;
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null) routine.done = true;
-        }
+        public void StopCoroutine(Coroutine routine) => routine.done = true;
 
         public void StopAllCoroutines()
         {

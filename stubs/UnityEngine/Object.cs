@@ -92,15 +92,14 @@ namespace UnityEngine
         {
             for (var t = type; t != null && !coreBases.Contains(t); t = t.BaseType)
                 foreach (var f in t.GetFields(Fields))
-                    if (!f.IsInitOnly && !f.IsNotSerialized && SerializableType(f.FieldType) &&
-                        (f.IsPublic || Array.Exists(f.GetCustomAttributes(false), a => a.GetType().Name == "SerializeField")))
+                    if (!f.IsInitOnly && SerializableType(f.FieldType) &&
+                        (f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
                         yield return f;
         }
 
         // Unity's serializer never leaves a serialized string, array, list or serializable class null.
-        internal static void FillNulls(object o, int depth = 0)
+        internal static void FillNulls(object o)
         {
-            if (depth > 7) return;
             foreach (var f in SerializedFields(o.GetType()))
             {
                 if (f.DeclaringType.Assembly == engineAsm || f.GetValue(o) != null || f.FieldType.IsValueType || typeof(Object).IsAssignableFrom(f.FieldType)) continue;
@@ -111,7 +110,7 @@ namespace UnityEngine
                 {
                     var v = Activator.CreateInstance(t);
                     f.SetValue(o, v);
-                    if (!(v is IList)) FillNulls(v, depth + 1);
+                    FillNulls(v);
                 }
             }
         }
@@ -119,7 +118,7 @@ namespace UnityEngine
         static bool SerializableType(Type t)
         {
             if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
-            if (t.IsArray) return t.GetArrayRank() == 1 && SerializableType(t.GetElementType());
+            if (t.IsArray) return SerializableType(t.GetElementType());
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return SerializableType(t.GetGenericArguments()[0]);
             if (typeof(Delegate).IsAssignableFrom(t) || t.IsInterface || t.IsAbstract) return false;
             if (t.Assembly == engineAsm) return true;
@@ -131,7 +130,7 @@ namespace UnityEngine
             if (v == null) return null;
             if (v is Object o) return map.TryGetValue(o, out var m) ? m : o;
             var t = v.GetType();
-            if (t.IsValueType || v is string || v is Delegate || v is Type) return v;
+            if (t.IsValueType || v is string) return v;
             if (map.TryGetValue(v, out var done)) return done;
             if (v is Array a)
             {

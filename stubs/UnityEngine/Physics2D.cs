@@ -1,8 +1,7 @@
 // Stand-in for UnityEngine.Physics2D, Collider2D, BoxCollider2D, Bounds and RaycastHit2D (Unity engine):
-// axis-aligned boxes from BoxCollider2D size/offset and the transform's position and localScale; trigger messages.
+// axis-aligned boxes from BoxCollider2D size and the transform's position and localScale; trigger messages.
 using System;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -10,7 +9,7 @@ namespace UnityEngine
     {
         public Vector3 center, size;
         public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
-        public Vector3 extents => new Vector3(size.x / 2f, size.y / 2f, size.z / 2f);
+        public Vector3 extents => size / 2f;
         public Vector3 min => center - extents;
         public Vector3 max => center + extents;
     }
@@ -20,27 +19,24 @@ namespace UnityEngine
         public Collider2D collider;
         public Vector2 point;
         public float distance;
-        public Transform transform => collider?.transform;
     }
 
-    public class Collider2D : Behaviour
+    public abstract class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public virtual Bounds bounds => new Bounds(transform.position, new Vector3(0f, 0f, 0f));
+        public abstract Bounds bounds { get; }
     }
 
     public class BoxCollider2D : Collider2D
     {
         public Vector2 size = new Vector2(1f, 1f);
-        public Vector2 offset;
 
         public override Bounds bounds
         {
             get
             {
                 var p = transform.position; var s = transform.localScale;
-                return new Bounds(new Vector3(p.x + offset.x * s.x, p.y + offset.y * s.y, p.z),
-                                  new Vector3(Math.Abs(size.x * s.x), Math.Abs(size.y * s.y), 0f));
+                return new Bounds(p, new Vector3(Math.Abs(size.x * s.x), Math.Abs(size.y * s.y), 0f));
             }
         }
     }
@@ -48,7 +44,7 @@ namespace UnityEngine
     public static class Physics2D
     {
         public static Vector2 gravity = new Vector2(0f, -9.81f);
-        static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>(new Same());
+        static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 
         static List<BoxCollider2D> Boxes()
         {
@@ -84,7 +80,7 @@ namespace UnityEngine
         internal static void Step()
         {
             var boxes = Boxes();
-            var now = new HashSet<(Collider2D, Collider2D)>(new Same());
+            var now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < boxes.Count; i++)
                 for (int j = i + 1; j < boxes.Count; j++)
                 {
@@ -93,33 +89,19 @@ namespace UnityEngine
                     Bounds p = a.bounds, q = b.bounds;
                     if (p.min.x < q.max.x && q.min.x < p.max.x && p.min.y < q.max.y && q.min.y < p.max.y) now.Add((a, b));
                 }
-            foreach (var pair in now) if (!touching.Contains(pair)) Raise(pair, "OnTriggerEnter2D");
-            foreach (var pair in touching) if (!now.Contains(pair)) Raise(pair, "OnTriggerExit2D");
+            foreach (var (a, b) in now)
+                if (!touching.Contains((a, b))) { Tell(a, b, "OnTriggerEnter2D"); Tell(b, a, "OnTriggerEnter2D"); }
+            foreach (var (a, b) in touching)
+                if (!now.Contains((a, b))) { Tell(a, b, "OnTriggerExit2D"); Tell(b, a, "OnTriggerExit2D"); }
             touching = now;
-        }
-
-        static void Raise((Collider2D a, Collider2D b) pair, string message)
-        {
-            Tell(pair.a, pair.b, message);
-            Tell(pair.b, pair.a, message);
         }
 
         static void Tell(Collider2D to, Collider2D other, string message)
         {
-            if (!to.gameObject.activeInHierarchy) return;
+            if (!to || !to.gameObject.activeInHierarchy) return;
             foreach (var m in to.gameObject.GetComponents<MonoBehaviour>()) Engine.Send(m, message, other);
         }
 
-        sealed class Same : IEqualityComparer<(Collider2D, Collider2D)>
-        {
-            public bool Equals((Collider2D, Collider2D) x, (Collider2D, Collider2D) y) => ReferenceEquals(x.Item1, y.Item1) && ReferenceEquals(x.Item2, y.Item2);
-            public int GetHashCode((Collider2D, Collider2D) p) => RuntimeHelpers.GetHashCode(p.Item1) * 31 + RuntimeHelpers.GetHashCode(p.Item2);
-        }
-
-        internal static void Reset()
-        {
-            touching.Clear();
-            gravity = new Vector2(0f, -9.81f);
-        }
+        internal static void Reset() => touching.Clear();
     }
 }

@@ -31,15 +31,14 @@ namespace UnityEngine
         public static Resolution currentResolution = new Resolution { width = 1080, height = 1920 };
     }
 
-    public enum KeyCode { None = 0, Space = 32 }
+    public enum KeyCode { Space = 32 }
 
     public static class Input
     {
         static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
         /// <summary>Host side: the key counts as pressed this frame, until EndFrame.</summary>
         public static void SetKeyDown(KeyCode key) => down.Add(key);
-        /// <summary>Called by Engine.Tick at the end of each frame.</summary>
-        public static void EndFrame() => down.Clear();
+        internal static void EndFrame() => down.Clear();
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
     }
 
@@ -66,18 +65,16 @@ namespace UnityEngine
         static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
         static Store S => store ??= File.Exists(FilePath) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(FilePath), options) : new Store();
 
-        static void Put<T>(Dictionary<string, T> d, string key, T value) { DeleteKey(key); d[key] = value; }
-        public static void SetInt(string key, int value) => Put(S.ints, key, value);
-        public static void SetFloat(string key, float value) => Put(S.floats, key, value);
-        public static void SetString(string key, string value) => Put(S.strings, key, value);
+        public static void SetInt(string key, int value) => S.ints[key] = value;
+        public static void SetFloat(string key, float value) => S.floats[key] = value;
+        public static void SetString(string key, string value) => S.strings[key] = value;
         public static int GetInt(string key, int defaultValue = 0) => S.ints.TryGetValue(key, out var v) ? v : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0) => S.floats.TryGetValue(key, out var v) ? v : defaultValue;
         public static string GetString(string key, string defaultValue = "") => S.strings.TryGetValue(key, out var v) ? v : defaultValue;
-        public static void DeleteKey(string key) { S.ints.Remove(key); S.floats.Remove(key); S.strings.Remove(key); }
         public static void DeleteAll() => store = new Store();
         public static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(S, options));
-        /// <summary>Host side (Engine.Reset): drops the memory copy; the next use reads the file again.</summary>
-        public static void Forget() => store = null;
+        /// <summary>Engine.Reset: drops the memory copy; the next use reads the file again.</summary>
+        internal static void Forget() => store = null;
     }
 
     /// <summary>JSON over public fields only (not properties), as Unity's serializer sees a class.</summary>

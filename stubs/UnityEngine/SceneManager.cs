@@ -17,7 +17,7 @@ namespace UnityEngine.SceneManagement
         public static string CurrentScene { get; private set; }
 
         public static void RegisterBuilder(string sceneName, Action build) => builders[sceneName] = build;
-        public static bool HasBuilder(string sceneName) => sceneName != null && builders.ContainsKey(Name(sceneName));
+        internal static bool HasBuilder(string sceneName) => sceneName != null && builders.ContainsKey(Name(sceneName));
 
         // A scene path "Assets/Scenes/X.unity" names scene "X", as in Unity.
         static string Name(string scene) => Path.GetFileNameWithoutExtension(scene);

@@ -8,8 +8,6 @@ namespace UnityEngine
         {
             var o = new T();
             FillNulls(o);
-            Engine.Send(o, "Awake");
-            Engine.Send(o, "OnEnable");
             return o;
         }
     }

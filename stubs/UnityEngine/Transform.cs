@@ -10,10 +10,10 @@ namespace UnityEngine
         internal Transform parentT;
         internal List<Transform> children = new List<Transform>();
         public Vector3 localPosition;
-        public Vector3 localScale = new Vector3(1f, 1f, 1f);
+        public Vector3 localScale = Vector3.one;
         public Quaternion rotation = new Quaternion(0f, 0f, 0f, 1f);
 
-        public Transform parent { get => parentT; set => SetParent(value); }
+        public Transform parent => parentT;
         public Transform root => parentT == null ? this : parentT.root;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
@@ -25,7 +25,7 @@ namespace UnityEngine
             set => localPosition = parentT == null ? value : value - parentT.position;
         }
 
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+        public Vector3 eulerAngles { set => rotation = Quaternion.Euler(value); }
 
         public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
@@ -38,22 +38,12 @@ namespace UnityEngine
 
         internal void SetParentRaw(Transform p)
         {
-            if (parentT != null && p == null) { gameObject.sceneName = root.gameObject.sceneName; gameObject.kept = root.gameObject.kept; }
             parentT?.children.Remove(this);
             parentT = p;
-            p?.children.Add(this);
+            p.children.Add(this);
         }
 
-        public Transform Find(string n)
-        {
-            var t = this;
-            foreach (var part in n.Split('/'))
-            {
-                t = t.children.Find(c => c.name == part);
-                if (t == null) return null;
-            }
-            return t;
-        }
+        public Transform Find(string n) => children.Find(c => c.name == n);
     }
 
     public class RectTransform : Transform
@@ -66,6 +56,6 @@ namespace UnityEngine
             set => localPosition = new Vector3(value.x, value.y, localPosition.z);
         }
 
-        public Rect rect => new Rect(-sizeDelta.x / 2f, -sizeDelta.y / 2f, sizeDelta.x, sizeDelta.y);
+        public Rect rect => new Rect { height = sizeDelta.y };
     }
 }

@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : IDisposable
     {
         static readonly HttpClient http = new HttpClient();
         readonly Task<string> task;
@@ -23,10 +23,8 @@ namespace UnityEngine
             catch (Exception e) { return Task.FromException<string>(e); }
         }
 
-        public bool isDone => task.IsCompleted;
-        public override bool keepWaiting => !isDone;
+        internal bool isDone => task.IsCompleted;
         public string text => task.IsCompletedSuccessfully ? task.Result : "";
-        public string error => task.IsFaulted ? task.Exception.InnerException.Message : null;
 
         public void Dispose() { }
     }
