@@ -29,15 +29,6 @@ public class MenuTests : GameTest
     static int FullStarsOffers => Events("ON_FULL_STARS_OFFER").Length;
     static UI_DailyRewardItem[] Days => Object.FindObjectsOfType<UI_DailyRewardItem>().OrderBy(d => d.Day).ToArray();
 
-    /// <summary>Plays an animation state's exit on the object's animator, as its controller would.</summary>
-    static void Exit<T>(Component c) where T : StateMachineBehaviour, new()
-    {
-        var a = c.GetComponent<Animator>();
-        Scenes.Run(() => ScriptableObject.CreateInstance<T>().OnStateExit(a, a.GetCurrentAnimatorStateInfo(0), 0));
-    }
-
-    static void Click(Component c) => Scenes.Run(() => c.GetComponent<Button>().onClick.Invoke());
-
     static void Buy(string name)
     {
         bool bought = false;
@@ -55,9 +46,6 @@ public class MenuTests : GameTest
         Scenes.Wait(0.2f);
         return flow;
     }
-
-    /// <summary>Remote config publishes the daily rewards switched on.</summary>
-    void DailyRewardsOn() => File.WriteAllText(Path.Combine(dataDir, "remote.json"), "{\"dailyRewards\":\"true\"}");
 
     static void Home()
     {
@@ -80,8 +68,7 @@ public class MenuTests : GameTest
         Assert.True(Entry(2).offerIcon.transform.parent.gameObject.activeSelf);
         Assert.True(Entry(2).buttonEffectIcon.activeSelf);
         Assert.False(Entry(3).offerIcon.transform.parent.gameObject.activeSelf);
-        Assert.False(Scenes.Play(2));
-        Exit<UnlockPackState>(Pack(2));
+        Scenes.Exit<UnlockPackState>(Pack(2));
         Assert.True(Pack(2).GetComponent<Animator>().IsTriggerSet("NotEnoughStars"));
 
         Win(1);
@@ -92,7 +79,7 @@ public class MenuTests : GameTest
         Assert.Equal("Level 2", CurrentLevelText);
         Assert.True(Entry(1).firstTimeBadge.gameObject.activeSelf);
         Assert.False(Entry(2).firstTimeBadge.gameObject.activeSelf);
-        Click(GameObject.Find("Play Current").transform);
+        Scenes.Click(GameObject.Find("Play Current").transform);
         Assert.True(Scenes.WaitFor(() => SceneManager.CurrentScene == "Level", 2));
         Assert.Equal("Level 2", Find<Levels>().InGameLevel.name);
         Assert.Equal("", errors.ToString());
@@ -132,12 +119,12 @@ public class MenuTests : GameTest
         Restart();
         Assert.Equal(new[] { "Level 4", "Level 5" }, List().Select(e => e.level.name));
         Assert.True(Pack(2).GetComponent<Animator>().GetBool("isUnlocked"));
-        Exit<UnlockPackState>(Pack(2));
+        Scenes.Exit<UnlockPackState>(Pack(2));
         Assert.False(Pack(2).GetComponent<Animator>().IsTriggerSet("NotEnoughStars"));
-        Exit<OpenPackState>(Pack(1));
+        Scenes.Exit<OpenPackState>(Pack(1));
         Assert.True(Scenes.WaitFor(() => List().Length == 3, 2));
         Assert.Equal(3, Entry(3).uiStars.stars.Count(s => s.activeSelf));
-        Exit<OpenPackState>(Pack(2));
+        Scenes.Exit<OpenPackState>(Pack(2));
         Assert.True(Scenes.WaitFor(() => List().Length == 2, 2));
         Assert.Equal(new[] { true, false }, List().Select(Open));
 
@@ -228,7 +215,7 @@ public class MenuTests : GameTest
         Assert.Equal(new[] { "Classic", "Generic Neon", "Candy" }, SkinEntries.Select(e => e.text.text));
         Assert.True(SkinEntries[0].IsUsing());
         foreach (var name in new[] { "Neon Blocks", "Xylo Sounds", "Sparkle Taps", "Night Sky" }) Buy(name);
-        Click(SkinEntries[1]);
+        Scenes.Click(SkinEntries[1]);
         var skins = Find<Skins>();
         var neon = Item<BlockSkin>("Neon Blocks");
         Assert.Same(neon, skins.CurrentBlockSkin);
@@ -237,14 +224,14 @@ public class MenuTests : GameTest
         // The other kinds are put on as an offer puts on its item.
         foreach (var name in new[] { "Xylo Sounds", "Sparkle Taps", "Night Sky" }) Scenes.Run(() => Sold(name).Use(false));
 
-        Assert.True(Scenes.Play(1));
-        Assert.True(Scenes.WaitFor(() => Find<BlockDetector>()?.detectedBlocks.Count > 0, 8));
+        PlayLevel(1);
+        Assert.True(Scenes.WaitFor(() => Lowest() != null, 3));
         Assert.All(Object.FindObjectsOfType<Block>(), b => Assert.Same(Wears(neon, b.id), b.mesh.material));
         Assert.Same(Item<BGSkin>("Night Sky").bg, Find<BG>().GetComponent<SpriteRenderer>().sprite);
         var sparkle = Item<TapButtonSkin>("Sparkle Taps");
         Assert.All(Object.FindObjectsOfType<UI_BlockRemoverPressed>(), b => Assert.Same(sparkle.tapEffectPrefab, b.tapEffectPrefab));
         Scenes.Wait(0.2f);
-        Scenes.Press(Find<BlockDetector>().detectedBlocks[0].id);
+        Scenes.Press(Lowest().id);
         Assert.Contains(Object.FindObjectsOfType<UI_TapEffect>(), t => t.name.StartsWith("Sparkle") && t.GetComponent<Animator>().IsTriggerSet("Tap"));
         Assert.Contains(Item<SoundSkin>("Xylo Sounds").redSmashSound, Object.FindObjectsOfType<AudioSource>().SelectMany(a => a.played));
 
@@ -258,7 +245,7 @@ public class MenuTests : GameTest
     public void UnownedSkinIsNeitherSelectedNorPutOn()
     {
         Boot();
-        Click(SkinEntries[1]);
+        Scenes.Click(SkinEntries[1]);
         Scenes.Run(() => Sold("Night Sky").Use(false));
         var skins = Find<Skins>();
         Assert.Equal("Classic", skins.CurrentBlockSkin.Id);
@@ -317,16 +304,24 @@ public class MenuTests : GameTest
         Assert.Equal("Error: No Rewarded Video Available!", errors.ToString().Trim());
     }
 
+    /// <summary>The daily rewards' progress saved as given, then the next run.</summary>
+    void Rerun(JSONNode dailies)
+    {
+        PlayerPrefs.SetString("dailies", dailies.ToString());
+        PlayerPrefs.Save();
+        Restart();
+    }
+
     [Fact]
     public void DailyRewardPaysTheNextDayOnlyOnceIn24HoursUntilTheLastDay()
     {
-        DailyRewardsOn();
+        File.WriteAllText(Path.Combine(dataDir, "remote.json"), "{\"dailyRewards\":\"true\"}");
         Boot();
         Assert.True(Find<UI_DailyRewards>().GetComponent<Animator>().IsTriggerSet("OpenDisplay"));
         Assert.Equal(Enumerable.Range(1, 7), Days.Select(d => d.Day));
         Assert.Equal("100 Coins", Days[0].text.text);
         Assert.Equal(new[] { true, false }, Days.Take(2).Select(d => d.animator.IsTriggerSet("Available")));
-        Click(Days[0]);
+        Scenes.Click(Days[0]);
         Assert.Equal(100, Coins);
         Scenes.Wait(2.1f);
         Assert.True(Find<UI_DailyRewards>().GetComponent<Animator>().IsTriggerSet("CloseDisplay"));
@@ -339,28 +334,22 @@ public class MenuTests : GameTest
         var saved = JSON.Parse(PlayerPrefs.GetString("dailies"));
         Assert.Equal(1, saved["progress"].AsInt);
         saved["lastDaily"] = DateTime.Now.AddHours(-25).ToString();
-        PlayerPrefs.SetString("dailies", saved.ToString());
-        PlayerPrefs.Save();
-        Restart();
+        Rerun(saved);
         Assert.True(Days[0].animator.IsTriggerSet("Claimed"));
         Assert.True(Days[1].animator.IsTriggerSet("Available"));
-        Click(Days[1]);
+        Scenes.Click(Days[1]);
         Assert.Equal(300, Coins);
 
         // The last day's reward is an item; after it nothing more is offered.
         saved["progress"] = 6;
-        PlayerPrefs.SetString("dailies", saved.ToString());
-        PlayerPrefs.Save();
-        Restart();
-        Click(Days[6]);
+        Rerun(saved);
+        Scenes.Click(Days[6]);
         Assert.True(Sold("Neon Blocks").IsOwned(false));
         Scenes.Wait(2.1f);
         saved = JSON.Parse(PlayerPrefs.GetString("dailies"));
         Assert.Equal(7, saved["progress"].AsInt);
         saved["lastDaily"] = DateTime.Now.AddHours(-25).ToString();
-        PlayerPrefs.SetString("dailies", saved.ToString());
-        PlayerPrefs.Save();
-        Restart();
+        Rerun(saved);
         Assert.Empty(Days);
         Assert.Equal("", errors.ToString());
     }

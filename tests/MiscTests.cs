@@ -25,6 +25,17 @@ public class MiscTests : GameTest
 
     static string Wrong(Block block) => Scenes.Colours.First(c => c != block.id);
 
+    /// <summary>Three wrong colours, the last of the hearts: the level fails.</summary>
+    static void Fail(LevelFlow flow)
+    {
+        for (int i = 0; i < 3; i++)
+        {
+            Scenes.Press(Wrong(Lowest()));
+            Scenes.Wait(0.6f);
+        }
+        Assert.True(Scenes.WaitFor(() => flow.State == "Failure", 1));
+    }
+
     [Fact]
     public void StatisticsShowTheRunAndMarkOnlyWhatBeatsTheBestOfEarlierRuns()
     {
@@ -159,12 +170,7 @@ public class MiscTests : GameTest
         Assert.Equal("ON_LEVEL", click.parameters["STATUS"]);
 
         var flow = Start(1);
-        for (int i = 0; i < 3; i++)
-        {
-            Scenes.Press(Wrong(Lowest()));
-            Scenes.Wait(0.6f);
-        }
-        Assert.True(Scenes.WaitFor(() => flow.State == "Failure", 1));
+        Fail(flow);
         Scenes.Run(() => Find<UI_GameBack>().OnBack());
         Assert.True(Scenes.WaitFor(() => flow.State == "RetryLevel", 1));
         Assert.True(Scenes.WaitFor(() => Find<LevelFlow>() != flow && Find<LevelFlow>()?.State == "Wave", 5));
@@ -257,13 +263,8 @@ public class MiscTests : GameTest
     {
         Boot(2);
         var flow = Start(1);
-        for (int i = 0; i < 3; i++)
-        {
-            Scenes.Press(Wrong(Lowest()));
-            Scenes.Wait(0.6f);
-        }
+        Fail(flow);
         // The fail panel's animation: buttons off, game-over flash, TNT off, blocks dropped.
-        Assert.True(Scenes.WaitFor(() => flow.State == "Failure", 1));
         Engine.Tick(Frame);
         Assert.True(Find<UI_OnTimeUp>().enabled);
         var failPanel = Find<FailScreen>().GetComponent<Animator>();
@@ -390,7 +391,7 @@ public class MiscTests : GameTest
             reader.url = new Uri(path).AbsoluteUri;
             var missing = new GameObject("Missing").AddComponent<ReadingFile>();
             missing.url = new Uri(Path.Combine(dataDir, "none.txt")).AbsoluteUri;
-            Wait(0.1f);
+            Scenes.Wait(0.1f);
         }
         finally
         {

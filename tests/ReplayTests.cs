@@ -7,30 +7,19 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
-using Object = UnityEngine.Object;
 
 /// <summary>
 /// Replays: recorded in a level, uploaded, browsed, loaded and played back (issue 7).
 /// </summary>
 public class ReplayTests : GameTest
 {
-    static LevelFlow Flow => Object.FindObjectOfType<LevelFlow>();
-
-    /// <summary>Publishes the replay upload config (its data entries) in remote config, then boots the game.</summary>
-    void Boot(string upload)
-    {
-        string file = Path.Combine(dataDir, "remote.json");
-        File.WriteAllText(file, "{\"replayUploadHandler\":{\"data\":[{\"version\":1,\"data\":{" + upload + "}}]}}");
-        Environment.SetEnvironmentVariable("FIREBASE_REMOTE_CONFIG_FILE", file);
-        Scenes.Boot();
-    }
+    static LevelFlow Flow => Find<LevelFlow>();
 
     /// <summary>Opens the replay scene; its browser is an editor tool.</summary>
     static UI_DebugReplay Browser()
     {
         Application.isEditor = true;
-        Engine.Run(() => SceneManager.LoadSceneNow("Replay"));
-        Engine.Tick(Frame);
+        Scenes.Load("Replay");
         Application.isEditor = false;
         return Find<UI_DebugReplay>();
     }
@@ -73,8 +62,7 @@ public class ReplayTests : GameTest
     /// <summary>Waits for the level's first block, then 0.3 s as the player does, and starts the replay.</summary>
     static UI_Replay StartReplay()
     {
-        var detector = Find<BlockDetector>();
-        Scenes.WaitFor(() => detector.detectedBlocks.Count > 0, 5);
+        Scenes.WaitFor(() => Lowest() != null, 5);
         Scenes.Wait(0.3f);
         var controls = Find<UI_Replay>();
         Engine.Run(controls.startButton.onClick.Invoke);
@@ -87,10 +75,9 @@ public class ReplayTests : GameTest
     /// </summary>
     static void PlayThrough(params int[] wrong)
     {
-        var detector = Find<BlockDetector>();
         for (int n = 0; n < 40 && Flow.State != "Success"; n++)
         {
-            Scenes.WaitFor(() => detector.detectedBlocks.Count > 0 || Flow.State == "Failure" || Flow.State == "Success", 5);
+            Scenes.WaitFor(() => Lowest() != null || Flow.State == "Failure" || Flow.State == "Success", 5);
             if (Flow.State == "Failure")
             {
                 Scenes.Wait(0.5f);
@@ -100,7 +87,7 @@ public class ReplayTests : GameTest
             else if (Flow.State != "Success")
             {
                 Scenes.Wait(0.3f);
-                string colour = detector.detectedBlocks[0].id;
+                string colour = Lowest().id;
                 Scenes.Press(wrong.Contains(n) ? (colour == "red" ? "blue" : "red") : colour);
                 Scenes.Wait(0.1f);
             }
@@ -118,10 +105,11 @@ public class ReplayTests : GameTest
     [Fact]
     public void APlayedLevelIsUploadedFoundByAFilterLoadedAndPlayedBackToTheSameResult()
     {
-        Boot("\"uploadReplays\":true,\"uploadLevelComplete\":true,\"uploadAllLevels\":true");
+        File.WriteAllText(Path.Combine(dataDir, "remote.json"),
+            "{\"replayUploadHandler\":{\"data\":[{\"version\":1,\"data\":{\"uploadReplays\":true,\"uploadLevelComplete\":true,\"uploadAllLevels\":true}}]}}");
+        Boot();
         Engine.Run(() => Find<TotalCurrency>().Change(50, true));
-        Assert.True(Scenes.Play(1));
-        Assert.True(Scenes.WaitFor(() => Flow != null && Flow.State == "Wave", 3));
+        PlayLevel(1);
         PlayThrough(1, 2, 3);
         string result = Result();
         Assert.StartsWith("Success Level 1 ", result);

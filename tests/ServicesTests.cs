@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -98,9 +97,7 @@ public class ServicesTests : GameTest
     [Fact]
     public void AdCheckStateTakesEachExit()
     {
-        Scenes.Boot();
-        Find<Levels>().AllLevels[1].Unlock();
-        SceneLoading.Load("Assets/Scenes/MainMenu.unity");
+        Boot(2);
         // First check of the session: skipped, and the session is no longer new.
         var flow = PlayLevel(2);
         Assert.False(Find<Levels>().NewSession);
@@ -176,12 +173,10 @@ public class ServicesTests : GameTest
     [Fact]
     public void APublishedValueReplacesTheDefaultButAnEntryOfAnotherVersionIsNotProcessed()
     {
-        string file = Path.Combine(dataDir, "remote-config.json");
-        File.WriteAllText(file, "{\"rewardedAdPlacement\":\"Published_RV\"," +
+        File.WriteAllText(Path.Combine(dataDir, "remote.json"), "{\"rewardedAdPlacement\":\"Published_RV\"," +
             "\"impactEffectHandler\":{\"data\":[{\"version\":1,\"data\":{\"impactEffect\":\"sparks\"}}]}," +
             "\"smashEffectHandler\":{\"data\":[{\"version\":2,\"data\":{\"smashEffect\":\"shatter\"}}]}}");
-        Environment.SetEnvironmentVariable("FIREBASE_REMOTE_CONFIG_FILE", file);
-        Scenes.Boot();
+        Boot();
         var split = Find<SplitTestHandler>();
         Assert.True(split.IsResolved);
         Assert.True(RemoteConfigManager.Instance.HasFetchedValues);

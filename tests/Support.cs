@@ -15,7 +15,7 @@ using Object = UnityEngine.Object;
 /// </summary>
 public abstract class GameTest : IDisposable
 {
-    protected const float Frame = 1f / 30f;
+    protected const float Frame = Scenes.Frame;
     protected readonly string dataDir;
     /// <summary>What the game wrote to the error console (Debug.LogError, exceptions in messages).</summary>
     protected readonly StringWriter errors = new StringWriter();
@@ -31,15 +31,6 @@ public abstract class GameTest : IDisposable
         IronSource.Reset();
         Firebase.RemoteConfig.FirebaseRemoteConfig.Reset();
         Console.SetError(errors);
-    }
-
-    /// <summary>Runs frames for the given seconds of game time.</summary>
-    protected static void Wait(float seconds)
-    {
-        for (float t = 0; t < seconds; t += Frame)
-        {
-            Engine.Tick(Frame);
-        }
     }
 
     protected static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
@@ -59,7 +50,6 @@ public abstract class GameTest : IDisposable
         string config = Path.Combine(dataDir, "remote.json");
         if (!File.Exists(config)) File.WriteAllText(config, "{}");
         Environment.SetEnvironmentVariable("FIREBASE_REMOTE_CONFIG_FILE", config);
-        LevelFlow.Out = null;
         Scenes.Boot();
     }
 

@@ -13,7 +13,7 @@ using UnityEngine;
 public class LevelFlow : MonoBehaviour
 {
     /// <summary>Where each state change is printed; null for none.</summary>
-    public static TextWriter Out = Console.Out;
+    public static TextWriter Out;
 
     // From, flag (null: after one update), to. "End": the scene is being left.
     static readonly string[][] transitions =
@@ -75,12 +75,6 @@ public class LevelFlow : MonoBehaviour
     }
 
     void Update()
-    {
-        Step();
-    }
-
-    /// <summary>One frame of the controller.</summary>
-    public void Step()
     {
         if (State == null)
         {

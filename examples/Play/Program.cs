@@ -216,8 +216,8 @@ static class Program
         if (pack == null) { Say("  no pack " + n + " here"); return; }
         var a = pack.GetComponent<Animator>();
         bool open = a.GetBool("isUnlocked");
-        StateMachineBehaviour s = open ? ScriptableObject.CreateInstance<OpenPackState>() : ScriptableObject.CreateInstance<UnlockPackState>();
-        Scenes.Run(() => s.OnStateExit(a, a.GetCurrentAnimatorStateInfo(0), 0));
+        if (open) Scenes.Exit<OpenPackState>(pack);
+        else Scenes.Exit<UnlockPackState>(pack);
         if (a.IsTriggerSet("NotEnoughStars")) Say("  not enough stars: " + pack.levelPack.starsRequired + " needed, " + Find<TotalStars>().Collected + " collected");
         if (!open) return;
         Frames(Mathf.RoundToInt(0.6f / Scenes.Frame));
@@ -227,7 +227,7 @@ static class Program
     static void Play(int n)
     {
         var button = GameObject.Find("Play Current")?.GetComponent<Button>();
-        if (n == 0 && button != null && button.enabled) Scenes.Run(button.onClick.Invoke);
+        if (n == 0 && button != null && button.enabled) Scenes.Click(button);
         else if (n == 0 || !Scenes.Play(n))
         {
             Say("  level " + n + " is not open in the list here");
@@ -263,7 +263,7 @@ static class Program
     {
         var entries = Find<UI_Skins>()?.content.GetComponentsInChildren<UI_Skin>();
         if (entries == null || n < 1 || n > entries.Length) { Say("  no skin " + n + " here"); return; }
-        Scenes.Run(entries[n - 1].GetComponent<Button>().onClick.Invoke);
+        Scenes.Click(entries[n - 1]);
         Using();
     }
 
@@ -309,6 +309,6 @@ static class Program
         var day = Array.Find(days, d => d.animator.IsTriggerSet("Available") && !d.animator.IsTriggerSet("Claimed"));
         if (day == null) { Say(days.Length == 0 ? "  no daily reward today" : "  daily reward already claimed"); return; }
         Say("  day " + day.Day + " of " + days.Length + ": " + day.text.text);
-        Scenes.Run(day.GetComponent<Button>().onClick.Invoke);
+        Scenes.Click(day);
     }
 }

@@ -47,21 +47,21 @@ public static class Scenes
     public static readonly Dictionary<string, Block> BlockPrefabs = new Dictionary<string, Block>();
     const string Menu = "Assets/Scenes/MainMenu.unity";
 
-    public static void Register()
+    /// <summary>Registers the scenes, loads StartUp, lets it start (progress read back, remote config synced), then the main menu.</summary>
+    public static void Boot()
     {
         SceneManager.RegisterBuilder("StartUp", StartUp);
         SceneManager.RegisterBuilder("MainMenu", MainMenu);
         SceneManager.RegisterBuilder("Level", Level);
         SceneManager.RegisterBuilder("Replay", Replay);
+        Load("StartUp");
+        Load("MainMenu");
     }
 
-    /// <summary>Registers the scenes, loads StartUp, lets it start (progress read back, remote config synced), then the main menu.</summary>
-    public static void Boot()
+    /// <summary>Loads the scene at once and runs its first frame.</summary>
+    public static void Load(string scene)
     {
-        Register();
-        Engine.Run(() => SceneManager.LoadSceneNow("StartUp"));
-        Engine.Tick(Frame);
-        Engine.Run(() => SceneManager.LoadSceneNow("MainMenu"));
+        Engine.Run(() => SceneManager.LoadSceneNow(scene));
         Engine.Tick(Frame);
     }
 
@@ -84,15 +84,21 @@ public static class Scenes
     public static bool Play(int n)
     {
         var entry = Array.Find(Object.FindObjectsOfType<UI_Level>(), e => e.level != null && e.level.number == n);
-        var animator = entry != null ? entry.GetComponent<Animator>() : null;
-        if (animator == null || !animator.GetBool("isUnlocked")) return false;
-        Run(() =>
-        {
-            entry.OnPlay();
-            ScriptableObject.CreateInstance<PlayLevelState>().OnStateExit(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
-        });
+        if (entry == null || !entry.GetComponent<Animator>().GetBool("isUnlocked")) return false;
+        Run(entry.OnPlay);
+        Exit<PlayLevelState>(entry);
         return true;
     }
+
+    /// <summary>Ends an animation state of the object's animator as its controller would: the state's OnStateExit.</summary>
+    public static void Exit<T>(Component c) where T : StateMachineBehaviour, new()
+    {
+        var a = c.GetComponent<Animator>();
+        Run(() => ScriptableObject.CreateInstance<T>().OnStateExit(a, a.GetCurrentAnimatorStateInfo(0), 0));
+    }
+
+    /// <summary>Clicks the object's Button.</summary>
+    public static void Click(Component c) => Run(c.GetComponent<Button>().onClick.Invoke);
 
     /// <summary>Touches the colour's button in the level (IPointerDownHandler); null when there is none.</summary>
     public static UI_BlockRemoverPressed Press(string colour)
@@ -116,10 +122,9 @@ public static class Scenes
 
     static Transform Root(string name)
     {
-        var go = new GameObject(name);
-        go.SetActive(false);
-        roots.Add(go);
-        return go.transform;
+        var root = Holder(name);
+        roots.Add(root.gameObject);
+        return root;
     }
 
     /// <summary>Activates the scene's roots in order (Awake, OnEnable); StartUp's are kept across scenes.</summary>
@@ -133,9 +138,10 @@ public static class Scenes
         roots.Clear();
     }
 
-    static Transform Holder()
+    /// <summary>An inactive object: the prefabs' holder, or a scene root until the scene wakes.</summary>
+    static Transform Holder(string name = "Prefabs")
     {
-        var go = new GameObject("Prefabs");
+        var go = new GameObject(name);
         go.SetActive(false);
         return go.transform;
     }
@@ -173,7 +179,6 @@ public static class Scenes
         Coin.name = "coin";
         Coin.icon = Art<Sprite>("coin");
 
-        BlockPrefabs.Clear();
         var trails = new[] { Color.red, Color.blue, Color.green, Color.yellow };
         for (int i = 0; i < Colours.Length; i++)
         {
@@ -216,11 +221,11 @@ public static class Scenes
         sounds.tapWrongSound = Art<AudioClip>("tap wrong");
         var skins = eco.With<Skins>();
         var shop = Add<Purchaseables>(eco, "Shop").transform;
+        void Describe(Component c, string name) { var info = c.With<Info>(); info.displayName = name; info.icon = Art<Sprite>(name); }
         Purchaseable Sell(string name, int cost, string product = null, string price = null)
         {
             var p = Add<Purchaseable>(shop, name);
-            var info = p.With<Info>();
-            info.displayName = name; info.icon = Art<Sprite>(name);
+            Describe(p, name);
             if (cost > 0) { var o = p.With<Currency_PurchaseOption>(); o.currency = Coin; o.cost = cost; }
             if (product != null) { p.With<IAP_PurchaseOption>().productId = product; Store.AddProduct(product, price); }
             return p;
@@ -228,8 +233,7 @@ public static class Scenes
         T Thing<T>(Purchaseable p, string name, bool owned = false) where T : Item
         {
             var item = Add<T>(p.transform, name);
-            var info = item.With<Info>();
-            info.displayName = name; info.icon = Art<Sprite>(name);
+            Describe(item, name);
             item.ownedByDefault = owned;
             p.items = new List<Item>(p.items) { item }.ToArray();
             if (item is BlockSkin bs) bs.red = bs.blue = bs.green = bs.yellow = Art<Material>(name);
@@ -350,7 +354,7 @@ public static class Scenes
 
         var all = Object.FindObjectOfType<Purchaseables>().AllPurchaseables;
         var skins = Add<UI_Skins>(ui, "Skins");
-        skins.purchaseables = Array.FindAll(all, p => p.items.Length > 0 && p.items[0] is BlockSkin && !p.GetComponent<IAP_PurchaseOption>());
+        skins.purchaseables = Array.FindAll(all, p => p.items[0] is BlockSkin && !p.GetComponent<IAP_PurchaseOption>());
         skins.content = Go(skins.transform, "Content").transform;
         var skin = skins.entryPrefab = Add<UI_Skin>(prefabs, "Skin Entry");
         skin.With<Button>();
@@ -474,12 +478,10 @@ public static class Scenes
 
         var offer = Add<UI_RewardOffer>(ui, "Reward Offer");
         offer.adPlacementKey = "rewardedOfferPlacement";
-        offer.rewardedButton = Add<Button>(offer.transform, "Video Button");
+        offer.rewardedButton = Go(offer.transform, "Video Button", false).AddComponent<Button>();
         offer.rewardedIcon = Img(offer.rewardedButton.transform, "Icon");
-        offer.rewardedButton.gameObject.SetActive(false);
-        offer.freeOffer = Add<Button>(offer.transform, "Free Button");
+        offer.freeOffer = Go(offer.transform, "Free Button", false).AddComponent<Button>();
         offer.freeIcon = Img(offer.freeOffer.transform, "Icon");
-        offer.freeOffer.gameObject.SetActive(false);
         offer.tapFXDemo_Fireworks = Go(offer.transform, "Fireworks", false);
         offer.prompt = Off(Add<UI_RewardPrompt>(ui, "Reward Prompt", true));
         offer.prompt.promptText = Label(offer.prompt.transform);
@@ -636,26 +638,23 @@ public static class Scenes
         start.onClick.AddListener(level.LoadReplayLevel);
         level.startButton = start.gameObject;
 
-        if (Object.FindObjectOfType<ReplayLoader>() == null)
-        {
-            var player = Root("Replay Player");
-            Object.DontDestroyOnLoad(player.gameObject);
-            var loader = player.With<ReplayLoader>();
-            loader.currencyReference = Coin; loader.replayCoins = 500;
-            player.With<ReplayPlayer>();
-            var controls = Go(player, "Replay Controls", false).AddComponent<UI_Replay>();
-            controls.With<Canvas>();
-            loader.replayUI = t = controls.transform;
-            controls.mainMenuScene = Menu;
-            (controls.startButton = Add<Button>(t, "Start")).onClick.AddListener(controls.StartReplay);
-            (controls.pauseButton = Add<Button>(t, "Pause")).onClick.AddListener(controls.PauseReplay);
-            (controls.restartButton = Add<Button>(t, "Restart")).onClick.AddListener(controls.RestartReplay);
-            Add<Button>(t, "Quit").onClick.AddListener(controls.ReplayQuitButton);
-            controls.speedSlider = Add<Slider>(t, "Speed");
-            controls.speedSlider.value = 1f;
-            controls.messagePanel = Label(t, "Message").transform;
-            controls.replayEndPanel = Go(t, "End").transform;
-        }
+        var player = Root("Replay Player");
+        Object.DontDestroyOnLoad(player.gameObject);
+        var loader = player.With<ReplayLoader>();
+        loader.currencyReference = Coin; loader.replayCoins = 500;
+        player.With<ReplayPlayer>();
+        var controls = Go(player, "Replay Controls", false).AddComponent<UI_Replay>();
+        controls.With<Canvas>();
+        loader.replayUI = t = controls.transform;
+        controls.mainMenuScene = Menu;
+        (controls.startButton = Add<Button>(t, "Start")).onClick.AddListener(controls.StartReplay);
+        (controls.pauseButton = Add<Button>(t, "Pause")).onClick.AddListener(controls.PauseReplay);
+        (controls.restartButton = Add<Button>(t, "Restart")).onClick.AddListener(controls.RestartReplay);
+        Add<Button>(t, "Quit").onClick.AddListener(controls.ReplayQuitButton);
+        controls.speedSlider = Add<Slider>(t, "Speed");
+        controls.speedSlider.value = 1f;
+        controls.messagePanel = Label(t, "Message").transform;
+        controls.replayEndPanel = Go(t, "End").transform;
         Wake(false);
     }
 }
