@@ -55,7 +55,7 @@ public class BlockWaveSpawner : MonoBehaviour
             return;
         }
 
-        foreach (Block block in Current.GetComponentsInChildren<Block>())
+        foreach (Block block in Current.GetComponentsInChildren<Block>(true))
         {
             Destroy(block.gameObject);
         }
@@ -196,7 +196,7 @@ public class BlockWaveSpawner : MonoBehaviour
         Current.RefreshBlockPositions();
 
         int down = 0;
-        foreach (Block block in Current.GetComponentsInChildren<Block>())
+        foreach (Block block in Current.GetComponentsInChildren<Block>(true))
         {
             if (block.IsDisappearing)
             {

@@ -72,7 +72,7 @@ public class FailureState : BaseGameState
         if(config != null && config.GetValueAsString("countdownLoadState").Length > 0)
         {
             SetStateFlag(config.GetValueAsString("countdownLoadState"), true);
-            Debug.Log(config.GetValue("countdownLoadState"));
+            Debug.Log(config.GetValueAsString("countdownLoadState"));
             return;
         }
 

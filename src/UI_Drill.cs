@@ -90,9 +90,8 @@ public class UI_Drill : MonoBehaviour {
 
 	// When button clicked 
 	public void Hit(Block block) {
-		// Only presses matching the current block play the hit animation; this throws before any
-		// block has been prepared.
-		if (block.id == currentBlock.id) {
+		// Only presses matching the current block play the hit animation; none before a block is prepared.
+		if (currentBlock != null && block.id == currentBlock.id) {
 			if (animator != null) {
 				// if already hit
 				if (animator.GetAnimatorTransitionInfo(0).IsName("Hit")) {

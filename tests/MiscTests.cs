@@ -168,6 +168,7 @@ public class MiscTests : GameTest
         var click = Assert.Single(Events("ON_BUTTON_CLICK"));
         Assert.Equal("Footer.Home", click.parameters["BUTTON"]);
         Assert.Equal("ON_LEVEL", click.parameters["STATUS"]);
+        Scenes.Wait(0.6f);
 
         var flow = Start(1);
         Fail(flow);
@@ -183,6 +184,7 @@ public class MiscTests : GameTest
         Start(1);
         Scenes.Run(() => Find<UI_GameQuit>().OnQuit());
         Assert.True(Scenes.WaitFor(() => SceneManager.CurrentScene == "MainMenu", 2));
+        Assert.Null(Find<Levels>().InGameLevel);
         var loose = new GameObject("Loose");
         loose.AddComponent<UI_GameQuit>().OnQuit();
         loose.AddComponent<UI_GameBack>().OnBack();
