@@ -16,7 +16,8 @@ public class UI_StarBar_BlocksSmashed : MonoBehaviour {
     private float shown;
 
     private void Update () {
-        Stars stars = FindObjectOfType<Levels>().InGameLevel.GetComponent<Stars>();
+        Level level = FindObjectOfType<Levels>().InGameLevel;
+        Stars stars = level != null ? level.GetComponent<Stars>() : null;
         if (stars == null) {
             return;
         }

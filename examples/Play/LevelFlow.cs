@@ -38,6 +38,8 @@ public class LevelFlow : MonoBehaviour
     };
 
     public readonly Dictionary<string, StateMachineBehaviour> States = new Dictionary<string, StateMachineBehaviour>();
+    /// <summary>A second behaviour on a state: the announcement played between waves.</summary>
+    readonly Dictionary<string, StateMachineBehaviour> also = new Dictionary<string, StateMachineBehaviour>();
     /// <summary>The current state's name; null before the first frame.</summary>
     public string State { get; private set; }
     public Animator Animator { get; private set; }
@@ -72,6 +74,7 @@ public class LevelFlow : MonoBehaviour
         Add<RetryWaveState>("RetryWave");
         Add<RetryLevelState>("RetryLevel").adPlacementKey = "retryInterstitialPlacement";
         Add<BackToMainState>("BackToMain").sceneName = "Assets/Scenes/MainMenu.unity";
+        also["WaveComplete"] = ScriptableObject.CreateInstance<AnnouncementBehaviour>();
     }
 
     void Update()
@@ -119,7 +122,12 @@ public class LevelFlow : MonoBehaviour
     // 0 enter, 1 update, 2 exit; an exception is logged and play goes on, as in Unity.
     void Call(string name, int what)
     {
-        if (!States.TryGetValue(name, out var s)) return;
+        if (States.TryGetValue(name, out var s)) Call(s, what);
+        if (also.TryGetValue(name, out s)) Call(s, what);
+    }
+
+    void Call(StateMachineBehaviour s, int what)
+    {
         var info = Animator.GetCurrentAnimatorStateInfo(0);
         try
         {
@@ -148,14 +156,18 @@ public class LevelFlow : MonoBehaviour
         foreach (var p in FindObjectsOfType<UI_LevelPassed>())
             if (Take(p, "Display")) p.StartTimer();
         foreach (var f in FindObjectsOfType<FailScreen>())
+        {
+            if (Take(f, "Reset")) f.transform.Find("Panel").gameObject.SetActive(false);
             if (Take(f, "Fail"))
             {
+                f.transform.Find("Panel").gameObject.SetActive(true);
                 f.DisableButtons();
                 f.StartSlowMotion();
                 f.FailAnimation();
                 f.FinishSlowMotion();
                 f.FailComplete();
             }
+        }
     }
 
     static bool Take(Component c, string trigger)

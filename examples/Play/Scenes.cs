@@ -21,24 +21,29 @@ public static class Scenes
 
     /// <summary>
     /// A level of the sample game: its pack, its waves (r, b, g, y per block, bottom first, '|' between waves),
-    /// the seconds on the clock of a timed level (scored by blocks broken) and its rules.
+    /// the seconds on each wave's clock (none: no timer), whether it is scored by blocks broken, its default
+    /// game mode scene and whether it asks for a rating.
     /// </summary>
     public class LevelSpec
     {
-        public string name, waves;
+        public string name, waves, mode = "BasicGame";
         public int pack;
         public float time;
-        public bool wrongColour = true, meter;
+        public bool byBlocks, rateGame;
     }
 
     public static readonly LevelSpec[] Specs =
     {
-        new LevelSpec { name = "Level 1", pack = 1, waves = "rbg|yrbr" },
-        new LevelSpec { name = "Level 2", pack = 1, waves = "gyb|rgyb", wrongColour = false, meter = true },
-        new LevelSpec { name = "Level 3", pack = 1, waves = "rbgyrbgy", time = 20f },
+        new LevelSpec { name = "Level 1", pack = 1, waves = "rbg|yrbr", time = 30f },
+        new LevelSpec { name = "Level 2", pack = 1, waves = "gyb|rgyb", mode = "BasicGame_NoLives", rateGame = true },
+        new LevelSpec { name = "Level 3", pack = 1, waves = "rbgyrbgy", time = 20f, byBlocks = true },
         new LevelSpec { name = "Level 4", pack = 2, waves = "byr|grby" },
-        new LevelSpec { name = "Level 5", pack = 2, waves = "ygbryg", time = 15f },
+        new LevelSpec { name = "Level 5", pack = 2, waves = "ygbryg", time = 15f, byBlocks = true },
     };
+    /// <summary>The game mode scenes (UI_ReplayLevel's addresses) and the mode each records.</summary>
+    public static readonly (string scene, string mode)[] Modes =
+        { ("BasicGame", "three_lives"), ("BasicGame_OneLife", "one_life"), ("BasicGame_NoLives", "no_lives"), ("BasicGame_NoLives_NoFail", "no_fail") };
+    public const string Tutorial = "_FirstTimeTutorial";
     /// <summary>Total stars each pack needs.</summary>
     public static readonly int[] PackStars = { 0, 3 };
 
@@ -46,16 +51,24 @@ public static class Scenes
     public static Currency Coin;
     public static readonly Dictionary<string, Block> BlockPrefabs = new Dictionary<string, Block>();
     const string Menu = "Assets/Scenes/MainMenu.unity";
+    static string Address(string scene) => "Assets/Scenes/" + scene + ".unity";
 
-    /// <summary>Registers the scenes, loads StartUp, lets it start (progress read back, remote config synced), then the main menu.</summary>
+    /// <summary>Registers the scenes and loads StartUp, which starts (progress read back, remote config synced) and moves on to the main menu.</summary>
     public static void Boot()
     {
         SceneManager.RegisterBuilder("StartUp", StartUp);
         SceneManager.RegisterBuilder("MainMenu", MainMenu);
         SceneManager.RegisterBuilder("Level", Level);
+        foreach (var (scene, mode) in Modes)
+        {
+            SceneManager.RegisterBuilder(scene, () => GameMode(mode, false));
+            SceneManager.RegisterBuilder(scene + Tutorial, () => GameMode(mode, true));
+        }
+        SceneManager.RegisterBuilder("LevelsSingleWave", Layout);
+        SceneManager.RegisterBuilder("InGameUI_v3", InGameUI);
         SceneManager.RegisterBuilder("Replay", Replay);
         Load("StartUp");
-        Load("MainMenu");
+        Engine.Tick(Frame);
     }
 
     /// <summary>Loads the scene at once and runs its first frame.</summary>
@@ -188,7 +201,7 @@ public static class Scenes
             b.boxCol = b.With<BoxCollider2D>();
             b.visual = Go(b.transform, "Visual", false).transform;
             b.mesh = b.visual.With<MeshRenderer>();
-            b.defaultSmash = Add<BlockSmash>(b.transform, "Smash");
+            b.defaultSmash = Add<BlockSmash>(prefabs, "Smash " + Colours[i]);
             BlockPrefabs[b.id] = b;
         }
 
@@ -204,7 +217,8 @@ public static class Scenes
             level.With<Hearts>();
             level.With<FirstTime>().currencyReference = Coin;
             if (spec != Specs[0]) level.With<BeginInterstitial>();
-            if (spec.time > 0f) level.blocksBrokenScoring = level.With<BlocksBrokenScoring>();
+            if (spec.byBlocks) level.blocksBrokenScoring = level.With<BlocksBrokenScoring>();
+            level.rateGame = spec.rateGame;
             var waves = spec.waves.Split('|');
             for (int w = 0; w < waves.Length; w++)
             {
@@ -296,7 +310,6 @@ public static class Scenes
         services.With<SplitTestHandler>();
         services.With<DebugManager>().deviceResolutions = new[] { new ResolutionValues("iPhone X", 1125, 2436), new ResolutionValues("iPad", 1536, 2048) };
         services.With<AnalyticsWrapper>();
-        services.With<ReplayUploadManager>();
         services.With<DatabaseManager>();
         var ads = services.With<IronSourceHandler>();
         ads.appKey = "blocksmash";
@@ -305,6 +318,10 @@ public static class Scenes
         ads.interstitialAd = Add<Interstitial>(services, "Interstitial");
         ads.interstitialAd.defaultPlacementName = "DefaultInterstitial";
         Wake(true);
+        // StartUp moves on to the main menu by itself.
+        var next = Add<LoadScene>(Root("Load Menu"), "Load Menu");
+        next.scene = Menu; next.additively = false; next.unloadOnDisable = false;
+        Wake(false);
     }
 
     static Transform Canvas(string name)
@@ -405,24 +422,56 @@ public static class Scenes
     static GoodStatDetails Good(GoodStatistic s, int condition, string text, int rank, int bonus) =>
         new GoodStatDetails { Statistic = s, Condition = condition, FlavourText = text, Rank = rank, Bonus = bonus };
 
+    /// <summary>
+    /// The scene Levels loads: the level's animator and the states it plays, and LoadScene parts (additive, loading on
+    /// enable) that bring in the game mode (the mode's tutorial on the first try of the first level), the layout and the
+    /// in-game UI; a split-test mapping or a debug choice of a registered scene replaces a part's default.
+    /// </summary>
     static void Level()
     {
-        var level = Object.FindObjectOfType<Levels>().InGameLevel;
+        var levels = Object.FindObjectOfType<Levels>();
+        var level = levels.InGameLevel;
         var spec = Array.Find(Specs, s => s.name == level.name);
-        var prefabs = Holder();
+        bool tutorial = level == levels.AllLevels[0] && level.GetFirstTime().IsPlayerFirstTime;
+        var game = Root("Game");
+        game.With<Game>();
+        game.With<Animator>();
+        game.With<LevelFlow>();
+        var parts = Root("Scene Parts");
+        void Part(string key, string scene) { var part = Add<LoadScene>(parts, key); part.overrideConfig = key; part.scene = Address(scene); }
+        Part(tutorial ? DebugManager.tutorialScene : DebugManager.basicGameScene, spec.mode + (tutorial ? Tutorial : ""));
+        Part(DebugManager.levelScene, "LevelsSingleWave");
+        Part(DebugManager.uiScene, "InGameUI_v3");
+        Wake(false);
+    }
 
+    /// <summary>A game mode: its rules (and the level's timer rule), the play records, its replay mode; the tutorial variant adds the BlockTutorial.</summary>
+    static void GameMode(string mode, bool tutorial)
+    {
+        var level = Object.FindObjectOfType<Levels>().InGameLevel;
         var play = Root("Play");
         play.With<Streaks>();
         play.With<MissControl>().With<Animator>();
         if (!level.blocksBrokenScoring) play.With<Score>();
+        play.With<ReplayUploadManager>().gameMode = mode;
         var rules = Add<Rules>(play, "Rules").transform;
         T Rule<T>(string id, string text) where T : Rule { var r = Add<T>(rules, typeof(T).Name); r.failConditionId = id; r.failMessageText = text; return r; }
-        if (spec.wrongColour) Rule<Rule_WrongColour>("WRONG_COLOUR", "Out of lives");
-        if (spec.meter) Rule<Rule_BlockMeter>("BLOCK_METER", "The meter ran dry").startValue = 10f;
-        if (spec.time > 0f) Rule<Rule_WaveTimerUp>("TIME_UP", "Time is up");
+        if (mode == "three_lives" || mode == "one_life") Rule<Rule_WrongColour>("WRONG_COLOUR", "Out of lives").maxMisses = mode == "one_life" ? 1 : 3;
+        if (mode == "no_lives") Rule<Rule_BlockMeter>("BLOCK_METER", "The meter ran dry").startValue = 10f;
+        if (mode == "no_fail") Rule<Rule_NoFail>("NO_FAIL", "");
+        if (level.GetComponentInChildren<BlockWaveTimer>(true) != null) Rule<Rule_WaveTimerUp>("TIME_UP", "Time is up");
         Add<Objectives>(play, "Objectives").With<Objective_ClearAllBlockWaves>();
+        if (tutorial)
+        {
+            play.With<BlockTutorial>();
+            Add<UI_TutorialFocus>(play, "Tutorial Focus", true);
+        }
+        Wake(false);
+    }
 
-        // The track: blocks stack up from the waypoint; the detector's zone takes the lowest four.
+    /// <summary>The level's layout: the track, on which blocks stack up from the waypoint; the detector's zone takes the lowest four.</summary>
+    static void Layout()
+    {
         Root("Spawner").With<BlockWaveSpawner>();
         var track = Root("Track").With<Track>();
         track.start = Go(track.transform, "Start").transform;
@@ -434,8 +483,16 @@ public static class Scenes
         var zone = detector.With<BoxCollider2D>();
         zone.isTrigger = true; zone.size = new Vector2(1f, 8f);
         Root("Floor").tag = "Floor";
-        var cam = Root("Camera").With<Camera>();
+        Root("Camera").With<Camera>();
+        Wake(false);
+    }
 
+    /// <summary>The in-game UI.</summary>
+    static void InGameUI()
+    {
+        var level = Object.FindObjectOfType<Levels>().InGameLevel;
+        var cam = Object.FindObjectOfType<Camera>();
+        var prefabs = Holder();
         var ui = Canvas("Canvas");
         var canvas = ui.GetComponent<Canvas>();
         var buttons = Add<BlockButtons>(ui, "Block Buttons").transform;
@@ -460,11 +517,28 @@ public static class Scenes
         Off(Add<UI_PreGame>(ui, "Pre Game", true));
         var home = Add<UI_Home>(ui, "Home");
         home.screenName = "Level"; home.sceneName = Menu; home.currencyReference = Coin;
+        var retry = Add<UI_Retry>(ui, "Retry");
+        retry.With<Button>().onClick.AddListener(retry.RetryLevel);
+        Add<UI_Platform>(ui, "Platform").With<RectTransform>();
+        var title = Add<UI_LevelWaveTitle>(ui, "Title");
+        title.With<Text>();
+        title.levelName = level.name; title.waveName = level.GetComponentsInChildren<BlockWave>(true).Length + " waves";
+        var started = Add<UI_AnalyticEvent_CurrentLevelAndWave>(ui, "Level Start Event");
+        started.fireOnStart = true; started.eventName = "ON_LEVEL_START";
+        var smashed = Add<UI_StarBar_BlocksSmashed>(ui, "Star Bar");
+        smashed.fill = Img(smashed.transform, "Fill");
+        UI_StarBarStar Star(string name) => Add<UI_StarBarStar>(smashed.transform, name, true);
+        smashed.star1 = Star("Star 1"); smashed.star2 = Star("Star 2"); smashed.star3 = Star("Star 3"); smashed.perfect = Star("Perfect");
+        Add<UI_StarBar_TimeRemaining>(ui, "Time Bar").fill = Img(ui.Find("Time Bar"), "Fill");
 
         // The fail panel: revive countdown and button.
         var fail = Add<UI_OnGameOver>(ui, "Fail", true).transform;
         fail.With<UI_GameOver>();
         fail.With<FailScreen>();
+        // Its animation shows the panel's texts on a fail and hides them again on a revive (see LevelFlow).
+        var failTexts = Go(fail, "Panel", false).transform;
+        Add<UI_FailCondition>(failTexts, "Condition").With<Text>();
+        Label(Add<UI_FirstTimeFail>(failTexts, "First Time").transform, "Coins");
         var countdown = Add<UI_ReviveCountdown>(fail, "Countdown", true);
         countdown.With<Text>();
         var revive = Add<UI_OnWaveRestart>(fail, "Revive", true);
@@ -595,12 +669,6 @@ public static class Scenes
         Add<UI_GameQuit>(ui, "Quit");
         Add<UI_GameBack>(ui, "Back");
         Add<UI_DebugComplete>(ui, "Debug Complete");
-
-        // The level's animator and the states it plays.
-        var game = Root("Game");
-        game.With<Game>();
-        game.With<Animator>();
-        game.With<LevelFlow>();
         Wake(false);
     }
 
