@@ -1,6 +1,6 @@
 // Stands in for the Facebook SDK's example scaffolding (namespace Facebook.Unity.Example) that the menus in
-// src/Facebook/Unity/Example derive from. MenuBase draws through the GUILayout stand-in: the host calls OnGUI,
-// which calls the menu's GetGui; Status holds the last result (or what the menu set). LogView keeps the logged
+// src/Facebook/Unity/Example derive from. MenuBase draws through the GUILayout stand-in: OnGUI, called each
+// frame, calls the menu's GetGui; Status holds the last result (or what the menu set). LogView keeps the logged
 // lines in LogView.Lines. Constants.IsMobile is false here unless the host sets it.
 using System.Collections.Generic;
 using UnityEngine;

@@ -48,6 +48,11 @@ namespace UnityEngine
 
             foreach (var c in coroutines.ToArray()) if (!c.done) c.Step();
             coroutines.RemoveAll(c => c.done);
+            // OnGUI after Update, as in Unity's player loop.
+            GUILayout.BeginFrame();
+            foreach (var m in scripts)
+                if (m.on && m.started) Send(m, "OnGUI");
+            GUILayout.EndFrame();
 
             var dueInvokes = invokes.FindAll(i => i.due <= Time.time);
             invokes.RemoveAll(i => i.due <= Time.time);

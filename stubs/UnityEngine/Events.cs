@@ -12,6 +12,15 @@ namespace UnityEngine.Events
         /// <summary>Calls the listeners present when it starts, in the order added.</summary>
         public void Invoke() { foreach (var call in listeners.ToArray()) call(); }
     }
+
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    public class UnityEvent<T0>
+    {
+        List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
+        public void AddListener(UnityAction<T0> call) => listeners.Add(call);
+        public void Invoke(T0 arg0) { foreach (var call in listeners.ToArray()) call(arg0); }
+    }
 }
 
 namespace UnityEngine.EventSystems

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI (Unity UI): plain holders of colour, sprite, text and values; Button.onClick is a working UnityEvent the host invokes to click.
+// Stand-in for UnityEngine.UI (Unity UI): plain holders of colour, sprite, text and values; Button.onClick and Toggle.onValueChanged are working UnityEvents the host invokes to click.
 using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -39,6 +39,7 @@ namespace UnityEngine.UI
     public class Toggle : Selectable
     {
         public bool isOn;
+        public UnityEvent<bool> onValueChanged = new UnityEvent<bool>();
     }
 
     public class Dropdown : Selectable
