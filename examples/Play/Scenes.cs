@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using Facebook.Unity.Example;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
@@ -11,7 +13,7 @@ using Object = UnityEngine.Object;
 /// <summary>
 /// The game's scenes as the host builds them (Unity's part: scene files and prefabs), from the project's own
 /// classes. StartUp holds what lives across scenes (levels, economy, services), MainMenu the menu, Level the
-/// level in play (Levels.InGameLevel). Prefabs are templates under an inactive holder; art is blank
+/// level in play (Levels.InGameLevel), Replay the replay browser, Facebook the Facebook SDK's example menus. Prefabs are templates under an inactive holder; art is blank
 /// placeholders. A scene's objects are all in place before any Awake, as when Unity loads a scene.
 /// </summary>
 public static class Scenes
@@ -54,6 +56,7 @@ public static class Scenes
         SceneManager.RegisterBuilder("MainMenu", MainMenu);
         SceneManager.RegisterBuilder("Level", Level);
         SceneManager.RegisterBuilder("Replay", Replay);
+        SceneManager.RegisterBuilder("Facebook", Facebook);
         Load("StartUp");
         Load("MainMenu");
     }
@@ -164,6 +167,9 @@ public static class Scenes
 
     static T With<T>(this Component c) where T : Component => c.gameObject.AddComponent<T>();
     static T Off<T>(T b) where T : Behaviour { b.enabled = false; return b; }
+    /// <summary>Gives the object a Button that calls call when tapped.</summary>
+    static void Tap(this Component c, UnityAction call) => c.With<Button>().onClick.AddListener(call);
+    static void Tap(Transform parent, string name, UnityAction call) => Go(parent, name).transform.Tap(call);
     static TextMeshProUGUI Label(Transform parent, string name = "Text") => Add<TextMeshProUGUI>(parent, name);
     static Image Img(Transform parent, string name = "Image") => Add<Image>(parent, name);
     static GameObject[] Gos(Transform parent, params string[] names) => Array.ConvertAll(names, n => Go(parent, n));
@@ -382,19 +388,34 @@ public static class Scenes
         var sound = Add<UI_SoundOption>(ui, "Sound");
         sound.toggle = sound.With<Toggle>(); sound.checkImage = Img(sound.transform, "Check");
         sound.on = Art<Sprite>("sound on"); sound.off = Art<Sprite>("sound off");
-        Add<UI_DeleteAllData>(ui, "Delete All Data").sceneName = Menu;
+        sound.toggle.onValueChanged.AddListener(on => sound.OnToggled());
+        var delete = Add<UI_DeleteAllData>(ui, "Delete All Data");
+        delete.sceneName = Menu;
+        delete.Tap(delete.Trigger);
         var home = Add<UI_Home>(Go(ui, "Footer").transform, "Home");
         home.screenName = "MainMenu"; home.sceneName = Menu; home.currencyReference = Coin;
+        home.Tap(home.Trigger);
         var debug = Add<UI_DebugMenu>(ui, "Debug");
-        debug.debugPanel = Go(debug.transform, "Panel", false);
-        debug.panels = Gos(debug.debugPanel.transform, "Resolutions", "Options");
+        debug.Tap(debug.DebugMenu);
+        var panel = (debug.debugPanel = Go(debug.transform, "Panel", false)).transform;
+        debug.panels = Gos(panel, "Resolutions", "Options");
+        foreach (var p in debug.panels) Tap(panel, p.name + " Tab", () => debug.EnablePanel(p.name));
         debug.debugName = Add<Text>(debug.transform, "Name"); debug.debugChoice = Add<Text>(debug.transform, "Choice");
         foreach (var device in new[] { "iPhone X", "iPad" })
         {
             var option = Add<UI_DebugMenuOnSelect>(debug.panels[0].transform, device);
             option.key = DebugManager.debugResolution; option.address = device;
+            option.Tap(option.UpdateDebugManager);
         }
-        Add<UI_DebugMenuOnSelect>(debug.panels[1].transform, "No Ads").noAdsItem = Object.FindObjectOfType<NoAds>();
+        var noAds = Add<UI_DebugMenuOnSelect>(debug.panels[1].transform, "No Ads");
+        noAds.noAdsItem = Object.FindObjectOfType<NoAds>();
+        noAds.Tap(noAds.NoAdsDebugOption);
+        Tap(panel, "Clear", debug.ClearChanges);
+        Tap(panel, "Clear All Data", debug.ClearAllData);
+        Tap(panel, "Reload", debug.ReloadFromStartUp);
+        var replays = Add<UI_LoadScene>(panel, "Replays");
+        replays.sceneName = "Replay";
+        replays.Tap(replays.Load);
         var banner = Add<BannerAd>(ui, "Banner");
         banner.placementKey = "bottomBannerAdPlacement"; banner.position = IronSourceBannerPosition.BOTTOM;
         Wake(false);
@@ -619,6 +640,16 @@ public static class Scenes
         browser.searchContent = Go(browser.resultsTab.transform, "Results");
         browser.limit = Add<TMP_InputField>(t, "Limit");
         browser.consoleText = Label(t, "Console");
+        Tap(t, "Show Filters", () => browser.OpenTab("filter"));
+        Tap(t, "Show Results", () => browser.OpenTab("results"));
+        var filters = browser.filterTab.transform;
+        Tap(filters, "Add Filter", browser.AddFilter);
+        Tap(filters, "Clear Filters", browser.ClearFilters);
+        Tap(filters, "Search", browser.Search);
+        Tap(filters, "Search CSV", browser.SearchCSV);
+        var home = Add<UI_Home>(ui, "Home");
+        home.screenName = "Replay"; home.sceneName = Menu; home.currencyReference = Coin;
+        home.Tap(home.Trigger);
         var filter = Add<UI_ReplayFilter>(prefabs, "Filter");
         filter.filterList = new List<string> { "replay_id(string)", "user_id(string)", "gameMode(string)", "level(int)", "date(string)", "level_achieved(bool)", "level_failed(bool)" };
         filter.dropdown = Add<Dropdown>(filter.transform, "Type");
@@ -655,6 +686,18 @@ public static class Scenes
         controls.speedSlider.value = 1f;
         controls.messagePanel = Label(t, "Message").transform;
         controls.replayEndPanel = Go(t, "End").transform;
+        Wake(false);
+    }
+
+    // ---- Facebook: the Facebook SDK's example menus, drawn each frame through OnGUI
+
+    static void Facebook()
+    {
+        var menus = Root("Facebook");
+        Add<AccessTokenMenu>(menus, "Access Token");
+        Add<AppEvents>(menus, "App Events");
+        Add<AppLinks>(menus, "App Links");
+        Add<Pay>(menus, "Pay");
         Wake(false);
     }
 }
