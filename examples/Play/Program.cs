@@ -1,8 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using Facebook.Unity.Example;
+using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
@@ -23,6 +27,8 @@ static class Program
         Out = Console.Out;
         LevelFlow.Out = Out;
         Console.SetOut(Console.Error);
+        // Played as in the editor, where the replay browser (an editor tool) works.
+        Application.isEditor = true;
         Scenes.Boot();
         Watch();
         string line;
@@ -32,7 +38,7 @@ static class Program
             if (words.Length == 0) continue;
             Say("> " + string.Join(" ", words));
             if (words[0] == "quit") break;
-            Command(words[0], words.Length > 1 ? words[1] : "");
+            Command(words[0], string.Join(" ", words.Skip(1)));
         }
         PlayerPrefs.Save();
     }
@@ -61,8 +67,14 @@ static class Program
             case "bundle": Act<UI_BundlePurchaseable>(b => Buy(b.purchaseable, b.OnBuy)); break;
             case "offer": Offer(); break;
             case "daily": Daily(); break;
+            case "tap": Tap(arg); break;
+            case "type": Type(arg); break;
+            case "screen": Screen(); return;
+            case "scene": Scene(arg); break;
+            case "read": Read(arg); return;
             default:
-                Say("  commands: levels, pack N, play [N], red, blue, green, yellow, wait S, revive, video, retry, back, next, menu, coins, shop, skin N, buy N, bundle, offer, daily, quit");
+                Say("  commands: levels, pack N, play [N], red, blue, green, yellow, wait S, revive, video, retry, back, next, menu, coins, shop, skin N, buy N, bundle, offer, daily, " +
+                    "tap NAME, type NAME TEXT, screen, scene NAME, read URL, quit");
                 return;
         }
         Frames(1);
@@ -96,6 +108,7 @@ static class Program
 
     static string scene, state;
     static LevelFlow seen;
+    static UI_Transition canvas;
     static bool prepared, videoOff, starOffer;
     static Block target;
     static int hearts, meter, coins = -1, clock, bonuses;
@@ -103,10 +116,12 @@ static class Program
     static void Watch()
     {
         var flow = Find<LevelFlow>();
-        if (SceneManager.CurrentScene != scene || flow != seen)
+        // A scene loaded again (its canvas is new) counts as a change too.
+        if (SceneManager.CurrentScene != scene || flow != seen || Find<UI_Transition>() != canvas)
         {
             scene = SceneManager.CurrentScene;
             seen = flow;
+            canvas = Find<UI_Transition>();
             Say("== " + (flow != null ? InGame().name : scene) + " ==");
             if (flow == null) Say("  coins " + Coins() + ", stars " + Find<TotalStars>().Collected + ", next up: " + (Find<Levels>().CurrentLevel?.name ?? "none, all done"));
             state = null; target = null; prepared = false; hearts = meter = clock = -1; bonuses = 0;
@@ -310,5 +325,73 @@ static class Program
         if (day == null) { Say(days.Length == 0 ? "  no daily reward today" : "  daily reward already claimed"); return; }
         Say("  day " + day.Day + " of " + days.Length + ": " + day.text.text);
         Scenes.Click(day);
+    }
+
+    // ---- the screen: what can be tapped and typed into, by GameObject name ("NAME #2" for the second of a name)
+
+    static List<(string name, Selectable control)> Controls()
+    {
+        var list = new List<(string name, Selectable control)>();
+        foreach (var c in All<Selectable>().Where(c => c.enabled && c.interactable && !(c is Slider)))
+        {
+            int same = list.Count(x => x.control.name == c.name);
+            list.Add((same == 0 ? c.name : c.name + " #" + (same + 1), c));
+        }
+        return list;
+    }
+
+    static void Screen()
+    {
+        var controls = Controls();
+        Say("  tap: " + string.Join(", ", controls.Where(c => c.control is Button || c.control is Toggle)
+            .Select(c => c.name + (c.control is Toggle t ? (t.isOn ? " [on]" : " [off]") : "")).Concat(GUILayout.Buttons)));
+        Say("  type: " + string.Join(", ", controls.Select(c => c.control is TMP_InputField f ? c.name + " \"" + f.text + "\"" :
+            c.control is Dropdown d ? c.name + " " + d.options.ElementAtOrDefault(d.value)?.text + " (of " + string.Join(" ", d.options.Select(o => o.text)) + ")" : null)
+            .Where(t => t != null).Concat(GUILayout.Fields.Select(f => f.Key.Trim() + " \"" + f.Value + "\""))));
+    }
+
+    // Loads a registered scene and lets it start (Start comes the frame after the load).
+    static void Scene(string name)
+    {
+        if (!Application.CanStreamedLevelBeLoaded(name)) Say("  no scene " + name);
+        else if (name == "Level" && InGame() == null) Say("  no level in play: play N opens the level");
+        else Scenes.Run(() => SceneLoading.Load(name));
+        Frames(1);
+    }
+
+    // A touch: pointer down, then the click (a Toggle flips); else a button the GUI drew in the last frame.
+    static void Tap(string name)
+    {
+        var control = Controls().Find(c => c.name == name).control;
+        if (control is Toggle t) Scenes.Run(() => t.onValueChanged.Invoke(t.isOn = !t.isOn));
+        else if (control is Button b) Scenes.Run(() => { b.GetComponent<IPointerDownHandler>()?.OnPointerDown(new PointerEventData()); b.onClick.Invoke(); });
+        else if (GUILayout.Buttons.Contains(name)) GUILayout.Click(name);
+        else Say("  nothing to tap called " + name + " here");
+    }
+
+    // "type NAME TEXT": the input field's text, the dropdown's option starting with TEXT, or the GUI field after label NAME.
+    static void Type(string arg)
+    {
+        var (name, control) = Controls().Where(c => c.control is TMP_InputField || c.control is Dropdown)
+            .Concat(GUILayout.Fields.Keys.Select(l => (name: l.Trim(), control: (Selectable)null)))
+            .Where(f => arg == f.name || arg.StartsWith(f.name + " ")).OrderByDescending(f => f.name.Length).FirstOrDefault();
+        string text = name == null ? "" : arg.Substring(Math.Min(arg.Length, name.Length + 1));
+        int option = (control as Dropdown)?.options.FindIndex(o => o.text.StartsWith(text)) ?? 0;
+        if (name == null || option < 0) Say("  nothing to type " + arg + " into here");
+        else if (control is TMP_InputField input) input.text = text;
+        else if (control is Dropdown list) list.value = option;
+        else GUILayout.Type(GUILayout.Fields.Keys.First(l => l.Trim() == name), text);
+    }
+
+    // Places a ReadingFile with the url in the open scene, runs it and shows what it logs.
+    static void Read(string url)
+    {
+        var log = new StringWriter();
+        Console.SetOut(log);
+        Scenes.Run(() => new GameObject("Reading File").AddComponent<ReadingFile>().url = url);
+        for (int i = 0; i < 150 && log.ToString() == ""; i++) Frames(1);
+        Console.SetOut(Console.Error);
+        var text = log.ToString().TrimEnd();
+        Say("  read: " + (text == "" ? "(nothing)" : text.Replace(Environment.NewLine, Environment.NewLine + "  ")));
     }
 }
