@@ -134,6 +134,7 @@ static class Program
         int total = Coins();
         if (coins >= 0 && total != coins) Say("  coins " + coins + " -> " + total);
         coins = total;
+        Panels();
         if (flow == null || InGame() == null) return;
 
         var spawner = Find<BlockWaveSpawner>();
@@ -158,6 +159,41 @@ static class Program
         foreach (var row in rows.Skip(bonuses))
             Say("  " + (row is UI_Bonus good ? "bonus +" + good.bonusText.text + ": " : "note: ") + row.flavourText.text + " (" + row.statText.text + ")");
         bonuses = rows.Length;
+    }
+
+    static readonly Dictionary<string, string> shown = new Dictionary<string, string>();
+    static int urls;
+
+    /// <summary>Prints a text when it appears or changes; an absent or empty one prints nothing.</summary>
+    static void Show(string what, string text)
+    {
+        if (!string.IsNullOrEmpty(text) && (!shown.TryGetValue(what, out var old) || old != text)) Say("  " + what + ": " + text);
+        shown[what] = text;
+    }
+
+    // The panels of whichever scene holds them: statistics, fail texts, rating, debug menu, replay browser, Facebook menus.
+    static void Panels()
+    {
+        var s = Find<UI_Statistics>();
+        Show("statistics", s == null || s.scoreText.text == "" ? null : "score " + s.scoreText.text + ", perfect " + s.perfectText.text + ", great " + s.greatText.text +
+            ", ok " + s.okText.text + ", slow " + s.slowText.text + ", missed " + s.missedText.text + ", combo " + s.highestComboText.text + ", time " + s.timetoClearText.text +
+            ", coins " + s.coinsEarnedText.text + ", bpm " + s.bpmText.text +
+            string.Concat(new[] { s.scoreBest, s.highestComboBest, s.timeToClearBest, s.coinsEarnedBest, s.bpmBest }.Where(b => b.activeSelf).Select(b => ", " + b.name)));
+        Show("fail condition", Find<UI_FailCondition>()?.GetComponent<Text>()?.text);
+        Show("first-time fail", Find<UI_FirstTimeFail>()?.coinText?.text);
+        var stars = Find<UI_RateGame>()?.starContainer.GetComponentsInChildren<UI_StarRating>();
+        Show("rating", stars == null || !stars.Any(r => r.fill.activeSelf) ? null : stars.Count(r => r.fill.activeSelf) + " of " + stars.Length + " stars");
+        foreach (var url in Application.OpenedURLs.Skip(urls)) Say("  opened " + url);
+        urls = Application.OpenedURLs.Count;
+        var debug = Find<UI_DebugMenu>();
+        Show("debug", debug == null ? null : (debug.debugName.text + " " + debug.debugChoice.text).Trim());
+        var browser = Find<UI_DebugReplay>();
+        Show("console", browser?.consoleText.text.Split('\n')[0].TrimEnd());
+        var results = browser == null || !browser.resultsTab.activeInHierarchy ? null : string.Concat(browser.searchContent.GetComponentsInChildren<MonoBehaviour>().Select(c =>
+            c is UI_DebugReplayHeader h ? "\n    " + h.headerText.text : c is UI_DebugReplayOption o ?
+            "\n     " + Controls().Find(x => x.control == o.selectButton).name + ": " + o.levelNumber.text + ", " + o.replayState.text + ", " + o.timestamp.text : ""));
+        Show("results", results == "" ? "none" : results);
+        foreach (var menu in All<MenuBase>()) Show(menu.name, menu.Status);
     }
 
     static void OnState()
