@@ -19,10 +19,14 @@ public class LevelFlowTests : GameTest
     static int Coins => Find<TotalCurrency>().Total;
     static int Prefs(string key) => PlayerPrefs.GetInt(InGame.name + "_" + key);
 
-    /// <summary>Progress with levels up to n open and the coins given, remote config published (with countdownLoadState when given), then level n to its first block.</summary>
-    void Play(int n, string countdownLoadState = null, int coins = 0)
+    /// <summary>
+    /// Progress with levels up to n open and the coins given (Level 1 past its first try, the tutorial, unless firstTry),
+    /// remote config published (with countdownLoadState when given), then level n to its first block.
+    /// </summary>
+    void Play(int n, string countdownLoadState = null, int coins = 0, bool firstTry = false)
     {
         PlayerPrefs.SetInt("total_coin", coins);
+        if (!firstTry) PlayerPrefs.SetInt("Level 1_firstTime", 0);
         if (countdownLoadState != null) File.WriteAllText(Path.Combine(dataDir, "remote.json"), "{\"countdownLoadState\":\"" + countdownLoadState + "\"}");
         Boot(Enumerable.Range(2, n - 1).ToArray());
         flow = PlayLevel(n);
@@ -148,7 +152,7 @@ public class LevelFlowTests : GameTest
     [Fact]
     public void Win_WaveLevel_RecordsIt_PaysTheFirstTimeBonusOnce_OffersFullStarsForAVideo_StartsTheNext()
     {
-        Play(1);
+        Play(1, firstTry: true);
         Smash(flow, 0f);
         Assert.Equal((1, 1), (Prefs("complete"), PlayerPrefs.GetInt("Level 2_unlocked")));
         var stars = InGame.GetComponent<Stars>();

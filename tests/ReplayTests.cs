@@ -107,6 +107,7 @@ public class ReplayTests : GameTest
     {
         File.WriteAllText(Path.Combine(dataDir, "remote.json"),
             "{\"replayUploadHandler\":{\"data\":[{\"version\":1,\"data\":{\"uploadReplays\":true,\"uploadLevelComplete\":true,\"uploadAllLevels\":true}}]}}");
+        PlayerPrefs.SetInt("Level 1_firstTime", 0);
         Boot();
         Engine.Run(() => Find<TotalCurrency>().Change(50, true));
         PlayLevel(1);

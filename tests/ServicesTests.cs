@@ -197,9 +197,9 @@ public class ServicesTests : GameTest
     public void LoadSceneAddsItsSceneOnEnableThroughTheSplitTestOrDebugAndUnloadsOnDisable()
     {
         SceneManager.RegisterBuilder("SvcExtra", () => new GameObject("Extra"));
-        SceneManager.RegisterBuilder("LevelsSingleWave", () => new GameObject("Single Wave"));
         SceneManager.RegisterBuilder("SvcDebug", () => new GameObject("Debug Scene"));
         Scenes.Boot();
+        SceneManager.RegisterBuilder("LevelsSingleWave", () => new GameObject("Single Wave"));
         var holder = new GameObject("Loader");
         holder.SetActive(false);
         var loader = holder.AddComponent<LoadScene>();

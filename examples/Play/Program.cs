@@ -116,16 +116,17 @@ static class Program
     static void Watch()
     {
         var flow = Find<LevelFlow>();
-        // A scene loaded again (its canvas is new) counts as a change too.
-        if (SceneManager.CurrentScene != scene || flow != seen || Find<UI_Transition>() != canvas)
+        // A menu scene loaded again (its canvas is new) counts as a change too; a level's canvas comes with its UI part.
+        var now = Find<UI_Transition>();
+        if (SceneManager.CurrentScene != scene || flow != seen || (flow == null && now != canvas))
         {
             scene = SceneManager.CurrentScene;
             seen = flow;
-            canvas = Find<UI_Transition>();
             Say("== " + (flow != null ? InGame().name : scene) + " ==");
             if (flow == null) Say("  coins " + Coins() + ", stars " + Find<TotalStars>().Collected + ", next up: " + (Find<Levels>().CurrentLevel?.name ?? "none, all done"));
             state = null; target = null; prepared = false; hearts = meter = clock = -1; bonuses = 0;
         }
+        canvas = now;
         if (flow != null && flow.State != state)
         {
             state = flow.State;
@@ -135,9 +136,9 @@ static class Program
         if (coins >= 0 && total != coins) Say("  coins " + coins + " -> " + total);
         coins = total;
         Panels();
-        if (flow == null || InGame() == null) return;
-
         var spawner = Find<BlockWaveSpawner>();
+        // The level's parts (mode, layout, UI) load the frame after the level scene.
+        if (flow == null || InGame() == null || spawner == null || Find<UI_VideoUnavailable>() == null) return;
         if (!spawner.TrackIsEmpty && !prepared)
             Say("  wave " + (spawner.Index + 1) + "/" + InGame().GetComponentsInChildren<BlockWave>().Length + ": " + string.Join(" ", spawner.Current.blocks.Select(b => b.id)));
         prepared = !spawner.TrackIsEmpty;

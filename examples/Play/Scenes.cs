@@ -89,7 +89,11 @@ public static class Scenes
     /// <summary>Runs frames until done() or the time is up; returns done().</summary>
     public static bool WaitFor(Func<bool> done, float seconds)
     {
-        for (float t = 0f; t < seconds && !done(); t += Frame) Engine.Tick(Frame);
+        for (float t = 0f; t < seconds; t += Frame)
+        {
+            if (done()) return true;
+            Engine.Tick(Frame);
+        }
         return done();
     }
 
