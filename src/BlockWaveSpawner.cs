@@ -154,6 +154,13 @@ public class BlockWaveSpawner : MonoBehaviour
         if (blockButtons != null)
         {
             blockButtons.OnWaveStart();
+            // Then the buttons follow the lowest block, as its detection set them: a tutorial keeps
+            // only its button live.
+            BlockDetector detector = FindObjectOfType<BlockDetector>();
+            if (detector != null && detector.detectedBlocks.Count > 0)
+            {
+                blockButtons.OnDetected(detector.detectedBlocks[0]);
+            }
         }
     }
 

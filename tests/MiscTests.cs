@@ -163,6 +163,7 @@ public class MiscTests : GameTest
     [Fact]
     public void HomeQuitAndBackLeaveTheLevelAndDoNothingWithoutAGame()
     {
+        PlayerPrefs.SetInt("Level 1_firstTime", 0);
         Boot();
         Scenes.Run(() => Find<UI_Home>().Trigger());
         var click = Assert.Single(Events("ON_BUTTON_CLICK"));
@@ -202,7 +203,7 @@ public class MiscTests : GameTest
         menu.DebugMenu();
         Assert.True(menu.debugPanel.activeSelf);
         menu.EnablePanel("Options");
-        Assert.Equal(new[] { false, true }, menu.panels.Select(p => p.activeSelf));
+        Assert.Equal(new[] { false, true, false }, menu.panels.Select(p => p.activeSelf));
 
         var iPad = menu.panels[0].GetComponentsInChildren<UI_DebugMenuOnSelect>(true).Last();
         iPad.UpdateDebugManager();
@@ -263,6 +264,7 @@ public class MiscTests : GameTest
     [Fact]
     public void LevelEffectsRunFrameByFrameWithoutError()
     {
+        PlayerPrefs.SetInt("Level 1_firstTime", 0);
         Boot(2);
         var flow = Start(1);
         Fail(flow);

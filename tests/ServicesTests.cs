@@ -21,6 +21,7 @@ public class ServicesTests : GameTest
     [Fact]
     public void ReviveVideoPlaysOnlyWhenAvailableAndRevivesThroughTheFade()
     {
+        PlayerPrefs.SetInt("Level 1_firstTime", 0);
         Scenes.Boot();
         var flow = PlayLevel(1);
         Scenes.Wait(1.5f);

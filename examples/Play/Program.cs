@@ -56,7 +56,7 @@ static class Program
             case "wait": Frames(Mathf.RoundToInt(seconds / Scenes.Frame)); Status(); return;
             case "revive": Act<UI_OnTimeUp>(t => { if (t.enabled) t.waveRestart.OnWaveRestart(); else Say("  no revive now"); }); break;
             case "video": Act<Game>(g => g.OnWatchVideo("rewardedAdPlacement")); break;
-            case "retry": Act<Game>(g => g.OnLevelRetry()); break;
+            case "retry": Act<UI_Retry>(r => Scenes.Click(r)); break;
             case "back": Act<UI_GameBack>(b => b.OnBack()); break;
             case "next": Act<UI_BlockSmash>(s => s.OnSmash()); break;
             case "menu": Act<UI_Home>(h => h.Trigger()); break;
@@ -109,7 +109,7 @@ static class Program
     static string scene, state;
     static LevelFlow seen;
     static UI_Transition canvas;
-    static bool prepared, videoOff, starOffer;
+    static bool prepared, videoOff, starOffer, composed;
     static Block target;
     static int hearts, meter, coins = -1, clock, bonuses;
 
@@ -124,7 +124,7 @@ static class Program
             seen = flow;
             Say("== " + (flow != null ? InGame().name : scene) + " ==");
             if (flow == null) Say("  coins " + Coins() + ", stars " + Find<TotalStars>().Collected + ", next up: " + (Find<Levels>().CurrentLevel?.name ?? "none, all done"));
-            state = null; target = null; prepared = false; hearts = meter = clock = -1; bonuses = 0;
+            state = null; target = null; prepared = composed = false; hearts = meter = clock = -1; bonuses = 0;
         }
         canvas = now;
         if (flow != null && flow.State != state)
@@ -139,6 +139,10 @@ static class Program
         var spawner = Find<BlockWaveSpawner>();
         // The level's parts (mode, layout, UI) load the frame after the level scene.
         if (flow == null || InGame() == null || spawner == null || Find<UI_VideoUnavailable>() == null) return;
+        var tutorial = Find<BlockTutorial>();
+        if (!composed) Say("  mode " + Find<ReplayUploadManager>().gameMode + ", rules " + string.Join(" ", Find<Rules>().GetComponentsInChildren<Rule>().Select(r => r.failConditionId)) +
+            (tutorial != null ? "; tutorial: only the lowest block's button works for " + tutorial.breaksNeeded + " breaks, the wave timer waits" : ""));
+        composed = true;
         if (!spawner.TrackIsEmpty && !prepared)
             Say("  wave " + (spawner.Index + 1) + "/" + InGame().GetComponentsInChildren<BlockWave>().Length + ": " + string.Join(" ", spawner.Current.blocks.Select(b => b.id)));
         prepared = !spawner.TrackIsEmpty;
@@ -239,9 +243,11 @@ static class Program
     {
         var streaks = Find<Streaks>();
         int breaks = Breaks(streaks), missed = streaks != null ? streaks.MissedBlocks : 0;
+        var block = target;
         var pressed = Scenes.Press(colour);
         if (pressed == null) Say("  no " + colour + " button here");
-        else if (Breaks(streaks) > breaks) Say("  SMASH " + colour + ": " + Find<UI_BlockScorer>().text.text + " streak " + streaks.CurrentStreak + ", score " + Score());
+        else if (Breaks(streaks) > breaks) Say("  SMASH " + colour + ": " + Find<UI_BlockScorer>().text.text + " streak " + streaks.CurrentStreak + ", score " + Score() +
+            ", effect " + block?.GetComponentInChildren<BlockSmash>(true)?.name);
         else if (streaks.MissedBlocks > missed) Say("  MISS: " + colour + " on " + target?.id);
         else if (!pressed.GetComponent<Button>().interactable) Say("  " + colour + " is switched off");
         else Say("  nothing to hit yet");

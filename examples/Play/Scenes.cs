@@ -419,13 +419,19 @@ public static class Scenes
         var debug = Add<UI_DebugMenu>(ui, "Debug");
         debug.Tap(debug.DebugMenu);
         var panel = (debug.debugPanel = Go(debug.transform, "Panel", false)).transform;
-        debug.panels = Gos(panel, "Resolutions", "Options");
+        debug.panels = Gos(panel, "Resolutions", "Options", "Modes");
         foreach (var p in debug.panels) Tap(panel, p.name + " Tab", () => debug.EnablePanel(p.name));
         debug.debugName = Add<Text>(debug.transform, "Name"); debug.debugChoice = Add<Text>(debug.transform, "Choice");
         foreach (var device in new[] { "iPhone X", "iPad" })
         {
             var option = Add<UI_DebugMenuOnSelect>(debug.panels[0].transform, device);
             option.key = DebugManager.debugResolution; option.address = device;
+            option.Tap(option.UpdateDebugManager);
+        }
+        foreach (var (scene, mode) in Modes)
+        {
+            var option = Add<UI_DebugMenuOnSelect>(debug.panels[2].transform, mode);
+            option.key = DebugManager.basicGameScene; option.address = Address(scene);
             option.Tap(option.UpdateDebugManager);
         }
         var noAds = Add<UI_DebugMenuOnSelect>(debug.panels[1].transform, "No Ads");
@@ -542,8 +548,9 @@ public static class Scenes
         Off(Add<UI_PreGame>(ui, "Pre Game", true));
         var home = Add<UI_Home>(ui, "Home");
         home.screenName = "Level"; home.sceneName = Menu; home.currencyReference = Coin;
+        home.Tap(home.Trigger);
         var retry = Add<UI_Retry>(ui, "Retry");
-        retry.With<Button>().onClick.AddListener(retry.RetryLevel);
+        retry.Tap(retry.RetryLevel);
         Add<UI_Platform>(ui, "Platform").With<RectTransform>();
         var title = Add<UI_LevelWaveTitle>(ui, "Title");
         title.With<Text>();
@@ -569,6 +576,7 @@ public static class Scenes
         var revive = Add<UI_OnWaveRestart>(fail, "Revive", true);
         revive.currencyReference = Coin; revive.adPlacementName = "rewardedAdPlacement"; revive.loseAnimator = revive.GetComponent<Animator>();
         revive.image = Img(revive.transform, "Video Icon"); revive.coinSprite = Go(revive.transform, "Coin Icon");
+        revive.Tap(revive.OnWaveRestart);
         Off(fail.With<UI_OnTimeUp>()).waveRestart = revive;
         var unavailable = Off(Add<UI_VideoUnavailable>(ui, "Video Unavailable"));
         unavailable.message = Go(unavailable.transform, "Message", false);
@@ -579,8 +587,10 @@ public static class Scenes
         offer.adPlacementKey = "rewardedOfferPlacement";
         offer.rewardedButton = Go(offer.transform, "Video Button", false).AddComponent<Button>();
         offer.rewardedIcon = Img(offer.rewardedButton.transform, "Icon");
+        offer.rewardedButton.onClick.AddListener(offer.ClaimVideoReward);
         offer.freeOffer = Go(offer.transform, "Free Button", false).AddComponent<Button>();
         offer.freeIcon = Img(offer.freeOffer.transform, "Icon");
+        offer.freeOffer.onClick.AddListener(offer.TappedFreeReward);
         offer.tapFXDemo_Fireworks = Go(offer.transform, "Fireworks", false);
         offer.prompt = Off(Add<UI_RewardPrompt>(ui, "Reward Prompt", true));
         offer.prompt.promptText = Label(offer.prompt.transform);
@@ -633,10 +643,11 @@ public static class Scenes
         stats.scoreBest = best[0]; stats.highestComboBest = best[1]; stats.timeToClearBest = best[2]; stats.coinsEarnedBest = best[3]; stats.bpmBest = best[4];
 
         var next = Add<UI_NextLevel>(results, "Next Level");
-        next.With<Button>();
         next.With<Image>();
         Label(next.transform);
-        Add<UI_BlockSmash>(results, "Next Level Smash", true).OnSmashComplete.AddListener(next.RequestNextLevel);
+        var nextSmash = Add<UI_BlockSmash>(results, "Next Level Smash", true);
+        nextSmash.OnSmashComplete.AddListener(next.RequestNextLevel);
+        next.Tap(nextSmash.OnSmash);
 
         // In-game effects.
         var fx = Go(ui, "Effects").transform;
@@ -690,10 +701,17 @@ public static class Scenes
         {
             var star = Add<UI_StarRating>(rate.starContainer.transform, "Star " + i);
             star.fill = Go(star.transform, "Fill", false);
+            int count = i;
+            star.Tap(() => rate.UpdateStars(count));
         }
-        Add<UI_GameQuit>(ui, "Quit");
-        Add<UI_GameBack>(ui, "Back");
-        Add<UI_DebugComplete>(ui, "Debug Complete");
+        Tap(rate.transform, "Rate", rate.RateGame);
+        Tap(rate.transform, "Close", rate.CloseWindow);
+        var quit = Add<UI_GameQuit>(ui, "Quit");
+        quit.Tap(quit.OnQuit);
+        var back = Add<UI_GameBack>(ui, "Back");
+        back.Tap(back.OnBack);
+        var complete = Add<UI_DebugComplete>(ui, "Debug Complete");
+        complete.Tap(complete.Trigger);
         Wake(false);
     }
 
