@@ -195,6 +195,58 @@ public class LevelFlowTests : GameTest
         Assert.Equal("", errors.ToString());
     }
 
+    [Fact]
+    public void GameModes_APublishedMappingOrTheDebugChoiceSetsTheRules_AnUnregisteredSceneKeepsTheDefault()
+    {
+        File.WriteAllText(Path.Combine(dataDir, "remote.json"), "{\"sceneLoadingHandler\":{\"data\":[{\"version\":1,\"data\":{\"scenes\":[" +
+            "{\"sceneConfig\":\"basicGameScene\",\"address\":\"Assets/Scenes/BasicGame_OneLife.unity\"},{\"sceneConfig\":\"uiScene\",\"address\":\"Assets/Scenes/InGameUI_v9.unity\"}]}}]}}");
+        Boot(2, 3, 4);
+        flow = PlayLevel(4);
+        Assert.True(Scenes.WaitFor(() => Lowest() != null, 2));
+        Assert.Equal("one_life", Find<ReplayUploadManager>().gameMode);
+        Assert.NotNull(Find<UI_BlockButtons>());
+        Assert.Equal(1, InGame.GetComponent<Hearts>().Remaining);
+        Miss();
+        Assert.True(Scenes.WaitFor(() => flow.State == "Failure", 1));
+
+        // The debug menu's choice wins over the mapping: no fail, a wrong colour is only a soft miss.
+        Scenes.Click(Find<UI_Home>());
+        Assert.True(Scenes.WaitFor(() => SceneManager.CurrentScene == "MainMenu", 2));
+        Scenes.Click(Find<UI_DebugMenu>());
+        Scenes.Click(GameObject.Find("Modes Tab").transform);
+        Scenes.Click(GameObject.Find("no_fail").transform);
+        flow = PlayLevel(4);
+        Assert.True(Scenes.WaitFor(() => Lowest() != null, 2));
+        Assert.Equal(("no_fail", null), (Find<ReplayUploadManager>().gameMode, Find<Rule_WrongColour>()));
+        for (int i = 0; i < 4; i++) { Miss(); Scenes.Wait(0.6f); }
+        Assert.Equal(("Wave", 4), (flow.State, Find<Streaks>().MissedBlocks));
+        Assert.Equal("", errors.ToString());
+    }
+
+    [Fact]
+    public void Tutorial_FirstTryOfLevel1_OnlyTheLowestBlocksButtonWorks_TheTimerWaits_UntilItsBreaksAreDone()
+    {
+        Play(1, firstTry: true);
+        var tutorial = Find<BlockTutorial>();
+        var timer = Find<BlockWaveSpawner>().Current.GetComponent<BlockWaveTimer>();
+        float time = timer.Timer;
+        Scenes.Wait(1f);
+        Miss();
+        Assert.Equal((time, 3, 0), (timer.Timer, InGame.GetComponent<Hearts>().Remaining, Find<Streaks>().MissedBlocks));
+        for (int i = 0; i < 3; i++) Hit();
+        Assert.Equal(0, tutorial.breaksNeeded);
+        Assert.True(Scenes.WaitFor(() => flow.State == "Wave" && Lowest() != null, 5));
+        Miss();
+        Assert.Equal(2, InGame.GetComponent<Hearts>().Remaining);
+
+        // The retry button ends the first try: the level comes back without the tutorial.
+        Fail();
+        Scenes.Click(Find<UI_Retry>());
+        AtWave();
+        Assert.Null(Find<BlockTutorial>());
+        Assert.Equal("", errors.ToString());
+    }
+
     // ---- the rules
 
     [Fact]

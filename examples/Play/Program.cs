@@ -330,6 +330,7 @@ static class Program
         var all = Find<Purchaseables>().AllPurchaseables;
         var option = n >= 1 && n <= all.Length ? all[n - 1].GetComponent<PurchaseOption>() : null;
         if (option == null) Say("  nothing to buy as " + n);
+        else if (all[n - 1].IsOwned(false)) Say("  " + all[n - 1].name + " is owned already");
         else Buy(all[n - 1], option.Purchase);
     }
 
