@@ -8,7 +8,8 @@ using UnityEngine;
 /// StateMachineBehaviours, sharing this object's Animator, whose bools and triggers (the flags the states
 /// raise) drive the transitions. Each frame (Update) it takes the first transition of the current state whose
 /// flag is up, consuming a trigger, and calls OnStateExit on the old state and OnStateEnter on the new one;
-/// with none, it calls OnStateUpdate. It also plays the clip events the panels' animations carry.
+/// with none, it calls OnStateUpdate. The announcement between waves (AnnouncementBehaviour) sits on the
+/// WaveComplete state beside its own. It also plays the clip events the panels' animations carry.
 /// </summary>
 public class LevelFlow : MonoBehaviour
 {
@@ -144,7 +145,7 @@ public class LevelFlow : MonoBehaviour
     /// <summary>
     /// The panels' animations, as far as their clip events matter to the level: the time-up panel refreshes its
     /// revive button as it opens, the level-cleared panel brings in the results, the level-passed score counts up, the fail panel's
-    /// animation switches the buttons off, drops the blocks in slow motion and ends.
+    /// animation shows its texts (hidden again on a revive's reset), switches the buttons off, drops the blocks in slow motion and ends.
     /// </summary>
     void Clips()
     {
