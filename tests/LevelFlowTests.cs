@@ -87,8 +87,10 @@ public class LevelFlowTests : GameTest
         Hit();
         Assert.Equal((3, 1, 2), (streaks.CurrentStreak, streaks.PerfectBlocks, streaks.GreatBlocks));
         Assert.Equal("WaveComplete", flow.State);
+        Assert.True(Find<UI_Announcement>().GetComponent<Animator>().IsTriggerSet("OnAnnounce"));
         Assert.False(Find<Objectives>().AllComplete);
         Assert.True(Scenes.WaitFor(() => spawner.Index == 1 && Lowest() != null, 6));
+        Assert.Null(Find<UI_Announcement>());
         Assert.Equal("Wave", flow.State);
         Assert.Equal("red", Lowest().id);
         Smash(flow, 0f);
