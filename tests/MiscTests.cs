@@ -230,6 +230,7 @@ public class MiscTests : GameTest
         Engine.Tick(Frame);
         Assert.Equal("StartUp", SceneManager.CurrentScene);
         Assert.Single(Object.FindObjectsOfType<Levels>());
+        Assert.True(Scenes.WaitFor(() => SceneManager.CurrentScene == "MainMenu" && Find<UI_Levels>() != null, 1));
     }
 
     [Fact]
