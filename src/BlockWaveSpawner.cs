@@ -203,7 +203,7 @@ public class BlockWaveSpawner : MonoBehaviour
         Current.RefreshBlockPositions();
 
         int down = 0;
-        foreach (Block block in Current.GetComponentsInChildren<Block>(true))
+        foreach (Block block in Current.GetComponentsInChildren<Block>())
         {
             if (block.IsDisappearing)
             {
