@@ -399,7 +399,7 @@ static class Program
     {
         if (!Application.CanStreamedLevelBeLoaded(name)) Say("  no scene " + name);
         else if (name == "Level" && InGame() == null) Say("  no level in play: play N opens the level");
-        else if (name.StartsWith("BasicGame") || name == "LevelsSingleWave" || name == "InGameUI_v3") Say("  " + name + " is a part of the level scene, which loads it: play N");
+        else if (Scenes.IsLevelPart(name)) Say("  " + name + " is a part of the level scene, which loads it: play N");
         else Scenes.Run(() => SceneLoading.Load(name));
         Frames(1);
     }

@@ -46,6 +46,9 @@ public static class Scenes
     public static readonly (string scene, string mode)[] Modes =
         { ("BasicGame", "three_lives"), ("BasicGame_OneLife", "one_life"), ("BasicGame_NoLives", "no_lives"), ("BasicGame_NoLives_NoFail", "no_fail") };
     public const string Tutorial = "_FirstTimeTutorial";
+    const string LayoutScene = "LevelsSingleWave", UIScene = "InGameUI_v3";
+    /// <summary>Whether the scene is a part that the level scene loads (a game mode, the layout, the UI).</summary>
+    public static bool IsLevelPart(string scene) => scene.StartsWith("BasicGame") || scene == LayoutScene || scene == UIScene;
     /// <summary>Total stars each pack needs.</summary>
     public static readonly int[] PackStars = { 0, 3 };
 
@@ -66,8 +69,8 @@ public static class Scenes
             SceneManager.RegisterBuilder(scene, () => GameMode(mode, false));
             SceneManager.RegisterBuilder(scene + Tutorial, () => GameMode(mode, true));
         }
-        SceneManager.RegisterBuilder("LevelsSingleWave", Layout);
-        SceneManager.RegisterBuilder("InGameUI_v3", InGameUI);
+        SceneManager.RegisterBuilder(LayoutScene, Layout);
+        SceneManager.RegisterBuilder(UIScene, InGameUI);
         SceneManager.RegisterBuilder("Replay", Replay);
         SceneManager.RegisterBuilder("Facebook", Facebook);
         Load("StartUp");
@@ -191,6 +194,14 @@ public static class Scenes
     static Image Img(Transform parent, string name = "Image") => Add<Image>(parent, name);
     static GameObject[] Gos(Transform parent, params string[] names) => Array.ConvertAll(names, n => Go(parent, n));
     static T Art<T>(string name) where T : Object, new() => new T { name = name };
+
+    /// <summary>A home button to the main menu on the screen named.</summary>
+    static void Home(Transform parent, string screen)
+    {
+        var home = Add<UI_Home>(parent, "Home");
+        home.screenName = screen; home.sceneName = Menu; home.currencyReference = Coin;
+        home.Tap(home.Trigger);
+    }
 
     // ---- StartUp: kept across scenes
 
@@ -413,9 +424,7 @@ public static class Scenes
         var delete = Add<UI_DeleteAllData>(ui, "Delete All Data");
         delete.sceneName = Menu;
         delete.Tap(delete.Trigger);
-        var home = Add<UI_Home>(Go(ui, "Footer").transform, "Home");
-        home.screenName = "MainMenu"; home.sceneName = Menu; home.currencyReference = Coin;
-        home.Tap(home.Trigger);
+        Home(Go(ui, "Footer").transform, "MainMenu");
         var debug = Add<UI_DebugMenu>(ui, "Debug");
         debug.Tap(debug.DebugMenu);
         var panel = (debug.debugPanel = Go(debug.transform, "Panel", false)).transform;
@@ -471,8 +480,8 @@ public static class Scenes
         var parts = Root("Scene Parts");
         void Part(string key, string scene) { var part = Add<LoadScene>(parts, key); part.overrideConfig = key; part.scene = Address(scene); }
         Part(tutorial ? DebugManager.tutorialScene : DebugManager.basicGameScene, spec.mode + (tutorial ? Tutorial : ""));
-        Part(DebugManager.levelScene, "LevelsSingleWave");
-        Part(DebugManager.uiScene, "InGameUI_v3");
+        Part(DebugManager.levelScene, LayoutScene);
+        Part(DebugManager.uiScene, UIScene);
         Wake(false);
     }
 
@@ -546,9 +555,7 @@ public static class Scenes
         var popUp = Add<UI_ScorePopUp>(ui, "Score Pop Up");
         popUp.number = Label(popUp.transform); popUp.score = score;
         Off(Add<UI_PreGame>(ui, "Pre Game", true));
-        var home = Add<UI_Home>(ui, "Home");
-        home.screenName = "Level"; home.sceneName = Menu; home.currencyReference = Coin;
-        home.Tap(home.Trigger);
+        Home(ui, "Level");
         var retry = Add<UI_Retry>(ui, "Retry");
         retry.Tap(retry.RetryLevel);
         Add<UI_Platform>(ui, "Platform").With<RectTransform>();
@@ -561,7 +568,8 @@ public static class Scenes
         smashed.fill = Img(smashed.transform, "Fill");
         UI_StarBarStar Star(string name) => Add<UI_StarBarStar>(smashed.transform, name, true);
         smashed.star1 = Star("Star 1"); smashed.star2 = Star("Star 2"); smashed.star3 = Star("Star 3"); smashed.perfect = Star("Perfect");
-        Add<UI_StarBar_TimeRemaining>(ui, "Time Bar").fill = Img(ui.Find("Time Bar"), "Fill");
+        var timeBar = Add<UI_StarBar_TimeRemaining>(ui, "Time Bar");
+        timeBar.fill = Img(timeBar.transform, "Fill");
 
         // The fail panel: revive countdown and button.
         var fail = Add<UI_OnGameOver>(ui, "Fail", true).transform;
@@ -737,9 +745,7 @@ public static class Scenes
         Tap(filters, "Clear Filters", browser.ClearFilters);
         Tap(filters, "Search", browser.Search);
         Tap(filters, "Search CSV", browser.SearchCSV);
-        var home = Add<UI_Home>(ui, "Home");
-        home.screenName = "Replay"; home.sceneName = Menu; home.currencyReference = Coin;
-        home.Tap(home.Trigger);
+        Home(ui, "Replay");
         var filter = Add<UI_ReplayFilter>(prefabs, "Filter");
         filter.filterList = new List<string> { "replay_id(string)", "user_id(string)", "gameMode(string)", "level(int)", "date(string)", "level_achieved(bool)", "level_failed(bool)" };
         filter.dropdown = Add<Dropdown>(filter.transform, "Type");
