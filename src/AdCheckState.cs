@@ -60,7 +60,13 @@ public class AdCheckState : BaseGameState
 
     protected override void OnUpdate() { }
 
-    protected override void OnExit() { }
+    protected override void OnExit() {
+        Game game = FindObjectOfType<Game>();
+        if (game != null)
+        {
+            game.OnInterstitialWatchedEvent -= Game_OnInterstitialWatchedEvent;
+        }
+    }
 
     private void OnDestroy() {
         Game game = FindObjectOfType<Game>();

@@ -214,7 +214,7 @@ public class Block : MonoBehaviour
         height = (ratio * -1.57f) + 4.79f;
         if (height < 1f)
         {
-            height = 2f;
+            height = 1f;
         }
         else if (height > 2f)
         {

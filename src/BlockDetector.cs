@@ -343,8 +343,12 @@ public class BlockDetector : MonoBehaviour
                         streaks.OnBlockBreak(timeDifference, blockPrefab.id, 1f);
                     }
 
-                    // Reached only when streaks exists. ui_Streak comes from Start only.
-                    ui_Streak.SetTimer(lastBlockBreak);
+                    // Reached only when streaks exists. ui_Streak comes from Start only, and a scene
+                    // may have none.
+                    if (ui_Streak != null)
+                    {
+                        ui_Streak.SetTimer(lastBlockBreak);
+                    }
                 }
                 if (blockRule != null)
                 {
@@ -375,13 +379,13 @@ public class BlockDetector : MonoBehaviour
         }
         else
         {
-            if (streaks != null && detectedBlocks != null && detectedBlocks.Count > 0)
+            if (streaks != null && lastWasMismatch)
             {
                 // Infinite time reports the press as a miss to the streak and the meter rule.
                 streaks.OnBlockBreak(float.PositiveInfinity, blockPrefab.id, 1f);
             }
 
-            if (blockRule != null && detectedBlocks != null && detectedBlocks.Count > 0)
+            if (blockRule != null && lastWasMismatch)
             {
                 blockRule.OnBlockBreak_StreakMultiplier(float.PositiveInfinity);
             }

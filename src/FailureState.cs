@@ -232,7 +232,7 @@ public class FailureState : BaseGameState
         if(uiReviveCountdown != null)
         {
             // Shows the starting value at once instead of waiting for the first frame.
-            uiReviveCountdown.UpdateTimer(Mathf.FloorToInt(timer));
+            uiReviveCountdown.UpdateTimer(Mathf.CeilToInt(timer));
         }
 
         if(failSound != null)
@@ -290,9 +290,9 @@ public class FailureState : BaseGameState
         foreach(UI_OnGameOver temp in onFail)
             temp.Trigger();
 
-        // If the video was not completed, the game-over animations play and this clears the done
-        // flag rather than setting it; watchingVideo stays true, so the countdown stays paused.
-        SetStateFlag("FailureState_done", false);
+        // If the video was not completed, the game-over animations play and the back path ends the
+        // state; watchingVideo stays true, so the countdown stays paused.
+        Game_OnGameBackEvent();
     }
 
     private void Game_OnRevivedWithCurrencyEvent()
@@ -353,7 +353,7 @@ public class FailureState : BaseGameState
         {
             if(uiReviveCountdown != null)
             {
-                uiReviveCountdown.UpdateTimer(Mathf.FloorToInt(timer));
+                uiReviveCountdown.UpdateTimer(Mathf.CeilToInt(timer));
             }
             return;
         }

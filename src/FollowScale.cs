@@ -10,7 +10,7 @@ public class FollowScale : MonoBehaviour
     /// </summary>
     void Update ()
 	{        
-        if (transform != null)
+        if (targetTransform != null)
         {
             gameObject.transform.localScale = targetTransform.localScale;
         }

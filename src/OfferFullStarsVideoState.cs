@@ -125,4 +125,15 @@ public class OfferFullStarsVideoState : BaseGameState
         }
         Trigger("OfferFullStarsVideo_done");
     }
+
+    protected override void OnExit()
+    {
+        Game game = FindObjectOfType<Game>();
+        if(game != null)
+        {
+            game.OnGameBackEvent -= Game_OnGameBackEvent;
+            game.OnWatchVideoEvent -= Game_OnWatchVideoEvent;
+            game.OnVideoWatchedEvent -= Game_OnVideoWatchedEvent;
+        }
+    }
 }

@@ -118,5 +118,10 @@ public class RetryLevelState : BaseGameState
 
     protected override void OnExit()
     {
+        Game game = FindObjectOfType<Game>();
+        if(game != null)
+        {
+            game.OnInterstitialWatchedEvent -= Game_OnInterstitialWatchedEvent;
+        }
     }
 }

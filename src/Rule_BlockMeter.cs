@@ -44,10 +44,7 @@ public class Rule_BlockMeter : Rule
             // Only the no-lives scenes count for the debug block bar setting.
             if(dbg.SceneConfigs[sceneKey] == address || dbg.SceneConfigs[sceneKey] == tutAddress)
             {
-                if (dbg.BlockBar)
-                {
-                    blockBar = true;
-                }
+                blockBar = dbg.BlockBar;
             }
         }
     }

@@ -128,7 +128,10 @@ public class SuccessState : BaseGameState
 				averageBreakTime = streaks.AverageBreakTime;
 			}
 			bool superAchieved = false;
-			superAchieved = this.stars.SuperAchieved;
+			if (this.stars != null)
+			{
+				superAchieved = this.stars.SuperAchieved;
+			}
 			int blockCount = 0;
 			UI_BlockCounter uI_BlockCounter = UnityEngine.Object.FindObjectOfType<UI_BlockCounter>();
 			if (uI_BlockCounter != null)
@@ -230,6 +233,7 @@ public class SuccessState : BaseGameState
 			game.OnWatchVideoEvent -= new Action<bool>(this.Game_OnWatchVideoEvent);
 			game.OnVideoWatchedEvent -= new Action<bool>(this.Game_OnVideoWatchedEvent);
 			game.OnFreeOfferClaimedEvent -= new Action<bool>(this.Game_FreeOfferClaimed);
+			game.OnLevelRetryEvent -= new Action(this.Game_OnLevelRetryEvent);
 		}
 	}
 

@@ -49,10 +49,10 @@ public class Track : MonoBehaviour
         // Linear fit of the height-to-width ratio; for example 16:9 gives 1.778, so 4.79 -
         // 1.57*1.778 is about 2.0.
         var yChange = ((ratio * -1.57f) + 4.79f);
-        // clamp to 2
+        // clamp to 1..2
         if(yChange < 1)
         {
-            yChange = 2;
+            yChange = 1;
         }
         else if(yChange > 2)
         {

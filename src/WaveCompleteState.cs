@@ -17,6 +17,7 @@ public class WaveCompleteState : BaseGameState
 		base.SetStateFlag("WaveCompleteState_next", false);
 		base.SetStateFlag("WaveCompleteState_empty", false);
 		this.timer = this.duration;
+		this.starbarTimer = 0.3f;
 		this.allComplete = false;
 		Objectives objectives = UnityEngine.Object.FindObjectOfType<Objectives>();
 		if (objectives != null)

@@ -112,7 +112,7 @@ public class LevelFlowTests : GameTest
         var countdown = Find<UI_ReviveCountdown>().GetComponent<Text>();
         Assert.Equal("5", countdown.text);
         Scenes.Wait(2.5f);
-        Assert.Equal(("Failure", "2", left), (flow.State, countdown.text, timer.Timer));
+        Assert.Equal(("Failure", "3", left), (flow.State, countdown.text, timer.Timer));
         Assert.Equal("", errors.ToString());
     }
 
@@ -172,6 +172,16 @@ public class LevelFlowTests : GameTest
         Assert.Equal((3, 3), (stars.HighestAwarded, PlayerPrefs.GetInt("Level 1_stars")));
         AtWave();
         Assert.Equal("Level 2", InGame.name);
+        Assert.Equal("", errors.ToString());
+    }
+
+    [Fact]
+    public void Win_ALevelWithoutStars_IsRecordedAndCounted()
+    {
+        Play(4);
+        Object.Destroy(InGame.GetComponent<Stars>());
+        Smash(flow, 0f);
+        Assert.Equal((1, -1), (Prefs("complete"), Events("ON_LEVEL_COMPLETE").Single().parameters["STARS"]));
         Assert.Equal("", errors.ToString());
     }
 
@@ -249,7 +259,38 @@ public class LevelFlowTests : GameTest
         Assert.Equal("", errors.ToString());
     }
 
+    [Fact]
+    public void Failure_AVideoNotWatchedToTheEnd_EndsTheFailAsBackDoes()
+    {
+        Play(1, "");
+        Fail();
+        IronSource.Agent.SetRewardedVideoAvailable(true);
+        Scenes.Run(Find<UI_OnTimeUp>().waveRestart.OnWaveRestart);
+        Scenes.Run(() => IronSource.Agent.FinishRewardedVideo(false));
+        Assert.True(Scenes.WaitFor(() => flow.State == "BackToMain", 1));
+        Assert.Equal((1, 1), (Prefs("attempts"), Prefs("failTimeout")));
+    }
+
     // ---- the rules
+
+    [Fact]
+    public void Detector_WithoutAStreakBar_BreaksStillCount_AMissThatClearsTheOnlyBlockStillCounts()
+    {
+        PlayerPrefs.SetInt("Level 1_firstTime", 0);
+        Boot(2);
+        Assert.True(Scenes.WaitFor(() => Scenes.Play(2), 1));
+        Assert.True(Scenes.WaitFor(() => Find<UI_Streak>() != null, 3));
+        Find<UI_Streak>().gameObject.SetActive(false);
+        Assert.True(Scenes.WaitFor(() => (flow = Find<LevelFlow>())?.State == "Wave" && Lowest() != null, 5));
+        var meter = Find<Rule_BlockMeter>();
+        Hit();
+        Assert.Equal((1, 12f), (Find<Streaks>().CurrentStreak, meter.currentValue));
+        Find<BlockDetector>().missesClearBlock = true;
+        Assert.Single(Find<BlockDetector>().detectedBlocks);
+        Miss();
+        Assert.Equal((1, 7f), (Find<Streaks>().MissedBlocks, meter.currentValue));
+        Assert.Equal("", errors.ToString());
+    }
 
     [Fact]
     public void Hearts_OneLostPerWrongColour_NoneForARightOne_NeverBelowZero()

@@ -242,6 +242,14 @@ public class MiscTests : GameTest
         Scenes.Run(() => Find<UI_GameQuit>().OnQuit());
         Assert.True(Scenes.WaitFor(() => SceneManager.CurrentScene == "MainMenu", 2));
 
+        // A screen taller than the fit allows (ratio 2.5): the smallest blocks, the track lowered by half.
+        Screen.currentResolution = new Resolution { width = 1000, height = 2500 };
+        try { Start(1); }
+        finally { Screen.currentResolution = new Resolution { width = 1080, height = 1920 }; }
+        Assert.Equal((1f, -0.5f), (Lowest().transform.localScale.y, Find<Track>().transform.position.y));
+        Scenes.Run(() => Find<UI_GameQuit>().OnQuit());
+        Assert.True(Scenes.WaitFor(() => SceneManager.CurrentScene == "MainMenu", 2));
+
         Find<UI_DebugMenu>().panels[0].GetComponentInChildren<UI_DebugMenuOnSelect>(true).UpdateDebugManager();
         Start(1);
         // iPhone X, 1125 x 2436: height 4.79 - 1.57 * 2436 / 1125, the track lowered by half the loss.
