@@ -1,5 +1,6 @@
 using UnityEngine;
 using Firebase;
+using Firebase.Extensions;
 
 /// <summary>
 /// Keeps one instance per run. At Start it checks Firebase's dependencies and raises
@@ -45,8 +46,8 @@ public class FirebaseManager : MonoBehaviour
     {
         // Start runs after every Awake in the scene, so listeners that subscribe in Awake are
         // attached before the result is raised.
-        FirebaseApp.CheckAndFixDependenciesAsync().ContinueWith(task => {
-            m_dependencyStatus = task.Result;
+        FirebaseApp.CheckAndFixDependenciesAsync().ContinueWithOnMainThread(task => {
+            m_dependencyStatus = task.IsFaulted || task.IsCanceled ? DependencyStatus.UnavailableOther : task.Result;
             Initialise();
         });
     }

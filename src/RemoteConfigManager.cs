@@ -1,3 +1,4 @@
+using Firebase.Extensions;
 using Firebase.RemoteConfig;
 using SimpleJSON;
 using System;
@@ -103,11 +104,12 @@ public class RemoteConfigManager : MonoBehaviour
         // The cache age becomes minutes, for example 30 gives 00:30:00. Cached values newer than
         // that are reused instead of requested again.
         Task fetchTask = FirebaseRemoteConfig.FetchAsync(new TimeSpan(0, m_cacheTimeMinutes, 0));
-        fetchTask.ContinueWith(FetchComplete);
+        fetchTask.ContinueWithOnMainThread(FetchComplete);
     }
 
     private void FetchComplete(Task fetchTask)
     {
+        m_isFetching = false;
         ConfigInfo info = FirebaseRemoteConfig.Info;
 
         switch (info.LastFetchStatus)

@@ -16,7 +16,7 @@ namespace UnityEngine
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
-        static readonly MainThread main = new MainThread();
+        internal static readonly MainThread main = new MainThread();
 
         // Runs host code on the main thread's scheduler: task continuations queued there (ContinueWith without a
         // scheduler) run at the end of each Run / Tick.
