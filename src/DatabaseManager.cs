@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using System.Collections.Generic;
 using UnityEngine;
 using Firebase.Database;
+using Firebase.Extensions;
 using System;
 
 /// <summary>
@@ -106,11 +107,12 @@ public class DatabaseManager : MonoBehaviour
         FirebaseDatabase.DefaultInstance
           .GetReference("replays")
           .LimitToFirst(limit)
-          .GetValueAsync().ContinueWith(task =>
+          .GetValueAsync().ContinueWithOnMainThread(task =>
           {
               if (task.IsFaulted || task.IsCanceled)
               {
                   Debug.Log(task.Exception);
+                  callbackFunction(null);
               }
               else
               {
@@ -123,8 +125,7 @@ public class DatabaseManager : MonoBehaviour
                       resultData.Add(data);
                   }
 
-                  // The callback runs from ContinueWith, which may not be the Unity main thread,
-                  // so it should not call Unity APIs directly.
+                  // The callback runs on the Unity main thread, so it can call Unity APIs.
                   cachedReplays = resultData;
                   callbackFunction(resultData);
               }
@@ -154,11 +155,16 @@ public class DatabaseManager : MonoBehaviour
                                .GetValueAsync());
         }
 
-        // WhenAll waits for every query; if any of them fails, task.Result throws inside the
-        // continuation and the callback is never called.
+        // WhenAll waits for every query; if any of them fails, the callback gets null.
         Task<DataSnapshot[]> t = Task.WhenAll(tasks);
-        t.ContinueWith(task =>
+        t.ContinueWithOnMainThread(task =>
         {
+            if (task.IsFaulted || task.IsCanceled)
+            {
+                Debug.Log(task.Exception);
+                callbackFunction(null);
+                return;
+            }
             List<ReplayData> resultData = new List<ReplayData>();
 
             foreach (DataSnapshot dataList in task.Result)
@@ -205,8 +211,14 @@ public class DatabaseManager : MonoBehaviour
 		}
 
 		Task<DataSnapshot[]> t = Task.WhenAll(tasks);
-		t.ContinueWith(task =>
+		t.ContinueWithOnMainThread(task =>
 		{
+			if (task.IsFaulted || task.IsCanceled)
+			{
+				Debug.Log(task.Exception);
+				callbackFunction(null);
+				return;
+			}
 			List<ReplayData> resultData = new List<ReplayData>();
 
 			foreach (DataSnapshot dataList in task.Result)
@@ -319,11 +331,12 @@ public class DatabaseManager : MonoBehaviour
 
 		// Filtering happens after LimitToFirst, so a request can return fewer than limit matches
 		// even when more exist in the database.
-		getTask.ContinueWith(task =>
+		getTask.ContinueWithOnMainThread(task =>
 		  {
 			  if (task.IsFaulted || task.IsCanceled)
 			  {
                   Debug.Log(task.Exception);
+                  callbackFunction(null);
 			  }
 			  else
 			  {
@@ -382,7 +395,7 @@ public class DatabaseManager : MonoBehaviour
                                   cont = (string)kvp.Value == data.user_id;
                                   break;
                               case "level":
-                                  cont = (int)kvp.Value == data.level;
+                                  cont = kvp.Value is int && (int)kvp.Value == data.level;
                                   break;
                               case "level_achieved":
                                   cont = (bool)kvp.Value == data.level_achieved;

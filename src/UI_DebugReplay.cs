@@ -43,7 +43,7 @@ public class UI_DebugReplay : MonoBehaviour
 
         // Shows replays the DatabaseManager already holds, so reopening the tool keeps the last
         // results.
-        if(database.CachedReplays != null && database.CachedReplays.Count > 0)
+        if(database != null && database.CachedReplays != null && database.CachedReplays.Count > 0)
         {
             PopulateResultsField(database.CachedReplays);
         }
@@ -182,9 +182,9 @@ public class UI_DebugReplay : MonoBehaviour
 
         string text = File.ReadAllText(path[0]);
         // Line breaks become commas so a one-column file and a comma row split the same way; for
-        // example "user_id\r\na\r\nb" on Windows gives ["user_id","a","b"]. A file with other line
-        // endings keeps them inside the values.
-        text = text.Replace(System.Environment.NewLine, ",");
+        // example "user_id\r\na\r\nb" gives ["user_id","a","b"], whatever the machine's own line
+        // endings.
+        text = text.Replace("\r\n", ",").Replace('\r', ',').Replace('\n', ',');
         var arr = text.Split(',');
 
         if(arr.Length == 0 || database == null)
@@ -212,12 +212,17 @@ public class UI_DebugReplay : MonoBehaviour
 
     /// <summary>
     /// Callback for every query: sorts by user id, then level descending, and adds a header row
-    /// whenever the user id changes. The list is sorted in place.
+    /// whenever the user id changes. The list is sorted in place; null means the query failed.
     /// </summary>
     public bool PopulateResultsField(List<ReplayData> replays)
     {
         if (replayUI == null)
         {
+            return false;
+        }
+        if (replays == null)
+        {
+            consoleText.text = "Search failed";
             return false;
         }
 
