@@ -13,6 +13,6 @@ public struct REPLAY_DATA
     /// </summary>
     public override string ToString()
     {
-        return EVENT + "," + COLOUR_PRESSED + "," + BREAK_TIME;
+        return EVENT + "," + COLOUR_PRESSED + "," + BREAK_TIME.ToString(System.Globalization.CultureInfo.InvariantCulture);
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Text.RegularExpressions;
@@ -62,6 +63,7 @@ public class ReplayLoader : MonoBehaviour
     {
         // Clears earlier events so a new replay does not add onto the old ones.
         assignedData.Clear();
+        loaded = false;
         replayData = data; //sets the replay data to the selected replay 
         if(replayData != null)
         {
@@ -123,7 +125,7 @@ public class ReplayLoader : MonoBehaviour
                 {
                     EVENT = eventType,
                     COLOUR_PRESSED = data[1],
-                    BREAK_TIME = float.Parse(data[2])
+                    BREAK_TIME = float.Parse(data[2], CultureInfo.InvariantCulture)
 
                 };
                 assignedData.Add(replayItem);
@@ -135,6 +137,7 @@ public class ReplayLoader : MonoBehaviour
     {
         // Matches by object name, for example replay level 3 becomes "Level 3".
         levelName = "Level " + replayData.level;
+        replayLevel = null;
 
         foreach (Level l in levels.AllLevels)
         {
@@ -174,7 +177,10 @@ public class ReplayLoader : MonoBehaviour
     private void GiveCoins()
     {
         ResolveCurrencies();
-        // Relies on ResolveCurrencies having found a matching TotalCurrency.
-        totalCurrency.Change(replayCoins, true, false, 0f);
+        // Gives nothing when ResolveCurrencies found no matching TotalCurrency.
+        if (totalCurrency != null)
+        {
+            totalCurrency.Change(replayCoins, true, false, 0f);
+        }
     }
 }

@@ -63,8 +63,9 @@ public class ReplayPlayer : MonoBehaviour
     {
         if (replay != null)
         {
-            // Stops the replay so Refresh can rewind to the first event.
-            StopCoroutine(replay);
+            // Stops the replay, and a revive it handed over to, so Refresh can rewind to the
+            // first event.
+            StopAllCoroutines();
         }
 
         if (replayUI == null)
@@ -108,7 +109,8 @@ public class ReplayPlayer : MonoBehaviour
             return;
         }
 
-        // Subscribes to the static event, which must be undone in OnDestroy.
+        // Subscribes to the static event once, which must be undone in OnDestroy.
+        UI_BlockButtons.OnButtonsActive -= ButtonsActive;
         UI_BlockButtons.OnButtonsActive += ButtonsActive;
 
         ready = true;

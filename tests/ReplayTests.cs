@@ -290,6 +290,8 @@ public class ReplayTests : GameTest
     [Fact]
     public void AReplayLinesFieldsParseToTheirEventAndItsLevelStartsInItsGameMode()
     {
+        // A device whose locale writes decimals with a comma.
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
         Scenes.Boot();
         int coins = Find<TotalCurrency>().Total;
         var events = new[]
@@ -309,5 +311,27 @@ public class ReplayTests : GameTest
         Assert.Equal(coins + loader.replayCoins, Find<TotalCurrency>().Total);
         Assert.Equal("Level 2", Find<Levels>().InGameLevel.name);
         Assert.Equal("Assets/Scenes/BasicGame_OneLife.unity", debug.SceneConfigs["basicGameScene"]);
+        System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+    }
+
+    [Fact]
+    public void AReplayLoadsWithNoCoinsToGiveAndARestartDuringItsReviveWaitsForStart()
+    {
+        Scenes.Boot();
+        Store(new ReplayData("u", "r1", "REVIVE_EVENT,,0\nBREAK_EVENT,red,0", 1, false, "d"));
+        var browser = Browser();
+        Find<ReplayLoader>().currencyReference = null;
+        int coins = Find<TotalCurrency>().Total;
+        Engine.Run(browser.Search);
+        LoadAndStart(browser.searchContent.GetComponentInChildren<UI_DebugReplayOption>());
+        Assert.Equal(coins, Find<TotalCurrency>().Total);
+        var controls = StartReplay();
+        Assert.True(Find<ReplayPlayer>().Playing);
+        Engine.Run(controls.restartButton.onClick.Invoke);
+        Assert.True(Scenes.WaitFor(() => Flow.State == "Wave", 3));
+        // The revive it waited on is dropped: none is tried (no video here, which logs an error).
+        Scenes.Wait(2f);
+        Assert.False(Find<ReplayPlayer>().Playing);
+        Assert.Equal("", errors.ToString());
     }
 }
