@@ -70,6 +70,9 @@ public class UI_DailyRewardItem : MonoBehaviour {
 	}
 
 	private void OnGet() {
+		// One claim per item: later clicks before the panel closes grant nothing.
+		button.onClick.RemoveListener(OnGet);
+
 		if (analytics == null) {
 			analytics = FindObjectOfType<AnalyticsWrapper>();
 		}

@@ -94,7 +94,8 @@ public class UI_DailyRewards : MonoBehaviour {
 					UI_DailyRewardItem ui_item = content.GetComponent<UI_DailyRewardItem>();
 
 					if (ui_item != null) {
-						ui_item.dailyReward = this;
+						// Only the next day's item gets the claim listener (Attach adds it only with a dailyReward).
+						ui_item.dailyReward = index == currentDaily ? this : null;
 						ui_item.Attach(pair.Value);
 						ui_item.Day = pair.Key;
 

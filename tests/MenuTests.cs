@@ -321,6 +321,10 @@ public class MenuTests : GameTest
         Assert.Equal(Enumerable.Range(1, 7), Days.Select(d => d.Day));
         Assert.Equal("100 Coins", Days[0].text.text);
         Assert.Equal(new[] { true, false }, Days.Take(2).Select(d => d.animator.IsTriggerSet("Available")));
+        // A later day's item pays nothing; the day's item pays once, however often it is clicked.
+        Scenes.Click(Days[1]);
+        Assert.Equal(0, Coins);
+        Scenes.Click(Days[0]);
         Scenes.Click(Days[0]);
         Assert.Equal(100, Coins);
         Scenes.Wait(2.1f);
@@ -337,6 +341,7 @@ public class MenuTests : GameTest
         Rerun(saved);
         Assert.True(Days[0].animator.IsTriggerSet("Claimed"));
         Assert.True(Days[1].animator.IsTriggerSet("Available"));
+        Scenes.Click(Days[0]);
         Scenes.Click(Days[1]);
         Assert.Equal(300, Coins);
 

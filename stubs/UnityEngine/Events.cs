@@ -9,6 +9,7 @@ namespace UnityEngine.Events
     {
         List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) => listeners.Add(call);
+        public void RemoveListener(UnityAction call) => listeners.Remove(call);
         /// <summary>Calls the listeners present when it starts, in the order added.</summary>
         public void Invoke() { foreach (var call in listeners.ToArray()) call(); }
     }
