@@ -180,18 +180,14 @@ public class UI_BlockRemoverPressed : MonoBehaviour, IPointerDownHandler
             {
                 animator.SetBool("detectedBlock", detected);
 
-
-
-            }
-
-            // animator is used here without a null check, unlike the lines above.
-            if (blockTutorial != null && blockTutorial.breaksNeeded > 0)
-            {
-                animator.SetInteger("breaksNeeded", blockTutorial.breaksNeeded);
-            }
-            else
-            {
-                animator.SetInteger("breaksNeeded", 0);
+                if (blockTutorial != null && blockTutorial.breaksNeeded > 0)
+                {
+                    animator.SetInteger("breaksNeeded", blockTutorial.breaksNeeded);
+                }
+                else
+                {
+                    animator.SetInteger("breaksNeeded", 0);
+                }
             }
 
           

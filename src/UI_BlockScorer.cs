@@ -28,6 +28,10 @@ public class UI_BlockScorer : MonoBehaviour {
 			animator = GetComponent<Animator>();
 		}
 
+		if (text == null) {
+			text = GetComponentInChildren<TextMeshProUGUI>();
+		}
+
 		// decide text based time passed
 
 		if (time <= Streaks.BLOCK_PERFECT_TIME) {

@@ -31,13 +31,13 @@ public class UI_DebugMenuOnSelect : MonoBehaviour
 
     public void BlockGauge()
     {
-        // debugManager is only set by UpdateDebugManager, so calling this first throws a null
-        // reference.
+        debugManager = FindObjectOfType<DebugManager>();
         debugManager.BlockBar = false;
     }
 
     public void BlockBar()
     {
+        debugManager = FindObjectOfType<DebugManager>();
         debugManager.BlockBar = true;
     }
     public void NoAdsDebugOption()

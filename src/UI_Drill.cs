@@ -65,8 +65,8 @@ public class UI_Drill : MonoBehaviour {
 	private float timer;
 
 	void Update() {
-		// Snaps to the target for one frame; the fade below then runs from currentColor, which
-		// stays white.
+		// Snaps to the target, but the fade below at once sets it back to currentColor, the colour
+		// the last fade ended on (white before the first).
 		if (drillImage.color != targetColor && !changeColor) {
 			drillImage.color = targetColor;
 			changeColor = true;
@@ -81,6 +81,7 @@ public class UI_Drill : MonoBehaviour {
 
 			if ((timer / intervalTime) >= 1f) {
 				changeColor = false;
+				currentColor = targetColor;
 			}
 
 			// Advances on the in-game time layer, so the fade stops while that layer is paused.

@@ -217,6 +217,9 @@ public class MiscTests : GameTest
         Assert.Equal("", manager.SceneConfigs[DebugManager.debugResolution]);
 
         var noAds = menu.panels[1].GetComponentInChildren<UI_DebugMenuOnSelect>(true);
+        // An option never chosen sets the gauge or bar too.
+        noAds.BlockGauge();
+        Assert.False(manager.BlockBar);
         noAds.NoAdsDebugOption();
         Assert.True(noAds.noAdsItem.IsOwned());
         Assert.Equal("No Ads", menu.debugName.text);
@@ -304,6 +307,27 @@ public class MiscTests : GameTest
         Assert.Equal("2 / 3", Find<UI_BlockCounter>().GetComponent<TMPro.TextMeshProUGUI>().text);
         Assert.True(Scenes.WaitFor(() => Lowest() != null, 2));
         Engine.Tick(Frame);
+        // Named to the effects, the next block's colour waits for the drill's hit clip, then fades in from the last.
+        Assert.True(Scenes.WaitFor(() => hammers[Array.IndexOf(Scenes.Colours, Lowest().id)].GetBool("Activated"), 1));
+        Assert.NotEqual(block.id, Lowest().id);
+        Assert.Equal(block.trailColor, drill.drillImage.color);
+        Scenes.Run(drill.UpdateColor);
+        Engine.Tick(Frame);
+        Assert.Equal(block.trailColor, drill.drillImage.color);
+        Scenes.Wait(0.3f);
+        Assert.Equal(Lowest().trailColor, drill.drillImage.color);
+        // A button without an Animator smashes the block as the others do.
+        var plain = new GameObject("Plain").AddComponent<UI_BlockRemoverPressed>();
+        plain.gameObject.AddComponent<UnityEngine.UI.Button>();
+        plain.transform.SetParent(Find<UI_BlockRemoverPressed>().transform.parent);
+        plain.blockPrefab = Scenes.BlockPrefabs[Lowest().id];
+        Engine.Tick(Frame);
+        Scenes.Run(() => plain.OnPointerDown(new UnityEngine.EventSystems.PointerEventData()));
+        Engine.Tick(Frame);
+        Assert.Equal("1 / 3", Find<UI_BlockCounter>().GetComponent<TMPro.TextMeshProUGUI>().text);
+        Assert.Equal("", errors.ToString());
+        Assert.True(Scenes.WaitFor(() => Lowest() != null, 2));
+        Engine.Tick(Frame);
         Scenes.Press(Wrong(Lowest()));
         Assert.True(projectile.GetComponent<Animator>().IsTriggerSet("Miss"));
         Scenes.Wait(0.6f);
@@ -318,6 +342,11 @@ public class MiscTests : GameTest
         Assert.Equal(-180f * value, Find<UI_BlockMeterNeedle>().needle.rotation.eulerAngles.z - 360f, 0);
         Assert.Empty(Find<UI_BlockNumbers>().GetComponentsInChildren<UI_BlockNumber>());
         Assert.Equal(Find<UI_BlockScorer>().transform.localScale, Find<FollowScale>().transform.localScale);
+        // A rating shown before the scorer's Start finds its own text.
+        var scorer = new GameObject("Scorer").AddComponent<UI_BlockScorer>();
+        new GameObject("Text").AddComponent<TMPro.TextMeshProUGUI>().transform.SetParent(scorer.transform);
+        Scenes.Run(() => scorer.ScoreShow(0f));
+        Assert.Equal("Perfect!", scorer.GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
         Assert.False(Find<UI_LayoutDisabler>().GetComponent<UnityEngine.UI.LayoutGroup>().enabled);
 
         // The results: the bad note (none here: "Best"), the smash of the next-level button.
