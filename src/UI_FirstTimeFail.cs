@@ -49,9 +49,7 @@ public class UI_FirstTimeFail : MonoBehaviour {
             return;
         }
 
-        // coinAmount was just copied from currencyAmount in OnEnable, so this only writes the text
-        // if the amount changed in between.
-        if (coinAmount != firstTime.currencyAmount && coinText != null) {
+        if (coinText != null) {
             coinText.text = firstTime.currencyAmount.ToString();
         }
         

@@ -78,6 +78,15 @@ public class UI_Flavour : MonoBehaviour
             Destroy(child.gameObject);
         }
 
+        // The bad line of an earlier enable goes too.
+        if (badFlavourContainer != null)
+        {
+            foreach (var child in badFlavourContainer.GetComponentsInChildren<UI_BadBonus>())
+            {
+                Destroy(child.gameObject);
+            }
+        }
+
         // Must be reset before DisplayBonuses adds to it, or a second enable would pay the earlier
         // bonuses twice.
         totalCoins = 0;

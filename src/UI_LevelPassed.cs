@@ -81,6 +81,7 @@ public class UI_LevelPassed : MonoBehaviour {
         star1Toggled = false;
         star2Toggled = false;
         star3Toggled = false;
+        particlesToggled = false;
 
         bbs = FindObjectOfType<BlocksBrokenScoring>();
         levels = FindObjectOfType<Levels>();

@@ -113,6 +113,8 @@ public class LevelFlowTests : GameTest
         Assert.Equal("5", countdown.text);
         Scenes.Wait(2.5f);
         Assert.Equal(("Failure", "2", left), (flow.State, countdown.text, timer.Timer));
+        // A first try's fail panel shows the level's first-time bonus.
+        Assert.Equal("50", Find<UI_FirstTimeFail>().coinText.text);
         Assert.Equal("", errors.ToString());
     }
 
@@ -189,6 +191,15 @@ public class LevelFlowTests : GameTest
         Assert.True(bonus > 0);
         Assert.Equal(50 + bonus, Coins);
         Assert.Equal(800, JsonUtility.FromJson<Streaks.Stats>(PlayerPrefs.GetString("stats_Level 3")).Score);
+        // The results shown again: the total's particles play again, the one bad line is not repeated.
+        Scenes.Wait(1f);
+        var flavour = Find<UI_Flavour>();
+        var particles = flavour.totalCoinParticles = flavour.gameObject.AddComponent<ParticleSystem>();
+        flavour.transform.parent.gameObject.SetActive(false);
+        flavour.transform.parent.gameObject.SetActive(true);
+        Scenes.Wait(3f);
+        Assert.True(particles.isPlaying);
+        Assert.Single(flavour.badFlavourContainer.GetComponentsInChildren<UI_BadBonus>());
         Scenes.Run(Find<UI_BlockSmash>().OnSmash);
         Assert.True(Scenes.WaitFor(() => flow.State == "NextLevel", 3));
         AtWave();

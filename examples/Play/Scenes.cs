@@ -578,7 +578,7 @@ public static class Scenes
         // Its animation shows the panel's texts on a fail and hides them again on a revive (see LevelFlow).
         var failTexts = Go(fail, "Panel", false).transform;
         Add<UI_FailCondition>(failTexts, "Condition").With<Text>();
-        Label(Add<UI_FirstTimeFail>(failTexts, "First Time").transform, "Coins").text = level.GetFirstTime().currencyAmount.ToString();
+        Label(Add<UI_FirstTimeFail>(failTexts, "First Time").transform, "Coins");
         var countdown = Add<UI_ReviveCountdown>(fail, "Countdown", true);
         countdown.With<Text>();
         var revive = Add<UI_OnWaveRestart>(fail, "Revive", true);
