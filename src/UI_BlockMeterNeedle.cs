@@ -177,8 +177,7 @@ public class UI_BlockMeterNeedle : MonoBehaviour
 	private System.Collections.IEnumerator ShakeGauge()
 	{
         float elapsed = 0;
-        // These are Quaternion components, not Euler angles.
-        Vector3 defaultRotation = new Vector3(transformDefaultRotation.x, transformDefaultRotation.y, transformDefaultRotation.z);
+        Vector3 defaultRotation = transformDefaultRotation.eulerAngles;
 
         while (elapsed < shakeTime)
 		{

@@ -259,7 +259,7 @@ public class UI_Flavour : MonoBehaviour
             {
                 // Uses the in-game time layer, so pausing that layer also pauses the count.
                 currentTime -= TimeLayers.InGame.deltaTime;
-                float percentageComplete = (timeToTotal - currentTime) / timeToTotal;
+                float percentageComplete = Mathf.Min(1f, (timeToTotal - currentTime) / timeToTotal);
                 float progressed = percentageComplete * totalCoins;
                 currentCoins = Mathf.RoundToInt(progressed);
                 totalText.text = currentCoins.ToString();
@@ -436,6 +436,9 @@ public class UI_Flavour : MonoBehaviour
                 else
                     return streaks.OkBlocks + " OKS";
             case BadStatistic.SlowBlocks:
+                // The default "Best" line is shown without a count when there is no Streaks.
+                if (streaks == null)
+                    break;
                 if (streaks.SlowBlocks == 1)
                     return streaks.SlowBlocks + " SLOW!";
                 else

@@ -57,10 +57,6 @@ public class UI_Home : MonoBehaviour {
 
     private void TriggerInGame () {
 
-        if (analytics == null) {
-            return;
-        }
-
         ReplayUploadManager replayUploadManager = FindObjectOfType<ReplayUploadManager>();
         UI_Replay uiReplay = FindObjectOfType<UI_Replay>();
 
@@ -89,7 +85,7 @@ public class UI_Home : MonoBehaviour {
 
         if (heartsOnLevel != null) param["HEARTS"] = heartsOnLevel.Remaining;
 
-        analytics.LogGenericEvent("ON_GAME_QUIT", param);
+        if (analytics != null) analytics.LogGenericEvent("ON_GAME_QUIT", param);
 
         levels.OnQuit();
     }

@@ -148,7 +148,7 @@ public class UI_LevelPassed : MonoBehaviour {
             
             // Goes from 0 to 1 as time runs out; with timeToTickUp 2 and 0.5 s gone, ratio is 0.25
             // and a 8000 target shows 2000.
-            float ratio = (timeToTickUp - currentTime) / timeToTickUp;
+            float ratio = Mathf.Min(1f, (timeToTickUp - currentTime) / timeToTickUp);
             
             currentScore = ratio * targetScore;
             timerCurrent = ratio * timerTarget;

@@ -101,12 +101,12 @@ public class UI_OnWaveRestart : MonoBehaviour {
                 parameters.Add("LEVEL_NAME", levels.InGameLevel.name);
             }
 
-            var stars = levels.InGameLevel.GetComponent<Stars>();
+            var stars = levels != null && levels.InGameLevel != null ? levels.InGameLevel.GetComponent<Stars>() : null;
             if(stars != null) {
                 parameters.Add("STARS", stars.AchievedThisGame);
             }
 
-            if(levels.InGameLevel.blocksBrokenScoring) {
+            if(levels != null && levels.InGameLevel != null && levels.InGameLevel.blocksBrokenScoring) {
                 var streaks = FindObjectOfType<Streaks>();
                 if(streaks != null) {
                     parameters.Add("PERFECT_BLOCKS", streaks.PerfectBlocks);
@@ -115,7 +115,9 @@ public class UI_OnWaveRestart : MonoBehaviour {
                     parameters.Add("SLOW_BLOCKS", streaks.SlowBlocks);
                     parameters.Add("LONGEST_STREAK", streaks.HighestStreak);
                     parameters.Add("AVERAGE_BREAK_TIME", streaks.AverageBreakTime);
-                    parameters.Add("SUPER_ACHIEVED", stars.SuperAchieved);
+                    if(stars != null) {
+                        parameters.Add("SUPER_ACHIEVED", stars.SuperAchieved);
+                    }
                 }
             }
 

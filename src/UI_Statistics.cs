@@ -48,6 +48,12 @@ public class UI_Statistics : MonoBehaviour
     [ContextMenu("DisplayStats")]
     public void DisplayStats()
     {
+        // Markers of an earlier display go; only this run's bests show.
+        foreach (GameObject best in new[] { scoreBest, highestComboBest, timeToClearBest, coinsEarnedBest, bpmBest })
+        {
+            if (best != null) best.SetActive(false);
+        }
+
         // The score shows even without streaks. Each later group stops at the first missing
         // dependency.
         if (scoring == null)
