@@ -78,6 +78,15 @@ public class UI_Flavour : MonoBehaviour
             Destroy(child.gameObject);
         }
 
+        // The bad line of an earlier enable goes too.
+        if (badFlavourContainer != null)
+        {
+            foreach (var child in badFlavourContainer.GetComponentsInChildren<UI_BadBonus>())
+            {
+                Destroy(child.gameObject);
+            }
+        }
+
         // Must be reset before DisplayBonuses adds to it, or a second enable would pay the earlier
         // bonuses twice.
         totalCoins = 0;
@@ -250,7 +259,7 @@ public class UI_Flavour : MonoBehaviour
             {
                 // Uses the in-game time layer, so pausing that layer also pauses the count.
                 currentTime -= TimeLayers.InGame.deltaTime;
-                float percentageComplete = (timeToTotal - currentTime) / timeToTotal;
+                float percentageComplete = Mathf.Min(1f, (timeToTotal - currentTime) / timeToTotal);
                 float progressed = percentageComplete * totalCoins;
                 currentCoins = Mathf.RoundToInt(progressed);
                 totalText.text = currentCoins.ToString();
@@ -427,6 +436,9 @@ public class UI_Flavour : MonoBehaviour
                 else
                     return streaks.OkBlocks + " OKS";
             case BadStatistic.SlowBlocks:
+                // The default "Best" line is shown without a count when there is no Streaks.
+                if (streaks == null)
+                    break;
                 if (streaks.SlowBlocks == 1)
                     return streaks.SlowBlocks + " SLOW!";
                 else
