@@ -60,13 +60,8 @@ public class AdCheckState : BaseGameState
 
     protected override void OnUpdate() { }
 
-    protected override void OnExit() {
-        Game game = FindObjectOfType<Game>();
-        if (game != null)
-        {
-            game.OnInterstitialWatchedEvent -= Game_OnInterstitialWatchedEvent;
-        }
-    }
+    // Leaving unhooks the handler, as destroying does.
+    protected override void OnExit() { OnDestroy(); }
 
     private void OnDestroy() {
         Game game = FindObjectOfType<Game>();

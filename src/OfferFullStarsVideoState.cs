@@ -128,12 +128,7 @@ public class OfferFullStarsVideoState : BaseGameState
 
     protected override void OnExit()
     {
-        Game game = FindObjectOfType<Game>();
-        if(game != null)
-        {
-            game.OnGameBackEvent -= Game_OnGameBackEvent;
-            game.OnWatchVideoEvent -= Game_OnWatchVideoEvent;
-            game.OnVideoWatchedEvent -= Game_OnVideoWatchedEvent;
-        }
+        // Leaving unhooks the handlers, as destroying does.
+        OnDestroy();
     }
 }

@@ -118,10 +118,7 @@ public class RetryLevelState : BaseGameState
 
     protected override void OnExit()
     {
-        Game game = FindObjectOfType<Game>();
-        if(game != null)
-        {
-            game.OnInterstitialWatchedEvent -= Game_OnInterstitialWatchedEvent;
-        }
+        // Leaving unhooks the handler, as destroying does.
+        OnDestroy();
     }
 }
