@@ -8,7 +8,7 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// The level flow (issue 4) through the start's scenes and controller: play, fail, revive or retry, win;
+/// The level flow through the start's scenes and controller: play, fail, revive or retry, win;
 /// then the rules these rest on.
 /// </summary>
 public class LevelFlowTests : GameTest

@@ -12,7 +12,7 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// The main menu's jobs (issue 5): level select and progress, coins and purchases, skins, offers and
+/// The main menu's jobs: level select and progress, coins and purchases, skins, offers and
 /// rewards, run through the start's scenes.
 /// </summary>
 public class MenuTests : GameTest

@@ -10,7 +10,7 @@ using Object = UnityEngine.Object;
 
 /// <summary>
 /// Statistics, settings, the debug menu, the Facebook example menus, the text reader and the
-/// in-game effects (issue 8), through the start's scenes.
+/// in-game effects, through the start's scenes.
 /// </summary>
 public class MiscTests : GameTest
 {

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Replays: recorded in a level, uploaded, browsed, loaded and played back (issue 7).
+/// Replays: recorded in a level, uploaded, browsed, loaded and played back.
 /// </summary>
 public class ReplayTests : GameTest
 {

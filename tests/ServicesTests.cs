@@ -6,7 +6,7 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// Ads, remote config and split tests, analytics, scene loading and transitions (issue 6), through
+/// Ads, remote config and split tests, analytics, scene loading and transitions, through
 /// the start's scenes.
 /// </summary>
 public class ServicesTests : GameTest
