@@ -22,9 +22,9 @@ public class AnnouncementBehaviour : StateMachineBehaviour
 			return;
 		}
 		this.activeAnnouncement = UnityEngine.Object.Instantiate(announcer.announcement);
-		Animator component = this.activeAnnouncement.GetComponent<Animator>();
+		Animator announcementAnimator = this.activeAnnouncement.GetComponent<Animator>();
 		this.activeAnnouncement.transform.SetParent(animator.transform);
-		component.SetTrigger("OnAnnounce");
+		announcementAnimator.SetTrigger("OnAnnounce");
 	}
 
 	public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)

@@ -196,7 +196,7 @@ public class Block : MonoBehaviour
                 string resGroupName = resGroup.deviceName.ToLower();
                 if (debugResGroupName == resGroupName)
                 {
-                    ratio = (float)resGroup.y / (float)resGroup.x;
+                    ratio = resGroup.y / resGroup.x;
                     resolutionSet = true;
                 }
             }
@@ -206,7 +206,7 @@ public class Block : MonoBehaviour
         {
             Resolution currentRes = Screen.currentResolution;
             // Ratio is height over width. For example, a 1080x1920 screen gives 1920/1080 = 1.778.
-            ratio = (float)currentRes.height / (float)currentRes.width;
+            ratio = (float)currentRes.height / currentRes.width;
         }
 
         // Linear fit of height to aspect ratio. With ratio 1.778: -2.79 + 4.79 = about 2.0. With
