@@ -39,7 +39,7 @@ public class BlockDetector : MonoBehaviour
     public Streaks streaks;
 
     public bool missesClearBlock = false;
-    private UI_Streak ui_Streak;
+    private UI_Streak uiStreak;
     private MissControl missControl;
     private BlockWaveSpawner spawner;
     private BlockTutorial blockTutorial;
@@ -92,7 +92,7 @@ public class BlockDetector : MonoBehaviour
         uiBlockButtons = FindObjectOfType<UI_BlockButtons>();
         uiTutorialFocus = FindObjectOfType<UI_TutorialFocus>();
         scorer = FindObjectOfType<UI_BlockScorer>();
-        ui_Streak = FindObjectOfType<UI_Streak>();
+        uiStreak = FindObjectOfType<UI_Streak>();
         blockRule = FindObjectOfType<Rule_BlockMeter>();
         uploadManager = FindObjectOfType<ReplayUploadManager>();
     }
@@ -169,9 +169,9 @@ public class BlockDetector : MonoBehaviour
     /// </summary>
     public virtual bool AttemptClear(Block blockPrefab)
     {
-        bool r = false;
+        bool anyBroken = false;
         lastWasMismatch = false;
-        List<Block> cracked = new List<Block>();
+        List<Block> remaining = new List<Block>();
 
         foreach (Block detectedBlock in detectedBlocks)
         {
@@ -183,11 +183,11 @@ public class BlockDetector : MonoBehaviour
             }
             if (!removeMultiple)
             {
-                if (r || lastWasMismatch)
+                if (anyBroken || lastWasMismatch)
                 {
                     if (!detectedBlock.IsDisappearing)
                     {
-                        cracked.Add(detectedBlock);
+                        remaining.Add(detectedBlock);
                         continue;
                     }
                 }
@@ -206,18 +206,18 @@ public class BlockDetector : MonoBehaviour
                 }
                 else
                 {
-                    cracked.Add(detectedBlock);
+                    remaining.Add(detectedBlock);
                 }
 
                 continue;
             }
 
             detectedBlock.Disappear(lastBlockBreak);
-            r = true;
+            anyBroken = true;
         }
 
         // Only blocks that were kept stay detected. Broken blocks drop out here.
-        detectedBlocks = cracked;
+        detectedBlocks = remaining;
         if (detectedBlocks.Count > 0)
         {
             previousBlock = currentBlock;
@@ -255,7 +255,7 @@ public class BlockDetector : MonoBehaviour
             lastButtonPress = Time.fixedTime;
         }
 
-        if (r)
+        if (anyBroken)
         {
             if (missControl != null)
             {
@@ -343,11 +343,11 @@ public class BlockDetector : MonoBehaviour
                         streaks.OnBlockBreak(timeDifference, blockPrefab.id, 1f);
                     }
 
-                    // Reached only when streaks exists. ui_Streak comes from Start only, and a scene
+                    // Reached only when streaks exists. uiStreak comes from Start only, and a scene
                     // may have none.
-                    if (ui_Streak != null)
+                    if (uiStreak != null)
                     {
-                        ui_Streak.SetTimer(lastBlockBreak);
+                        uiStreak.SetTimer(lastBlockBreak);
                     }
                 }
                 if (blockRule != null)
@@ -428,7 +428,7 @@ public class BlockDetector : MonoBehaviour
             }
         }
 
-        return r;
+        return anyBroken;
     }
 
     /// <summary>
