@@ -79,13 +79,13 @@ public class DatabaseManager : MonoBehaviour
         if (databaseReference == null)
             return;
 
-        var task2 = databaseReference.Child(path).Child(id);
-        if (task2 == null)
+        var replayReference = databaseReference.Child(path).Child(id);
+        if (replayReference == null)
             return;
 
         // The continuation may run off the main thread, so it only logs and touches no Unity
         // objects.
-        task2.SetRawJsonValueAsync(json).ContinueWith(task =>
+        replayReference.SetRawJsonValueAsync(json).ContinueWith(task =>
         {
             if (task.IsFaulted || task.IsCanceled)
             {
@@ -156,8 +156,7 @@ public class DatabaseManager : MonoBehaviour
         }
 
         // WhenAll waits for every query; if any of them fails, the callback gets null.
-        Task<DataSnapshot[]> t = Task.WhenAll(tasks);
-        t.ContinueWithOnMainThread(task =>
+        Task.WhenAll(tasks).ContinueWithOnMainThread(task =>
         {
             if (task.IsFaulted || task.IsCanceled)
             {
@@ -210,8 +209,7 @@ public class DatabaseManager : MonoBehaviour
 							   .GetValueAsync());
 		}
 
-		Task<DataSnapshot[]> t = Task.WhenAll(tasks);
-		t.ContinueWithOnMainThread(task =>
+		Task.WhenAll(tasks).ContinueWithOnMainThread(task =>
 		{
 			if (task.IsFaulted || task.IsCanceled)
 			{
@@ -353,25 +351,25 @@ public class DatabaseManager : MonoBehaviour
                               case "user_id":
                                 // Post-filter values are comma-separated lists, so "a,b" matches a
                                 // replay whose user_id is either "a" or "b".
-                                postFilterList.Add(new KeyValuePair<string, List<string>>(USER_ID, new List<string>(((string)kvp.Value).Split(','))));
+                                postFilterList.Add(new KeyValuePair<string, List<string>>(USER_ID, new List<string>(kvp.Value.Split(','))));
                                 break;
                               case "replay_id":
-                                postFilterList.Add(new KeyValuePair<string, List<string>>(REPLAY_ID, new List<string>(((string)kvp.Value).Split(','))));
+                                postFilterList.Add(new KeyValuePair<string, List<string>>(REPLAY_ID, new List<string>(kvp.Value.Split(','))));
                                 break;
                               case "level":
-                                postFilterList.Add(new KeyValuePair<string, List<string>>(LEVEL, new List<string>(((string)kvp.Value).Split(','))));
+                                postFilterList.Add(new KeyValuePair<string, List<string>>(LEVEL, new List<string>(kvp.Value.Split(','))));
                                 break;
                               case "level_achieved":
-                                postFilterList.Add(new KeyValuePair<string, List<string>>(LEVEL_ACHIEVED, new List<string>(((string)kvp.Value).Split(','))));
+                                postFilterList.Add(new KeyValuePair<string, List<string>>(LEVEL_ACHIEVED, new List<string>(kvp.Value.Split(','))));
                                 break;
                               case "level_failed":
-                                postFilterList.Add(new KeyValuePair<string, List<string>>(LEVEL_FAILED, new List<string>(((string)kvp.Value).Split(','))));
+                                postFilterList.Add(new KeyValuePair<string, List<string>>(LEVEL_FAILED, new List<string>(kvp.Value.Split(','))));
                                 break;
                               case "date":
-                                postFilterList.Add(new KeyValuePair<string, List<string>>(DATE, new List<string>(((string)kvp.Value).Split(','))));
+                                postFilterList.Add(new KeyValuePair<string, List<string>>(DATE, new List<string>(kvp.Value.Split(','))));
                                 break;
                               case "gameMode":
-                                postFilterList.Add(new KeyValuePair<string, List<string>>(GAME_MODE, new List<string>(((string)kvp.Value).Split(','))));
+                                postFilterList.Add(new KeyValuePair<string, List<string>>(GAME_MODE, new List<string>(kvp.Value.Split(','))));
                                 break;
                           }
                       }
