@@ -7,11 +7,11 @@ public class OnCounterChangedState : StateMachineBehaviour
 {
 	public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
-		UI_TotalCurrency component = animator.GetComponent<UI_TotalCurrency>();
-		if (component == null)
+		UI_TotalCurrency totalCurrency = animator.GetComponent<UI_TotalCurrency>();
+		if (totalCurrency == null)
 		{
 			return;
 		}
-		component.OnCounterComplete();
+		totalCurrency.OnCounterComplete();
 	}
 }

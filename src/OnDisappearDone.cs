@@ -11,11 +11,11 @@ public class OnDisappearDone : StateMachineBehaviour
 		{
 			return;
 		}
-		UI_BlockNumber component = animator.GetComponent<UI_BlockNumber>();
-		if (component == null)
+		UI_BlockNumber blockNumber = animator.GetComponent<UI_BlockNumber>();
+		if (blockNumber == null)
 		{
 			return;
 		}
-		component.OnDisappearDone();
+		blockNumber.OnDisappearDone();
 	}
 }

@@ -7,11 +7,11 @@ public class OpenPackState : StateMachineBehaviour
 {
 	public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
-		UI_LevelPack component = animator.GetComponent<UI_LevelPack>();
-		if (component == null)
+		UI_LevelPack levelPack = animator.GetComponent<UI_LevelPack>();
+		if (levelPack == null)
 		{
 			return;
 		}
-		component.Open();
+		levelPack.Open();
 	}
 }

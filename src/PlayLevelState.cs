@@ -7,11 +7,11 @@ public class PlayLevelState : StateMachineBehaviour
 {
 	public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
-		UI_Level component = animator.GetComponent<UI_Level>();
-		if (component == null)
+		UI_Level level = animator.GetComponent<UI_Level>();
+		if (level == null)
 		{
 			return;
 		}
-		component.Play();
+		level.Play();
 	}
 }
