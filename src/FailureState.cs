@@ -287,8 +287,8 @@ public class FailureState : BaseGameState
             return;
         }
         UI_OnGameOver[] onFail = FindObjectsOfType<UI_OnGameOver>();
-        foreach(UI_OnGameOver temp in onFail)
-            temp.Trigger();
+        foreach(UI_OnGameOver gameOver in onFail)
+            gameOver.Trigger();
 
         // If the video was not completed, the game-over animations play and the back path ends the
         // state; watchingVideo stays true, so the countdown stays paused.
