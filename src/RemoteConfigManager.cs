@@ -194,8 +194,7 @@ public class RemoteConfigManager : MonoBehaviour
 
     public string GetValueAsString(string key)
     {
-        string value = FirebaseRemoteConfig.GetValue(key).StringValue;
-        return value;
+        return FirebaseRemoteConfig.GetValue(key).StringValue;
     }
 
     public ConfigValue GetValue(string key)
