@@ -126,17 +126,17 @@ public class ReplayPlayer : MonoBehaviour
         UI_BlockButtons.OnButtonsActive -= ButtonsActive;
     }
 
-    private IEnumerator ButtonTapper(List<REPLAY_DATA> replay)
+    private IEnumerator ButtonTapper(List<REPLAY_DATA> events)
     {
-        while (counter < replay.Count)
+        while (counter < events.Count)
         {
-            if (replay[counter].EVENT == REPLAY_EVENT.REVIVE_EVENT) //if revive event
+            if (events[counter].EVENT == REPLAY_EVENT.REVIVE_EVENT) //if revive event
             {
                 // Hands over to Reviver, which restarts this loop after the revive.
                 StartCoroutine(Reviver());
                 yield break;
             }
-            if (replay[counter].EVENT == REPLAY_EVENT.QUIT_EVENT) //if quit event
+            if (events[counter].EVENT == REPLAY_EVENT.QUIT_EVENT) //if quit event
             {
                 // A quit event shows its message and still falls through to the wait and press
                 // below.
@@ -144,8 +144,8 @@ public class ReplayPlayer : MonoBehaviour
                 yield return null;
             }
             
-            float waitTime = replay[counter].BREAK_TIME; //how long the wait needs to be 
-            string id = replay[counter].COLOUR_PRESSED; //which colour the did the player break
+            float waitTime = events[counter].BREAK_TIME; //how long the wait needs to be 
+            string id = events[counter].COLOUR_PRESSED; //which colour the did the player break
             
             // Infinity marks a missed block; it is replayed with no wait.
             if (waitTime == Mathf.Infinity)
@@ -154,14 +154,14 @@ public class ReplayPlayer : MonoBehaviour
             }
             // Scaled time, so the speed slider and pause change the pacing.
             yield return new WaitForSeconds(waitTime); //wait for that long
-            foreach (UI_BlockRemoverPressed t in tapButtons)
+            foreach (UI_BlockRemoverPressed button in tapButtons)
             {
-                if(t.blockPrefab != null)
+                if(button.blockPrefab != null)
                 {
                     // Presses every button whose prefab id matches the recorded colour.
-                    if (t.blockPrefab.id == id) //get correct button
+                    if (button.blockPrefab.id == id) //get correct button
                     {
-                        t.ReplayTrigger(); //break block
+                        button.ReplayTrigger(); //break block
                     }
                 }
             }
