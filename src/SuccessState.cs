@@ -22,10 +22,10 @@ public class SuccessState : BaseGameState
 		Game game = UnityEngine.Object.FindObjectOfType<Game>();
 		if (game != null)
 		{
-			game.OnGameBackEvent -= new Action(this.Game_OnGameBackEvent);
-			game.OnWatchVideoEvent -= new Action<bool>(this.Game_OnWatchVideoEvent);
-			game.OnVideoWatchedEvent -= new Action<bool>(this.Game_OnVideoWatchedEvent);
-			game.OnLevelRetryEvent -= new Action(this.Game_OnLevelRetryEvent);
+			game.OnGameBackEvent -= this.Game_OnGameBackEvent;
+			game.OnWatchVideoEvent -= this.Game_OnWatchVideoEvent;
+			game.OnVideoWatchedEvent -= this.Game_OnVideoWatchedEvent;
+			game.OnLevelRetryEvent -= this.Game_OnLevelRetryEvent;
 		}
 	}
 
@@ -37,7 +37,7 @@ public class SuccessState : BaseGameState
 		Game game = UnityEngine.Object.FindObjectOfType<Game>();
 		if (game != null)
 		{
-			game.OnWatchVideoEvent -= new Action<bool>(this.Game_OnWatchVideoEvent);
+			game.OnWatchVideoEvent -= this.Game_OnWatchVideoEvent;
 		}
 		base.SetStateFlag("SuccessState_done", true);
 	}
@@ -55,37 +55,35 @@ public class SuccessState : BaseGameState
 		{
 			track.DropBlocks();
 		}
-		UI_BlockButtons uI_BlockButtons = UnityEngine.Object.FindObjectOfType<UI_BlockButtons>();
-		if (uI_BlockButtons != null)
+		UI_BlockButtons uiBlockButtons = UnityEngine.Object.FindObjectOfType<UI_BlockButtons>();
+		if (uiBlockButtons != null)
 		{
-			uI_BlockButtons.Clear();
+			uiBlockButtons.Clear();
 		}
-		UI_Timer uI_Timer = UnityEngine.Object.FindObjectOfType<UI_Timer>();
-		if (uI_Timer != null)
+		UI_Timer uiTimer = UnityEngine.Object.FindObjectOfType<UI_Timer>();
+		if (uiTimer != null)
 		{
-			uI_Timer.OnGameComplete();
+			uiTimer.OnGameComplete();
 		}
-		UI_OnGameOver[] array = UnityEngine.Object.FindObjectsOfType<UI_OnGameOver>();
-		for (int i = 0; i < array.Length; i++)
+		foreach (UI_OnGameOver uiOnGameOver in UnityEngine.Object.FindObjectsOfType<UI_OnGameOver>())
 		{
-			UI_OnGameOver uI_OnGameOver = array[i];
-			uI_OnGameOver.Trigger();
+			uiOnGameOver.Trigger();
 		}
 		// If no UI_RewardOffer is found, offerVideo keeps its earlier value.
-		UI_RewardOffer uI_RewardOffer = UnityEngine.Object.FindObjectOfType<UI_RewardOffer>();
-		if (uI_RewardOffer != null)
+		UI_RewardOffer uiRewardOffer = UnityEngine.Object.FindObjectOfType<UI_RewardOffer>();
+		if (uiRewardOffer != null)
 		{
-			this.offerVideo = uI_RewardOffer.VideoRequired;
+			this.offerVideo = uiRewardOffer.VideoRequired;
 		}
-		GameObject gameObject = GameObject.FindGameObjectWithTag("Floor");
-		if (gameObject != null)
+		GameObject floor = GameObject.FindGameObjectWithTag("Floor");
+		if (floor != null)
 		{
-			gameObject.SetActive(false);
+			floor.SetActive(false);
 		}
 		ReplayUploadManager replayUploadManager = UnityEngine.Object.FindObjectOfType<ReplayUploadManager>();
-		UI_Replay uI_Replay = UnityEngine.Object.FindObjectOfType<UI_Replay>();
+		UI_Replay uiReplay = UnityEngine.Object.FindObjectOfType<UI_Replay>();
 		// The upload is skipped while a UI_Replay is present in the scene.
-		if (replayUploadManager != null && uI_Replay == null)
+		if (replayUploadManager != null && uiReplay == null)
 		{
 			replayUploadManager.UploadLevelComplete();
 		}
@@ -106,10 +104,10 @@ public class SuccessState : BaseGameState
 				unseenAward = this.stars.AchievedThisGame;
 			}
 			int remainingHearts = -1;
-			Hearts component = inGameLevel.GetComponent<Hearts>();
-			if (component != null)
+			Hearts hearts = inGameLevel.GetComponent<Hearts>();
+			if (hearts != null)
 			{
-				remainingHearts = component.Remaining;
+				remainingHearts = hearts.Remaining;
 			}
 			int perfect = -1;
 			int great = -1;
@@ -133,39 +131,36 @@ public class SuccessState : BaseGameState
 				superAchieved = this.stars.SuperAchieved;
 			}
 			int blockCount = 0;
-			UI_BlockCounter uI_BlockCounter = UnityEngine.Object.FindObjectOfType<UI_BlockCounter>();
-			if (uI_BlockCounter != null)
+			UI_BlockCounter uiBlockCounter = UnityEngine.Object.FindObjectOfType<UI_BlockCounter>();
+			if (uiBlockCounter != null)
 			{
-				blockCount = uI_BlockCounter.Total;
+				blockCount = uiBlockCounter.Total;
 			}
 			string lastReplayId = string.Empty;
-			ReplayUploadManager replayUploadManager2 = UnityEngine.Object.FindObjectOfType<ReplayUploadManager>();
-			if (replayUploadManager2 != null)
+			ReplayUploadManager replayManager = UnityEngine.Object.FindObjectOfType<ReplayUploadManager>();
+			if (replayManager != null)
 			{
-				lastReplayId = replayUploadManager2.LastReplayId;
+				lastReplayId = replayManager.LastReplayId;
 			}
 			AnalyticsWrapper analyticsWrapper = UnityEngine.Object.FindObjectOfType<AnalyticsWrapper>();
 			if (analyticsWrapper != null)
 			{
-				string name = inGameLevel.name;
-				analyticsWrapper.OnLevelComplete(name, unseenAward, remainingHearts, levels.InGameLevel.blocksBrokenScoring, superAchieved, perfect, great, ok, slow, highStreak, averageBreakTime, blockCount, lastReplayId);
+				analyticsWrapper.OnLevelComplete(inGameLevel.name, unseenAward, remainingHearts, levels.InGameLevel.blocksBrokenScoring, superAchieved, perfect, great, ok, slow, highStreak, averageBreakTime, blockCount, lastReplayId);
 			}
 		}
-		UI_OnLevelCleared[] array2 = UnityEngine.Object.FindObjectsOfType<UI_OnLevelCleared>();
-		for (int j = 0; j < array2.Length; j++)
+		foreach (UI_OnLevelCleared uiOnLevelCleared in UnityEngine.Object.FindObjectsOfType<UI_OnLevelCleared>())
 		{
-			UI_OnLevelCleared uI_OnLevelCleared = array2[j];
-			uI_OnLevelCleared.enabled = true;
+			uiOnLevelCleared.enabled = true;
 		}
-		UI_StarBar_TimeRemaining uI_StarBar_TimeRemaining = UnityEngine.Object.FindObjectOfType<UI_StarBar_TimeRemaining>();
-		if (uI_StarBar_TimeRemaining != null)
+		UI_StarBar_TimeRemaining uiStarBarTimeRemaining = UnityEngine.Object.FindObjectOfType<UI_StarBar_TimeRemaining>();
+		if (uiStarBarTimeRemaining != null)
 		{
-			uI_StarBar_TimeRemaining.gameObject.SetActive(false);
+			uiStarBarTimeRemaining.gameObject.SetActive(false);
 		}
-		UI_StarBar_BlocksSmashed uI_StarBar_BlocksSmashed = UnityEngine.Object.FindObjectOfType<UI_StarBar_BlocksSmashed>();
-		if (uI_StarBar_BlocksSmashed != null)
+		UI_StarBar_BlocksSmashed uiStarBarBlocksSmashed = UnityEngine.Object.FindObjectOfType<UI_StarBar_BlocksSmashed>();
+		if (uiStarBarBlocksSmashed != null)
 		{
-			uI_StarBar_BlocksSmashed.gameObject.SetActive(false);
+			uiStarBarBlocksSmashed.gameObject.SetActive(false);
 		}
 		if (this.winSound != null)
 		{
@@ -181,16 +176,16 @@ public class SuccessState : BaseGameState
 		Game game = UnityEngine.Object.FindObjectOfType<Game>();
 		if (game != null)
 		{
-			game.OnGameBackEvent += new Action(this.Game_OnGameBackEvent);
-			game.OnLevelRetryEvent += new Action(this.Game_OnLevelRetryEvent);
-			if (uI_RewardOffer != null && !uI_RewardOffer.NoReward)
+			game.OnGameBackEvent += this.Game_OnGameBackEvent;
+			game.OnLevelRetryEvent += this.Game_OnLevelRetryEvent;
+			if (uiRewardOffer != null && !uiRewardOffer.NoReward)
 			{
-				game.OnFreeOfferClaimedEvent += new Action<bool>(this.Game_FreeOfferClaimed);
-				game.OnWatchVideoEvent += new Action<bool>(this.Game_OnWatchVideoEvent);
+				game.OnFreeOfferClaimedEvent += this.Game_FreeOfferClaimed;
+				game.OnWatchVideoEvent += this.Game_OnWatchVideoEvent;
 			}
-			if (!this.hasFullStars && (uI_RewardOffer == null || uI_RewardOffer.NoReward))
+			if (!this.hasFullStars && (uiRewardOffer == null || uiRewardOffer.NoReward))
 			{
-				game.OnWatchVideoEvent += new Action<bool>(this.Game_OnWatchVideoEvent);
+				game.OnWatchVideoEvent += this.Game_OnWatchVideoEvent;
 			}
 		}
 	}
@@ -203,7 +198,7 @@ public class SuccessState : BaseGameState
 		Game game = UnityEngine.Object.FindObjectOfType<Game>();
 		if (game != null)
 		{
-			game.OnLevelRetryEvent -= new Action(this.Game_OnLevelRetryEvent);
+			game.OnLevelRetryEvent -= this.Game_OnLevelRetryEvent;
 		}
 		base.SetStateFlag("SuccessState_retry", true);
 	}
@@ -229,11 +224,11 @@ public class SuccessState : BaseGameState
 		Game game = UnityEngine.Object.FindObjectOfType<Game>();
 		if (game != null)
 		{
-			game.OnGameBackEvent -= new Action(this.Game_OnGameBackEvent);
-			game.OnWatchVideoEvent -= new Action<bool>(this.Game_OnWatchVideoEvent);
-			game.OnVideoWatchedEvent -= new Action<bool>(this.Game_OnVideoWatchedEvent);
-			game.OnFreeOfferClaimedEvent -= new Action<bool>(this.Game_FreeOfferClaimed);
-			game.OnLevelRetryEvent -= new Action(this.Game_OnLevelRetryEvent);
+			game.OnGameBackEvent -= this.Game_OnGameBackEvent;
+			game.OnWatchVideoEvent -= this.Game_OnWatchVideoEvent;
+			game.OnVideoWatchedEvent -= this.Game_OnVideoWatchedEvent;
+			game.OnFreeOfferClaimedEvent -= this.Game_FreeOfferClaimed;
+			game.OnLevelRetryEvent -= this.Game_OnLevelRetryEvent;
 		}
 	}
 
@@ -242,15 +237,15 @@ public class SuccessState : BaseGameState
 	/// </summary>
 	private void Game_FreeOfferClaimed(bool success)
 	{
-		UI_OnLevelCleared uI_OnLevelCleared = UnityEngine.Object.FindObjectOfType<UI_OnLevelCleared>();
-		if (uI_OnLevelCleared != null)
+		UI_OnLevelCleared uiOnLevelCleared = UnityEngine.Object.FindObjectOfType<UI_OnLevelCleared>();
+		if (uiOnLevelCleared != null)
 		{
-			uI_OnLevelCleared.OnOfferClaimed(true, this.hasFullStars);
+			uiOnLevelCleared.OnOfferClaimed(true, this.hasFullStars);
 		}
-		UI_RewardPrompt uI_RewardPrompt = UnityEngine.Object.FindObjectOfType<UI_RewardPrompt>();
-		if (uI_RewardPrompt != null)
+		UI_RewardPrompt uiRewardPrompt = UnityEngine.Object.FindObjectOfType<UI_RewardPrompt>();
+		if (uiRewardPrompt != null)
 		{
-			uI_RewardPrompt.enabled = true;
+			uiRewardPrompt.enabled = true;
 		}
 	}
 
@@ -269,8 +264,8 @@ public class SuccessState : BaseGameState
 		{
 			return;
 		}
-		game.OnWatchVideoEvent -= new Action<bool>(this.Game_OnWatchVideoEvent);
-		game.OnVideoWatchedEvent += new Action<bool>(this.Game_OnVideoWatchedEvent);
+		game.OnWatchVideoEvent -= this.Game_OnWatchVideoEvent;
+		game.OnVideoWatchedEvent += this.Game_OnVideoWatchedEvent;
 	}
 
 	private void Game_OnVideoWatchedEvent(bool success)
@@ -281,26 +276,26 @@ public class SuccessState : BaseGameState
 			// awards full stars instead.
 			if (this.offerVideo)
 			{
-				UI_RewardPrompt uI_RewardPrompt = UnityEngine.Object.FindObjectOfType<UI_RewardPrompt>();
-				if (uI_RewardPrompt != null)
+				UI_RewardPrompt uiRewardPrompt = UnityEngine.Object.FindObjectOfType<UI_RewardPrompt>();
+				if (uiRewardPrompt != null)
 				{
-					uI_RewardPrompt.enabled = true;
+					uiRewardPrompt.enabled = true;
 				}
-				UI_RewardOffer uI_RewardOffer = UnityEngine.Object.FindObjectOfType<UI_RewardOffer>();
-				if (uI_RewardOffer != null)
+				UI_RewardOffer uiRewardOffer = UnityEngine.Object.FindObjectOfType<UI_RewardOffer>();
+				if (uiRewardOffer != null)
 				{
-					uI_RewardOffer.RewardOffer_VideoWatched();
+					uiRewardOffer.RewardOffer_VideoWatched();
 				}
-				UI_OnLevelCleared uI_OnLevelCleared = UnityEngine.Object.FindObjectOfType<UI_OnLevelCleared>();
-				if (uI_OnLevelCleared != null)
+				UI_OnLevelCleared uiOnLevelCleared = UnityEngine.Object.FindObjectOfType<UI_OnLevelCleared>();
+				if (uiOnLevelCleared != null)
 				{
 					if (this.hasFullStars)
 					{
-						uI_OnLevelCleared.OnOfferClaimed(true, true);
+						uiOnLevelCleared.OnOfferClaimed(true, true);
 					}
 					else
 					{
-						uI_OnLevelCleared.OnOfferClaimed(true, false);
+						uiOnLevelCleared.OnOfferClaimed(true, false);
 					}
 				}
 				this.offerVideo = false;
@@ -311,17 +306,17 @@ public class SuccessState : BaseGameState
 				Levels levels = UnityEngine.Object.FindObjectOfType<Levels>();
 				if (levels != null && levels.InGameLevel != null)
 				{
-					Stars component = levels.InGameLevel.GetComponent<Stars>();
-					if (component != null)
+					Stars levelStars = levels.InGameLevel.GetComponent<Stars>();
+					if (levelStars != null)
 					{
-						component.OnAwardedByVideo();
+						levelStars.OnAwardedByVideo();
 					}
 					levels.OnInGameLevelComplete();
 					this.hasFullStars = true;
-					UI_OnLevelCleared uI_OnLevelCleared2 = UnityEngine.Object.FindObjectOfType<UI_OnLevelCleared>();
-					if (uI_OnLevelCleared2 != null)
+					UI_OnLevelCleared uiOnLevelCleared = UnityEngine.Object.FindObjectOfType<UI_OnLevelCleared>();
+					if (uiOnLevelCleared != null)
 					{
-						uI_OnLevelCleared2.OnAwardFullStars(true);
+						uiOnLevelCleared.OnAwardFullStars(true);
 					}
 				}
 			}
