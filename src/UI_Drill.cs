@@ -14,7 +14,7 @@ public class UI_Drill : MonoBehaviour {
 	private Color targetColor;
 	private Color currentColor = Color.white;
 
-	private Color nextBlock;
+	private Color nextColor;
 
 	private Block currentBlock;
 	private Animator animator;
@@ -42,23 +42,23 @@ public class UI_Drill : MonoBehaviour {
 		currentBlock = block;
 
 		if (block.id == BLUE) {
-			nextBlock = blueDrill;
+			nextColor = blueDrill;
 		} else if (block.id == GREEN) {
-			nextBlock = greenDrill;
+			nextColor = greenDrill;
 		} else if (block.id == YELLOW) {
-			nextBlock = yellowDrill;
+			nextColor = yellowDrill;
 		} else if (block.id == RED) {
-			nextBlock = redDrill;
+			nextColor = redDrill;
 		}
 
 		// if no colour, change the colour immediately
 		if (currentColor == Color.white) {
-			targetColor = nextBlock;
+			targetColor = nextColor;
 		}
 	}
 
 	public void UpdateColor() {
-		targetColor = nextBlock;
+		targetColor = nextColor;
 	}
 
 	private bool changeColor;
