@@ -301,8 +301,8 @@ public class UI_Flavour : MonoBehaviour
     {
         // The arguments are swapped, so both lists sort by Rank from highest to lowest. Index 0 is
         // the most important stat.
-        goodStatistics.Sort((pair2, pair1) => pair1.Rank.CompareTo(pair2.Rank));
-        badStatistics.Sort((pair2, pair1) => pair1.Rank.CompareTo(pair2.Rank));
+        goodStatistics.Sort((a, b) => b.Rank.CompareTo(a.Rank));
+        badStatistics.Sort((a, b) => b.Rank.CompareTo(a.Rank));
 
         BadStatDetails worstBadStat;
         if (badStatistics.Count >= 1)
@@ -328,31 +328,31 @@ public class UI_Flavour : MonoBehaviour
                     break;
                 }
                 GameObject bonus = Instantiate(bonusPrefab, container);
-                UI_Bonus UI_Bonus = bonus.GetComponent<UI_Bonus>();
-                UI_Bonus.SetBonus(stat.Bonus);
+                UI_Bonus uiBonus = bonus.GetComponent<UI_Bonus>();
+                uiBonus.SetBonus(stat.Bonus);
                 AddCoinToTotal(stat.Bonus);
-                UI_Bonus.SetFlavourText(stat.FlavourText);
-                UI_Bonus.SetStatText(ResolveStatText(stat.Statistic));
-                UI_Bonus.DisplayDelayed(count * displayDelay);
+                uiBonus.SetFlavourText(stat.FlavourText);
+                uiBonus.SetStatText(ResolveStatText(stat.Statistic));
+                uiBonus.DisplayDelayed(count * displayDelay);
 
                 //Decorate the first items
                 if (count == 1f)
                 {
-                    UI_Bonus.SetColor(firstBacking);
+                    uiBonus.SetColor(firstBacking);
                 }
                 else if (count == 2f)
                 {
-                    UI_Bonus.SetColor(secondBacking);
+                    uiBonus.SetColor(secondBacking);
                 }
                 else
                 {
                     // Every row from the third onward uses the third colour.
-                    UI_Bonus.SetColor(thirdBacking);
+                    uiBonus.SetColor(thirdBacking);
                 }
 
                 if (icons.Count > 0)
                 {
-                    UI_Bonus.SetImage(icons[UnityEngine.Random.Range(0, icons.Count)]);
+                    uiBonus.SetImage(icons[UnityEngine.Random.Range(0, icons.Count)]);
                 }
                 count += 1;
             }
@@ -367,14 +367,14 @@ public class UI_Flavour : MonoBehaviour
         if (badBonusPrefab != null && badFlavourContainer != null)
         {
             GameObject badBonus = Instantiate(badBonusPrefab, badFlavourContainer);
-            UI_BadBonus UI_Bonus = badBonus.GetComponent<UI_BadBonus>();
-            UI_Bonus.SetFlavourText(worstBadStat.FlavourText);
-            UI_Bonus.SetStatText(ResolveStatText(worstBadStat.Statistic));
+            UI_BadBonus uiBadBonus = badBonus.GetComponent<UI_BadBonus>();
+            uiBadBonus.SetFlavourText(worstBadStat.FlavourText);
+            uiBadBonus.SetStatText(ResolveStatText(worstBadStat.Statistic));
             // A zero-condition entry other than NoStars is treated as a good result and shown in
             // green.
             if (worstBadStat.Condition == 0 && worstBadStat.Statistic != BadStatistic.NoStars)
             {
-                UI_Bonus.SetStatTextColour(Color.green);
+                uiBadBonus.SetStatTextColour(Color.green);
             }
 
             if (badFlavour != null)
@@ -454,9 +454,7 @@ public class UI_Flavour : MonoBehaviour
     /// </summary>
     public void GiveBonusCoins()
     {
-        TotalCurrency[] totals = FindObjectsOfType<TotalCurrency>();
-
-        foreach (TotalCurrency total in totals)
+        foreach (TotalCurrency total in FindObjectsOfType<TotalCurrency>())
         {
             if (total.currencyReference == currencyReference)
             {
@@ -476,17 +474,17 @@ public class UI_Flavour : MonoBehaviour
         {
             totalCoinParticles.Play();
         }
-        AudioSource ac = GetComponent<AudioSource>();
-        if (ac != null)
+        AudioSource audioSource = GetComponent<AudioSource>();
+        if (audioSource != null)
         {
-            ac.Play();
+            audioSource.Play();
         }
 
 
-        UI_TotalCurrency UIcurrency = FindObjectOfType<UI_TotalCurrency>();
-        if (UIcurrency != null)
+        UI_TotalCurrency uiTotalCurrency = FindObjectOfType<UI_TotalCurrency>();
+        if (uiTotalCurrency != null)
         {
-            UIcurrency.CountTotal();
+            uiTotalCurrency.CountTotal();
         }
     }
 
