@@ -26,12 +26,12 @@ public class UI_CurrentLevel : MonoBehaviour {
 		}
 
 		// Shows the highest level reached, not CurrentLevel, which only gates the update.
-		string message = levels.ReturnHighestLevel().name;
+		string highestLevelName = levels.ReturnHighestLevel().name;
 
-		if (prev != message) {
+		if (prev != highestLevelName) {
 			text.text = levels.ReturnHighestLevel().name;
 
-			this.prev = message;
+			this.prev = highestLevelName;
 
 			set = true;
 		}
