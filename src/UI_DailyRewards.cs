@@ -91,20 +91,20 @@ public class UI_DailyRewards : MonoBehaviour {
 				foreach(KeyValuePair<int, GameObject> pair in resolvedRewards.dailyRewards) {
 					GameObject content = Instantiate(rewardsPrefab, rewardsContainer.transform);
 
-					UI_DailyRewardItem ui_item = content.GetComponent<UI_DailyRewardItem>();
+					UI_DailyRewardItem uiItem = content.GetComponent<UI_DailyRewardItem>();
 
-					if (ui_item != null) {
+					if (uiItem != null) {
 						// Only the next day's item gets the claim listener (Attach adds it only with a dailyReward).
-						ui_item.dailyReward = index == currentDaily ? this : null;
-						ui_item.Attach(pair.Value);
-						ui_item.Day = pair.Key;
+						uiItem.dailyReward = index == currentDaily ? this : null;
+						uiItem.Attach(pair.Value);
+						uiItem.Day = pair.Key;
 
 						// Items before the saved progress show as claimed; only the next one can
 						// be claimed.
 						if (index < currentDaily) {
-							ui_item.Claimed();
+							uiItem.Claimed();
 						} else if (index == currentDaily) {
-							ui_item.Available();
+							uiItem.Available();
 						}
 					}
 

@@ -89,16 +89,16 @@ public class UI_DebugMenu : MonoBehaviour
 
         PlayerPrefs.DeleteAll();
 
-        TotalStars _ts = FindObjectOfType<TotalStars>();
-        if (_ts != null)
+        TotalStars totalStars = FindObjectOfType<TotalStars>();
+        if (totalStars != null)
         {
-            _ts.Clear();
+            totalStars.Clear();
         }
 
-        Levels _level = FindObjectOfType<Levels>();
-        if(_level != null)
+        Levels levels = FindObjectOfType<Levels>();
+        if(levels != null)
         {
-            _level.Clear();
+            levels.Clear();
         }
     }
 
