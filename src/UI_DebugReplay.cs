@@ -172,38 +172,38 @@ public class UI_DebugReplay : MonoBehaviour
 
         var extensions = new[] { new ExtensionFilter("CSV Files", "csv") };
 
-        var path = StandaloneFileBrowser.OpenFilePanel("Open File", string.Empty, extensions, false);
+        var paths = StandaloneFileBrowser.OpenFilePanel("Open File", string.Empty, extensions, false);
         // An empty array means the file dialog was cancelled or returned nothing.
-        if (path.Length == 0)
+        if (paths.Length == 0)
         {
             consoleText.text = "Error during file selection";
             return;
         }
 
-        string text = File.ReadAllText(path[0]);
+        string text = File.ReadAllText(paths[0]);
         // Line breaks become commas so a one-column file and a comma row split the same way; for
         // example "user_id\r\na\r\nb" gives ["user_id","a","b"], whatever the machine's own line
         // endings.
         text = text.Replace("\r\n", ",").Replace('\r', ',').Replace('\n', ',');
-        var arr = text.Split(',');
+        var values = text.Split(',');
 
-        if(arr.Length == 0 || database == null)
+        if(values.Length == 0 || database == null)
         {
             return;
         }
 
         // The first value is a header naming the id kind and is removed before the lookup; any
         // other header loads nothing.
-        if(arr[0] == "user_id")
+        if(values[0] == "user_id")
         {
-            var userIds = new List<string>(arr);
+            var userIds = new List<string>(values);
             userIds.RemoveAt(0);
 
             database.LoadFromUserId(PopulateResultsField, userIds.ToArray());
         }
-        else if(arr[0] == "replay_id")
+        else if(values[0] == "replay_id")
         {
-            var replayIds = new List<string>(arr);
+            var replayIds = new List<string>(values);
             replayIds.RemoveAt(0);
 
             database.LoadFromReplayId(PopulateResultsField, replayIds.ToArray());
