@@ -17,12 +17,11 @@ public class UI_Home : MonoBehaviour {
         levels = FindObjectOfType<Levels>();
         analytics = FindObjectOfType<AnalyticsWrapper>();
         replayUI = FindObjectOfType<UI_Replay>();
-        TotalCurrency[] currencies = FindObjectsOfType<TotalCurrency>();
 
-        foreach (TotalCurrency c in currencies) {
+        foreach (TotalCurrency currency in FindObjectsOfType<TotalCurrency>()) {
                 
-            if (c.currencyReference == currencyReference) {
-                totalCurrency = c;
+            if (currency.currencyReference == currencyReference) {
+                totalCurrency = currency;
                 break;
             }
         }
