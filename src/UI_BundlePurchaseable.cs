@@ -142,15 +142,15 @@ public class UI_BundlePurchaseable : MonoBehaviour
         purchaseOption.OnNotEnoughFunds -= PurchaseOption_OnNotEnoughFunds;
 
         // Sends the player to the upsell scene, with a fade when a transition object exists.
-        UI_Transition UITransition = FindObjectOfType<UI_Transition>();
+        UI_Transition transition = FindObjectOfType<UI_Transition>();
 
-        if (UITransition == null)
+        if (transition == null)
         {
             SceneLoading.Load(iapUpsellSceneName);
         }
         else
         {
-            UITransition.FadeToLevel(iapUpsellSceneName);
+            transition.FadeToLevel(iapUpsellSceneName);
         }
     }
 }

@@ -55,11 +55,11 @@ public class UI_Level : MonoBehaviour {
         }
 
         if (firstTimeBadge != null) {
-            FirstTime ft = level.GetFirstTime();
+            FirstTime firstTime = level.GetFirstTime();
 
             // The badge is only ever hidden here, never shown, so its default state must be
             // visible.
-            if (ft != null && !ft.firstTimeBadge) {
+            if (firstTime != null && !firstTime.firstTimeBadge) {
                 firstTimeBadge.gameObject.SetActive(false);
             }
         }
@@ -94,9 +94,9 @@ public class UI_Level : MonoBehaviour {
                     // item must carry an Info component for its icon.
                     foreach (Item item in offers.item.items) {
 
-                        TapButtonSkin checkButton = item.GetComponent<TapButtonSkin>();
+                        TapButtonSkin tapButtonSkin = item.GetComponent<TapButtonSkin>();
 
-                        if (checkButton != null) {
+                        if (tapButtonSkin != null) {
                             offerIcon.gameObject.SetActive(false);
                             buttonEffectIcon.SetActive(true);
                         } else {
