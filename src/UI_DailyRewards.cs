@@ -115,13 +115,13 @@ public class UI_DailyRewards : MonoBehaviour {
 	}
 
 	public void ClaimReward() {
-        JSONObject newTime = new JSONObject();
+        JSONObject record = new JSONObject();
         // Increments before storing; the record holds only progress and the claim time.
-        newTime[dayProgressKey] = ++currentDaily;
-        newTime[lastDailyKey] = DateTime.Now.ToString();
+        record[dayProgressKey] = ++currentDaily;
+        record[lastDailyKey] = DateTime.Now.ToString();
 
 
-        PlayerPrefs.SetString("dailies", newTime.ToString());
+        PlayerPrefs.SetString("dailies", record.ToString());
         PlayerPrefs.Save();
 
 		CloseDisplay();
