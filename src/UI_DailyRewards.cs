@@ -91,20 +91,20 @@ public class UI_DailyRewards : MonoBehaviour {
 				foreach(KeyValuePair<int, GameObject> pair in resolvedRewards.dailyRewards) {
 					GameObject content = Instantiate(rewardsPrefab, rewardsContainer.transform);
 
-					UI_DailyRewardItem ui_item = content.GetComponent<UI_DailyRewardItem>();
+					UI_DailyRewardItem uiItem = content.GetComponent<UI_DailyRewardItem>();
 
-					if (ui_item != null) {
+					if (uiItem != null) {
 						// Only the next day's item gets the claim listener (Attach adds it only with a dailyReward).
-						ui_item.dailyReward = index == currentDaily ? this : null;
-						ui_item.Attach(pair.Value);
-						ui_item.Day = pair.Key;
+						uiItem.dailyReward = index == currentDaily ? this : null;
+						uiItem.Attach(pair.Value);
+						uiItem.Day = pair.Key;
 
 						// Items before the saved progress show as claimed; only the next one can
 						// be claimed.
 						if (index < currentDaily) {
-							ui_item.Claimed();
+							uiItem.Claimed();
 						} else if (index == currentDaily) {
-							ui_item.Available();
+							uiItem.Available();
 						}
 					}
 
@@ -115,13 +115,13 @@ public class UI_DailyRewards : MonoBehaviour {
 	}
 
 	public void ClaimReward() {
-        JSONObject newTime = new JSONObject();
+        JSONObject record = new JSONObject();
         // Increments before storing; the record holds only progress and the claim time.
-        newTime[dayProgressKey] = ++currentDaily;
-        newTime[lastDailyKey] = DateTime.Now.ToString();
+        record[dayProgressKey] = ++currentDaily;
+        record[lastDailyKey] = DateTime.Now.ToString();
 
 
-        PlayerPrefs.SetString("dailies", newTime.ToString());
+        PlayerPrefs.SetString("dailies", record.ToString());
         PlayerPrefs.Save();
 
 		CloseDisplay();
