@@ -36,12 +36,12 @@ public class WaveCompleteState : BaseGameState
 		}
 		if (this.allComplete)
 		{
-			UI_StarBar_TimeRemaining uI_StarBar_TimeRemaining = UnityEngine.Object.FindObjectOfType<UI_StarBar_TimeRemaining>();
-			if (uI_StarBar_TimeRemaining != null)
+			UI_StarBar_TimeRemaining timeBar = UnityEngine.Object.FindObjectOfType<UI_StarBar_TimeRemaining>();
+			if (timeBar != null)
 			{
 				// Waits for the time bar to stop filling, then for starbarTimer (0.3 s at start).
 				// With no bar, it ends at once.
-				if (!uI_StarBar_TimeRemaining.Increasing)
+				if (!timeBar.Increasing)
 				{
 					this.starbarTimer -= Time.deltaTime;
 					if (this.starbarTimer <= 0f)

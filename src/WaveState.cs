@@ -27,7 +27,7 @@ public class WaveState : BaseGameState
 	{
 		if (this.rules != null)
 		{
-			this.rules.RemoveListener(new Rules.OnRuleBrokenDelegate(this.OnRuleBroken));
+			this.rules.RemoveListener(this.OnRuleBroken);
 		}
 	}
 
@@ -37,7 +37,7 @@ public class WaveState : BaseGameState
 		if (this.rules != null)
 		{
 			// The listener is added on each entry and removed in OnExit and OnDestroy.
-			this.rules.AddListener(new Rules.OnRuleBrokenDelegate(this.OnRuleBroken));
+			this.rules.AddListener(this.OnRuleBroken);
 		}
 		Levels levels = UnityEngine.Object.FindObjectOfType<Levels>();
 		if (levels != null)
@@ -63,15 +63,15 @@ public class WaveState : BaseGameState
 			}
 			else
 			{
-				UI_BlockButtons uI_BlockButtons = UnityEngine.Object.FindObjectOfType<UI_BlockButtons>();
-				if (uI_BlockButtons != null)
+				UI_BlockButtons uiBlockButtons = UnityEngine.Object.FindObjectOfType<UI_BlockButtons>();
+				if (uiBlockButtons != null)
 				{
-					uI_BlockButtons.OnWaveStart();
+					uiBlockButtons.OnWaveStart();
 				}
-				UI_Timer uI_Timer = UnityEngine.Object.FindObjectOfType<UI_Timer>();
-				if (uI_Timer != null)
+				UI_Timer uiTimer = UnityEngine.Object.FindObjectOfType<UI_Timer>();
+				if (uiTimer != null)
 				{
-					uI_Timer.OnNewTimer(this.blockWaveTimer, true);
+					uiTimer.OnNewTimer(this.blockWaveTimer, true);
 				}
 			}
 		}
@@ -79,16 +79,16 @@ public class WaveState : BaseGameState
 		{
 			this.blockWaveSpawner.PrepareNewWave();
 		}
-		UI_StarBar_BlocksSmashed uI_StarBar_BlocksSmashed = UnityEngine.Object.FindObjectOfType<UI_StarBar_BlocksSmashed>();
-		if (uI_StarBar_BlocksSmashed != null)
+		UI_StarBar_BlocksSmashed starBar = UnityEngine.Object.FindObjectOfType<UI_StarBar_BlocksSmashed>();
+		if (starBar != null)
 		{
-			uI_StarBar_BlocksSmashed.star1.SparkleOff(false);
-			uI_StarBar_BlocksSmashed.star2.SparkleOff(false);
-			uI_StarBar_BlocksSmashed.star3.SparkleOff(false);
-			uI_StarBar_BlocksSmashed.perfect.SparkleOff(false);
+			starBar.star1.SparkleOff(false);
+			starBar.star2.SparkleOff(false);
+			starBar.star3.SparkleOff(false);
+			starBar.perfect.SparkleOff(false);
 		}
 		// Null when the spawner has no current wave.
-		this.blockWaveTimer = ((this.blockWaveSpawner.Current != null) ? this.blockWaveSpawner.Current.GetComponent<BlockWaveTimer>() : null);
+		this.blockWaveTimer = this.blockWaveSpawner.Current != null ? this.blockWaveSpawner.Current.GetComponent<BlockWaveTimer>() : null;
 		this.initiatedNewWave = false;
 		this.started = false;
 		this.blockDetector = UnityEngine.Object.FindObjectOfType<BlockDetector>();
@@ -129,12 +129,12 @@ public class WaveState : BaseGameState
 			// when no blocks remain or breaksNeeded reaches 0.
 			if (this.started && this.blockTutorial != null)
 			{
-				bool flag = this.blockDetector.detectedBlocks.Count > 0;
-				if (this.blockWaveTimer.TimerStarted && flag && (this.blockTutorial.breaksNeeded > 0 || (this.blockTutorial.alwaysPauseForNewWave && !this.initiatedNewWave)))
+				bool blocksPresent = this.blockDetector.detectedBlocks.Count > 0;
+				if (this.blockWaveTimer.TimerStarted && blocksPresent && (this.blockTutorial.breaksNeeded > 0 || (this.blockTutorial.alwaysPauseForNewWave && !this.initiatedNewWave)))
 				{
 					this.blockWaveTimer.TimerStarted = false;
 				}
-				else if (!this.blockWaveTimer.TimerStarted && (!flag || this.blockTutorial.breaksNeeded == 0))
+				else if (!this.blockWaveTimer.TimerStarted && (!blocksPresent || this.blockTutorial.breaksNeeded == 0))
 				{
 					this.blockWaveTimer.TimerStarted = true;
 					this.initiatedNewWave = true;
@@ -149,7 +149,7 @@ public class WaveState : BaseGameState
 	{
 		if (this.rules != null)
 		{
-			this.rules.RemoveListener(new Rules.OnRuleBrokenDelegate(this.OnRuleBroken));
+			this.rules.RemoveListener(this.OnRuleBroken);
 		}
 	}
 
