@@ -7,11 +7,11 @@ public class UnlockLevelState : StateMachineBehaviour
 {
 	public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
-		UI_Level component = animator.GetComponent<UI_Level>();
-		if (component == null)
+		UI_Level uiLevel = animator.GetComponent<UI_Level>();
+		if (uiLevel == null)
 		{
 			return;
 		}
-		component.Unlock();
+		uiLevel.Unlock();
 	}
 }

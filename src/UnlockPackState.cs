@@ -7,14 +7,14 @@ public class UnlockPackState : StateMachineBehaviour
 {
 	public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
-		UI_LevelPack component = animator.GetComponent<UI_LevelPack>();
-		if (component == null || component.levelPack == null)
+		UI_LevelPack uiLevelPack = animator.GetComponent<UI_LevelPack>();
+		if (uiLevelPack == null || uiLevelPack.levelPack == null)
 		{
 			return;
 		}
-		if (!component.levelPack.IsUnlocked)
+		if (!uiLevelPack.levelPack.IsUnlocked)
 		{
-			component.NotEnoughStars();
+			uiLevelPack.NotEnoughStars();
 		}
 	}
 }
