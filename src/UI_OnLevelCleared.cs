@@ -32,9 +32,9 @@ public class UI_OnLevelCleared : MonoBehaviour {
         }
 
         // Any UI_Shot objects still alive are removed before the cleared screen shows.
-        var offers = Object.FindObjectsOfType<UI_Shot>();
-        if (offers != null) {
-            foreach (var shot in offers) {
+        var shots = Object.FindObjectsOfType<UI_Shot>();
+        if (shots != null) {
+            foreach (var shot in shots) {
                 Destroy(shot.gameObject);
             }
         }

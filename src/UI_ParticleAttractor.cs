@@ -25,9 +25,9 @@ public class UI_ParticleAttractor : MonoBehaviour
             {
                 if (currentParticle != null && currentParticle.isPlaying)
                 {
-                    int num = currentParticle.GetParticles(particles);
+                    int particleCount = currentParticle.GetParticles(particles);
                     Vector3 position = transform.position;
-                    for (int i = 0; i < num; i++)
+                    for (int i = 0; i < particleCount; i++)
                     {
                         //Move the particles once the remaining time dips below "1f"
                         if (delayedAttract)
@@ -48,7 +48,7 @@ public class UI_ParticleAttractor : MonoBehaviour
 
                     }
                     // The modified positions have no effect unless they are written back.
-                    currentParticle.SetParticles(particles, num);
+                    currentParticle.SetParticles(particles, particleCount);
                 }
             }
         }
