@@ -7,11 +7,11 @@ public class OnCounterChangedState : StateMachineBehaviour
 {
 	public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
-		UI_TotalCurrency totalCurrency = animator.GetComponent<UI_TotalCurrency>();
-		if (totalCurrency == null)
+		UI_TotalCurrency uiTotalCurrency = animator.GetComponent<UI_TotalCurrency>();
+		if (uiTotalCurrency == null)
 		{
 			return;
 		}
-		totalCurrency.OnCounterComplete();
+		uiTotalCurrency.OnCounterComplete();
 	}
 }

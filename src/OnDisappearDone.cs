@@ -11,11 +11,11 @@ public class OnDisappearDone : StateMachineBehaviour
 		{
 			return;
 		}
-		UI_BlockNumber blockNumber = animator.GetComponent<UI_BlockNumber>();
-		if (blockNumber == null)
+		UI_BlockNumber uiBlockNumber = animator.GetComponent<UI_BlockNumber>();
+		if (uiBlockNumber == null)
 		{
 			return;
 		}
-		blockNumber.OnDisappearDone();
+		uiBlockNumber.OnDisappearDone();
 	}
 }

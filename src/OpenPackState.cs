@@ -7,11 +7,11 @@ public class OpenPackState : StateMachineBehaviour
 {
 	public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
-		UI_LevelPack levelPack = animator.GetComponent<UI_LevelPack>();
-		if (levelPack == null)
+		UI_LevelPack uiLevelPack = animator.GetComponent<UI_LevelPack>();
+		if (uiLevelPack == null)
 		{
 			return;
 		}
-		levelPack.Open();
+		uiLevelPack.Open();
 	}
 }

@@ -7,11 +7,11 @@ public class PlayLevelState : StateMachineBehaviour
 {
 	public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
-		UI_Level level = animator.GetComponent<UI_Level>();
-		if (level == null)
+		UI_Level uiLevel = animator.GetComponent<UI_Level>();
+		if (uiLevel == null)
 		{
 			return;
 		}
-		level.Play();
+		uiLevel.Play();
 	}
 }

@@ -152,15 +152,15 @@ public class SuccessState : BaseGameState
 		{
 			uiOnLevelCleared.enabled = true;
 		}
-		UI_StarBar_TimeRemaining uiStarBarTimeRemaining = UnityEngine.Object.FindObjectOfType<UI_StarBar_TimeRemaining>();
-		if (uiStarBarTimeRemaining != null)
+		UI_StarBar_TimeRemaining timeBar = UnityEngine.Object.FindObjectOfType<UI_StarBar_TimeRemaining>();
+		if (timeBar != null)
 		{
-			uiStarBarTimeRemaining.gameObject.SetActive(false);
+			timeBar.gameObject.SetActive(false);
 		}
-		UI_StarBar_BlocksSmashed uiStarBarBlocksSmashed = UnityEngine.Object.FindObjectOfType<UI_StarBar_BlocksSmashed>();
-		if (uiStarBarBlocksSmashed != null)
+		UI_StarBar_BlocksSmashed starBar = UnityEngine.Object.FindObjectOfType<UI_StarBar_BlocksSmashed>();
+		if (starBar != null)
 		{
-			uiStarBarBlocksSmashed.gameObject.SetActive(false);
+			starBar.gameObject.SetActive(false);
 		}
 		if (this.winSound != null)
 		{
