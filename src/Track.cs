@@ -63,10 +63,10 @@ public class Track : MonoBehaviour
             // For yChange 1.5 the track moves down 0.25 and the waypoint y becomes 0.357*1.5 -
             // 4.514, about -3.98.
             transform.position += Vector3.down * ((2f - yChange) / 2);
-            var localTransform = waypoint.transform.position;
-            localTransform.y = ((0.3571f * yChange) - 4.5142f);
-            waypoint.transform.localPosition = localTransform;
-            originalPosition = localTransform;
+            var waypointPosition = waypoint.transform.position;
+            waypointPosition.y = ((0.3571f * yChange) - 4.5142f);
+            waypoint.transform.localPosition = waypointPosition;
+            originalPosition = waypointPosition;
         }
 
         // Sets targetPos to the waypoint height so the first block lands on it.
