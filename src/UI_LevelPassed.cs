@@ -284,7 +284,7 @@ public class UI_LevelPassed : MonoBehaviour {
 
         if (timer <= timeToTickUp - interval * 3 && !star3Toggled) {
             
-            if (starsAchieved >= 3) {
+            if (starsAchieved >= Stars.maxStars) {
                 
                 star3.enabled = true;
 
