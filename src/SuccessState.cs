@@ -137,10 +137,9 @@ public class SuccessState : BaseGameState
 				blockCount = uiBlockCounter.Total;
 			}
 			string lastReplayId = string.Empty;
-			ReplayUploadManager replayManager = UnityEngine.Object.FindObjectOfType<ReplayUploadManager>();
-			if (replayManager != null)
+			if (replayUploadManager != null)
 			{
-				lastReplayId = replayManager.LastReplayId;
+				lastReplayId = replayUploadManager.LastReplayId;
 			}
 			AnalyticsWrapper analyticsWrapper = UnityEngine.Object.FindObjectOfType<AnalyticsWrapper>();
 			if (analyticsWrapper != null)

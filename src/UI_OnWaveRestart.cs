@@ -97,16 +97,17 @@ public class UI_OnWaveRestart : MonoBehaviour {
             }
 
             var levels = GameObject.FindObjectOfType<Levels>();
-            if(levels != null && levels.InGameLevel != null) {
-                parameters.Add("LEVEL_NAME", levels.InGameLevel.name);
+            var inGameLevel = levels != null ? levels.InGameLevel : null;
+            if(inGameLevel != null) {
+                parameters.Add("LEVEL_NAME", inGameLevel.name);
             }
 
-            var stars = levels != null && levels.InGameLevel != null ? levels.InGameLevel.GetComponent<Stars>() : null;
+            var stars = inGameLevel != null ? inGameLevel.GetComponent<Stars>() : null;
             if(stars != null) {
                 parameters.Add("STARS", stars.AchievedThisGame);
             }
 
-            if(levels != null && levels.InGameLevel != null && levels.InGameLevel.blocksBrokenScoring) {
+            if(inGameLevel != null && inGameLevel.blocksBrokenScoring) {
                 var streaks = FindObjectOfType<Streaks>();
                 if(streaks != null) {
                     parameters.Add("PERFECT_BLOCKS", streaks.PerfectBlocks);
